@@ -1,0 +1,46 @@
+using System;
+using System.Windows.Forms;
+using WellaVio.Forms.Common;
+using WellaVio.Business.Users;
+
+namespace WellaVio.Norlezo.Manager.Users.PIN
+{
+    public partial class frmPasswordExpired : Form
+    {
+        private User _us;
+        private bool PasswordChanged = false;
+
+        public frmPasswordExpired(User ut)
+        {
+            this.InitializeComponent();
+            _us = ut;
+            btnOk.Text = "Ok";
+            this.Text = "Password Change";
+        }
+
+        /// <summary>
+        /// Shows the dialog modally and returns only after the form has actually closed.
+        /// </summary>
+        public static DialogResult Run(User ut)
+        {
+            var form = new frmPasswordExpired(ut);
+            return form.ShowDialog();
+        }
+
+        private void btnOk_Click(object sender, EventArgs e)
+        {
+        }
+
+        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        {
+            // Cancels every close while PasswordChanged is false, including the title-bar button
+            // and the Ok button's DialogResult.
+            e.Cancel = !PasswordChanged;
+            base.OnClosing(e);
+        }
+
+        private void frmPasswordExpired_Load(object sender, EventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace WellaVio
+{
+    class Conv
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace FastDynamicPropertyAccessor
+{
+	/// <summary>
+	/// Summary description for PropertyAccessorException.
+	/// </summary>
+	public class PropertyAccessorException:Exception
+	{
+		public PropertyAccessorException(string message):base(message)
+		{
+		}
+	}
+}

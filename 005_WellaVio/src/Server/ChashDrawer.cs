@@ -1,0 +1,9 @@
+namespace WellaVio.Server
+{
+    public class ChashDrawer
+    {
+        public void OpenDrawer()
+        {
+        }
+    }
+}

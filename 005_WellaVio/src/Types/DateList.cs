@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using System;
+
+namespace WellaVio.Types
+{
+    public class DateList : List<DateTime>
+    {
+    }
+}

@@ -1,0 +1,20 @@
+namespace WellaVio.Types.Enums2 {
+    /// <summary>
+    /// Numbered 1 to 12 to match DateTime.Month; there is no zero member, so default(Months) is
+    /// unnamed.
+    /// </summary>
+    public enum Months {
+        January = 1,
+        February = 2,
+        March = 3,
+        April = 4,
+        May = 5,
+        June = 6,
+        July = 7,
+        August = 8,
+        September = 9,
+        October = 10,
+        November = 11,
+        December = 12,
+    }
+}

@@ -1,0 +1,7 @@
+namespace WellaVio.Types.Trees
+{
+    public class Tree<T> : TreeItemList<T>
+    {
+        public Tree() : base(null) { }
+    }
+}
