@@ -1,5 +1,9 @@
 namespace WellaVio
 {
+    public delegate void Sub();
+    public delegate void Sub<T>(T item);
+    public delegate void Sub<T1, T2>(T1 item1, T2 item2);
+
     /// <summary>
     /// Invokes a delegate only when it is not null, so callers need no null check before raising.
     /// </summary>

@@ -27,6 +27,10 @@ namespace SurfSphere
             {
                 NewTabRequested?.Invoke(this, EventArgs.Empty);
             };
+            // A TabControl holds only TabPages: the button stands beside it, over the tab strip's end.
+            newTabButton.Size = new Size(24, 20);
+            ParentChanged += (sender, e) => { Parent?.Controls.Add(newTabButton); newTabButton.BringToFront(); };
+            Layout += (sender, e) => newTabButton.Location = new Point(Right - newTabButton.Width, Top);
         }
 
         protected override void OnDrawItem(DrawItemEventArgs e)
@@ -44,7 +48,7 @@ namespace SurfSphere
             Image icon = GetTabIcon(e.Index);
             if (icon != null)
             {
-                e.Graphics.DrawImage(icon, new Point(e.Bounds.Right - icon.Width - 3, e.Bounds.Top + 3));
+                e.Graphics.DrawImage(icon, new Point(e.Bounds.Right - icon.Width - 18, e.Bounds.Top + 3));
             }
 
             // Draw close button

@@ -26,6 +26,15 @@ namespace SurfSphere
             }
         }
 
+        protected override void WndProc(ref Message m)
+        {
+            base.WndProc(ref m);
+            // A TextBox paints itself and never raises OnPaint: raise it after each WM_PAINT.
+            if (m.Msg == 0x000F)
+                using (Graphics g = CreateGraphics())
+                    OnPaint(new PaintEventArgs(g, ClientRectangle));
+        }
+
         private void TextBox_GotFocus(object sender, EventArgs e)
         {
             // The placeholder is recognised by its text, so a search typed as exactly that text is
