@@ -261,7 +261,8 @@ namespace WellaVio.ApplicationUpdate
 
         private ApplicationFile GetLocalFileApplicationFile(string Name)
         {
-            return new ApplicationFile(Path.Combine(GetAppFolder(), Name));
+            string FileName = Path.Combine(GetAppFolder(), Name);
+            return File.Exists(FileName) ? new ApplicationFile(FileName) : new ApplicationFile() { Name = Name };
         }
 
         public bool GetUpdates( Mode mode, bool service)
@@ -291,6 +292,7 @@ namespace WellaVio.ApplicationUpdate
                             if (isForcedUpdate) mod = ((int)Mode.Verbose).ToString();
                             string cmdString = Path.Combine(Path.GetDirectoryName(
                             Assembly.GetEntryAssembly().Location), "Updater.exe");
+                            UpdateStart();
                             Report("A iniciar " + cmdString + " " + mod + " " + _Aplicacao.Name + " " + _ServerUrl + " " + ((int)mode).ToString() + " \"" + "***" + "\" " + (service? "1" : "0") +" "+ EstablishmentUpdateUID + "  New");
                             Process.Start(cmdString, mod + " " + _Aplicacao.Name + " " + _ServerUrl + " " + ((int)mode).ToString() + " \"" + _connectionString + "\" " + (service ? "1" : "0") + " " + EstablishmentUpdateUID + "  New");
                             Report("Close App");
@@ -313,7 +315,7 @@ namespace WellaVio.ApplicationUpdate
         {
             try
             {
-                string[] FilesToDelete = Directory.GetFiles(GetAppFolder(), "*.upd");
+                string[] FilesToDelete = Directory.GetFiles(GetAppFolder(), "*.UPD");
                 foreach (string FileToDelete in FilesToDelete) File.Delete(FileToDelete);
             }
             catch (Exception ex)
@@ -325,7 +327,7 @@ namespace WellaVio.ApplicationUpdate
         private bool BadUpdate()
         {
             FileInfo updateStartInfo = new FileInfo(Path.Combine(_AppFolder, "UpdateStart"));
-            return (updateStartInfo.Exists&&!(updateStartInfo.CreationTime<DateTime.Now.AddMinutes(10)));
+            return (updateStartInfo.Exists&&!(updateStartInfo.CreationTime<DateTime.Now.AddMinutes(-10)));
         }
 
         private void UpdateStart()
@@ -507,6 +509,7 @@ namespace WellaVio.ApplicationUpdate
                         int ChunkSize = (downloaded + 1000 > httpWebResponse.ContentLength) ?
                                (int)httpWebResponse.ContentLength - downloaded : 1000;
                         bytes = source.ReadBytes(100);
+                        if (bytes.Length == 0) throw new EndOfStreamException();
                         destination.Write(bytes);
                         destination.Flush();
                     }
@@ -843,7 +846,7 @@ namespace WellaVio.ApplicationUpdate
         }
         private static void StartAppForms(string name)
         {
-            name = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), name);
+            name = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), name + ".exe");
             Report("Starting the application. " + name);
             Process.Start(name, "False");
         }
