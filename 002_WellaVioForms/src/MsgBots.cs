@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-namespace WellaVio.Forms
+namespace WellaVio.Forms.Msgboxs
 {
     /// <summary>
     /// A structure that is used to build a single integer out of the options for a message bot dialog.

@@ -46,7 +46,7 @@ namespace WellaVio
         /// <summary>
         /// Both ends count as inside.
         /// </summary>
-        public bool IsIn(DateTime data) { return bgCompare.Dates(data, _inicio) >= 0 && bgCompare.Dates(data, _fim) <= 0; }
+        public bool IsIn(DateTime data) { return bgCompare.Dates(data, _inicio) <= 0 && bgCompare.Dates(data, _fim) >= 0; }
         
         /// <summary>
         /// Builds a new list on every read, with one entry per day from Inicio to Fim.
@@ -55,7 +55,7 @@ namespace WellaVio
         {
             get {
                 List<DateTime> res = new List<DateTime>();
-                for (var x = Inicio; bgCompare.Dates(x, Fim) <= 0; x = x.AddDays(1))
+                for (var x = Inicio; bgCompare.Dates(x, Fim) >= 0; x = x.AddDays(1))
                     res.Add(x);
                 return res;
             }

@@ -11,6 +11,7 @@ namespace WellaVio
     public class FileLog
     {
         private TextWriter writer;
+        private string writerPath;
         private static FileLog _Instance;
         string LogFileRoot = "";
     
@@ -45,6 +46,8 @@ namespace WellaVio
 
         void Start(string nome)
         {
+            LogFileNameBase = nome;
+            LogFileRoot = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs");
         }
 
         public void Close()
@@ -74,9 +77,9 @@ namespace WellaVio
         }
         
         /// <summary>
-        /// A writer is opened when none exists or the current day's file is absent; otherwise the
-        /// open one is kept. The header is written on every open, even when appending to an
-        /// existing file.
+        /// A writer is opened when none exists, the name changed or the current day's file is
+        /// absent; otherwise the open one is kept. The header is written on every open, even when
+        /// appending to an existing file.
         /// </summary>
         private void MakeNewFileIfNeeded(string nome)
         {
@@ -85,13 +88,14 @@ namespace WellaVio
             {
                 
                 string path = GetFileName(nome);
-                if(writer !=null && File.Exists(path)) return;
+                if(writer !=null && path == writerPath && File.Exists(path)) return;
                 if (writer != null)
                 {
                     writer.Flush();
                     writer.Close();
                 }
                 writer = new StreamWriter(path, true);
+                writerPath = path;
                 writer.WriteLine("Date|Information");
             }
             catch {  }
@@ -105,6 +109,7 @@ namespace WellaVio
         /// </summary>
         private string GetFileName(string nome)
         {
+            Start(nome);
             if (_dataactual.Date < DateTime.Now.Date)
             {
                 ApagaAntigos();
@@ -112,7 +117,6 @@ namespace WellaVio
             }
             try
             {
-                LogFileNameBase = nome;
                 if (!Directory.Exists(LogFileRoot)) Directory.CreateDirectory(LogFileRoot);
             }
             catch (Exception)
@@ -125,8 +129,8 @@ namespace WellaVio
         }
 
         /// <summary>
-        /// Deletes files whose path contains the local time of 15 days earlier in "yyyyMMddHHmmss"
-        /// form. A failure on one file does not stop the loop.
+        /// Deletes files whose path contains the date of 15 days earlier in "yyyyMMdd" form. A
+        /// failure on one file does not stop the loop.
         /// </summary>
         private void ApagaAntigos()
         {
@@ -139,7 +143,7 @@ namespace WellaVio
                 for(int i =0; i< arquivos.Length;i++)
                 {
                     var arquivo = arquivos[i];
-                    if (arquivo.IndexOf(DateTime.Now.AddDays(-15).ToString("yyyyMMddHHmmss")) != -1)
+                    if (arquivo.IndexOf(DateTime.Now.AddDays(-15).ToString("yyyyMMdd")) != -1)
                     {
                         try
                         {

@@ -215,7 +215,7 @@ namespace WellaVio
                 for (int i = 0; i < arquivos.Length; i++)
                 {
                     var arquivo = arquivos[i];
-                    if (arquivo.IndexOf(DateTime.Now.AddDays(-15).ToString("yyyyMMddHHmmss")) != -1)
+                    if (arquivo.IndexOf(DateTime.Now.AddDays(-15).ToString("yyyyMMdd")) != -1)
                     {
                         try
                         {

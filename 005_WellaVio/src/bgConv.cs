@@ -247,8 +247,8 @@ namespace WellaVio
         /// <param name="decinalPalces">Decimais</param>
         public static string ToStr(double value, int decinalPalces)
         {
-            string formatstr = "#" + RegionalSettings.SelectedLanguage.Settings.DecimalSymbol + "0" + RegionalSettings.SelectedLanguage.Settings.GroupSymbol + "".PadRight(decinalPalces, '0');
-            return value.ToString(formatstr);
+            NumberFormatInfo nfi = new NumberFormatInfo { NumberDecimalSeparator = RegionalSettings.SelectedLanguage.Settings.DecimalSymbol, NumberGroupSeparator = RegionalSettings.SelectedLanguage.Settings.GroupSymbol };
+            return value.ToString("#,0." + "".PadRight(decinalPalces, '0'), nfi);
         }
 
         #endregion
@@ -676,7 +676,7 @@ namespace WellaVio
         /// <param name="value">Valor</param>
         public static string GetSymbolToStr(decimal value)
         {
-            string r = value.ToString().Replace(",", RegionalSettings.SelectedLanguage.Settings.DecimalSymbol);
+            string r = value.ToString(CultureInfo.InvariantCulture).Replace(".", RegionalSettings.SelectedLanguage.Settings.DecimalSymbol);
 
             switch (RegionalSettings.SelectedLanguage.Settings.MoneyFormat)
             {
@@ -718,9 +718,9 @@ namespace WellaVio
 
             int casasdecimais = decinalPalces;
 
-            value = Arredondamento(value, decinalPalces);
-
             if (casasdecimais == -1) casasdecimais = RegionalSettings.SelectedLanguage.Settings.MoneyDecimal;
+
+            value = Arredondamento(value, casasdecimais);
 
             long Propotion = 1;
             for (int i = 0; i < casasdecimais; i++)

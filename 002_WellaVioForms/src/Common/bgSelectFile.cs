@@ -82,8 +82,8 @@ namespace WellaVio.Forms.Common
             {
                 dialog.FileName = this.txtFolder.Text;
             }
-            int num = (int) dialog.ShowDialog();
-            this.txtFolder.Text = dialog.FileName;
+            if (dialog.ShowDialog() == DialogResult.OK)
+                this.txtFolder.Text = dialog.FileName;
         }
 
         private void bgSelectFolder_Resize(object sender, EventArgs e)

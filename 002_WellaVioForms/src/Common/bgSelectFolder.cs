@@ -66,8 +66,8 @@ namespace WellaVio.Forms.Common
             {
                 dialog.SelectedPath = this.txtFolder.Text;
             }
-            int num = (int) dialog.ShowDialog();
-            this.txtFolder.Text = dialog.SelectedPath;
+            if (dialog.ShowDialog() == DialogResult.OK)
+                this.txtFolder.Text = dialog.SelectedPath;
         }
 
         private void bgSelectFolder_Resize(object sender, EventArgs e)

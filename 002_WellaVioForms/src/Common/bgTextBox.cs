@@ -226,7 +226,7 @@ namespace WellaVio.Forms.Common
                 case DataTypes._decimal:
                 case DataTypes._double:
                     this.TextAlign = HorizontalAlignment.Right;
-
+                    SetDecimalPoint();
                     break;
                 case DataTypes._dateTime:
                     // Stored before SetDateTimeValue, which does nothing unless DataType is
@@ -970,7 +970,7 @@ namespace WellaVio.Forms.Common
             }
             else if (this.DataType == DataTypes._decimal)
             {
-                v = bgConv.ToStr(bgConv.ToDecimal (v), DecimalPlaces);
+                v = bgConv.ToStr(bgConv.ToDecimal (v), DecimalPlaces, false, "");
             }
 
             double doubleRounded = Math.Round(bgConv.ToDouble(v), DecimalPlaces);
@@ -1020,7 +1020,7 @@ namespace WellaVio.Forms.Common
             {
                 if (c >= '0' && c <= '9' && c != 8)
                 {
-
+                    String lead = "";
                     switch (this._numeric_part)
                     {
                         case Numeric_Part.Int:
@@ -1047,15 +1047,20 @@ namespace WellaVio.Forms.Common
 
 
                             decimal.TryParse(c.ToString(), out selVal);
+                            // A 0 typed as the first decimal stays in front of the next digit.
+                            if (decimalZeroInserted && numericPart == 0) lead = "0";
                             numericPart = (numericPart * 10) + selVal;
 
 
                             decimalZeroInserted = numericPart == 0 && (c - 48) == 0;
                             break;
                     }
-                    String y = numericPart.ToString("0".PadLeft(DecimalPlaces, '0')).PadLeft(DecimalPlaces, '0');
+                    // Typed decimals fill from the left ("5" is ,50); a whole-number digit keeps the
+                    // decimals the text already has.
+                    String y = this._numeric_part == Numeric_Part.Decimal ? (lead + numericPart.ToString("0")).PadRight(DecimalPlaces, '0')
+                        : Math.Round((decimal)Math.Abs(doubleRounded - Math.Truncate(doubleRounded)) * (decimal)Math.Pow(10, DecimalPlaces)).ToString("".PadLeft(DecimalPlaces, '0'));
 
-                    v = bgConv.ToStr(bgConv.ToDecimal(intVal.ToString() + this._decimalPoint.ToString() + y), DecimalPlaces);
+                    v = bgConv.ToStr(bgConv.ToDecimal(intVal.ToString() + this._decimalPoint.ToString() + y), DecimalPlaces, false, "");
                 }
             }
 
@@ -1067,7 +1072,7 @@ namespace WellaVio.Forms.Common
             }
             else
             {
-                t = bgConv.ToStr(bgConv.ToDecimal(v), DecimalPlaces);
+                t = bgConv.ToStr(bgConv.ToDecimal(v), DecimalPlaces, false, "");
             }
 
             this.SetNegativeNumber(ref t, prev, c);

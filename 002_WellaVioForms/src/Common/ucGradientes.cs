@@ -94,7 +94,8 @@ namespace WellaVio.Forms.Common
         }
         private void pinta_gradiente(Graphics gr)
         {
-            // The gradient runs at 10 degrees from cor1 to cor2.
+            // The gradient runs at 10 degrees from cor1 to cor2; an empty area has none.
+            if (_tamanho.Width == 0 || _tamanho.Height == 0) return;
             LinearGradientBrush gb = new LinearGradientBrush(_tamanho, _cor1, _cor2, 10f);
             gr.FillRectangle(gb, _tamanho);
         }

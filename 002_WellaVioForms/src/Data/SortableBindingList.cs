@@ -51,10 +51,9 @@ namespace WellaVio.Forms.Data
         // SORT
         List<T> items;
         /// <summary>
-        /// Static, so one snapshot is shared by every list of the same T; Reset and Find read from
-        /// it.
+        /// This list's snapshot; Reset and Find read from it.
         /// </summary>
-        static List<T> originalList;
+        List<T> originalList;
         IList<T> actualList;
         SortableBindingList<T> _actualSortableBindingList;
 

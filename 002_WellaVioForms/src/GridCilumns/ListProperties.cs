@@ -58,7 +58,7 @@ namespace WellaVio.Forms.GridCilumns
                 if (!p.Name.ToLower().EndsWith("asstr") &&
                                     !p.Name.ToLower().EndsWith("asint") &&
                     !p.Name.EndsWith("ID") &&
-                    p.PropertyType != typeof(Data.Deleteds) &&
+                    p.PropertyType != typeof(WellaVio.Data.Deleteds) &&
                     p.Name.ToLower() != "deleted" &&
                     !p.Name.StartsWith("ref") &&
                     p.Name != "PC" &&

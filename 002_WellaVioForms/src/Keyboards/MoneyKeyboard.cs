@@ -143,6 +143,11 @@ namespace WellaVio.Forms.Keyboards
 
             NewBot(panelNum, 1, 3, "0", '0');
             NewBot(panelNum, 2, 3, ".", '.');
+            NewBotIcon(panelNum, 0, 3, "€", KeyIcons.Blank, 'm');
+            NewBotIcon(panelNum, 3, 0, "<", KeyIcons.Blank, this.keyBackSpace);
+            NewBotIcon(panelNum, 3, 1, "C", KeyIcons.Blank, this.keyDelete);
+            NewBotIcon(panelNum, 3, 2, "Esc", KeyIcons.Blank, this.keyEsc);
+            NewBotIcon(panelNum, 3, 3, "OK", KeyIcons.Blank, this.keyEnter);
 
             panelNum.Visible = false;
 
@@ -170,6 +175,10 @@ namespace WellaVio.Forms.Keyboards
 
             NewBot(panelMoney, 1, 3, "0.05", new decimal(0.05));
             NewBot(panelMoney, 2, 3, "0.01", new decimal(0.01));
+            NewBotIcon(panelMoney, 0, 3, "123", KeyIcons.Blank, 'm');
+            NewBotIcon(panelMoney, 3, 1, "C", KeyIcons.Blank, this.keyDelete);
+            NewBotIcon(panelMoney, 3, 2, "Esc", KeyIcons.Blank, this.keyEsc);
+            NewBotIcon(panelMoney, 3, 3, "OK", KeyIcons.Blank, this.keyEnter);
 
             panelMoney.Visible = false;
 
@@ -265,6 +274,8 @@ namespace WellaVio.Forms.Keyboards
             panel.Controls.Add(b);
 
             b.Click += new EventHandler(bot_Click);
+            // The keys hold the focus, so what is typed reaches the keypad through them.
+            b.KeyPress += new KeyPressEventHandler(MoneyKeyboard_KeyPress);
 
             return b;
         }
@@ -289,6 +300,8 @@ namespace WellaVio.Forms.Keyboards
             panel.Controls.Add(b);
 
             b.Click += new EventHandler(bot_Click);
+            // The keys hold the focus, so what is typed reaches the keypad through them.
+            b.KeyPress += new KeyPressEventHandler(MoneyKeyboard_KeyPress);
 
             return b;
         }
@@ -331,10 +344,10 @@ namespace WellaVio.Forms.Keyboards
         private char keyEsc { get { return (char)27; } }
 
         /// <summary>
-        /// 'm', 'x', Enter and Esc work on either pad. Digits, '.' and backspace only act while the
-        /// digit pad is shown.
+        /// This is public, so a host can feed keys itself. 'm', 'x', Enter and Esc work on either
+        /// pad. Digits, '.' and backspace only act while the digit pad is shown.
         /// </summary>
-        private void Key(char key)
+        public void Key(char key)
         {
             if (key == 'm')
             {

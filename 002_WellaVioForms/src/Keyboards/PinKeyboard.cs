@@ -124,7 +124,7 @@ namespace WellaVio.Forms.Keyboards
             this.labelDisplay = new Label();
             labelDisplay.AutoSize = false;
             labelDisplay.TextAlign = ContentAlignment.MiddleCenter;
-            labelDisplay.Font = new Font("Arial", 30, FontStyle.Bold);
+            labelDisplay.Font = new Font("Arial", 20, FontStyle.Bold);
             labelDisplay.ForeColor = Color.Black;
 
             panelDysplay.Controls.Add(labelDisplay);
@@ -160,8 +160,11 @@ namespace WellaVio.Forms.Keyboards
             NewBot(panelBots, 1, 2, "8", '8');
             NewBot(panelBots, 2, 2, "9", '9');
 
-            // There is no '.' key. Delete, Enter and Esc can only come through Key.
+            // There is no '.' key.
             NewBot(panelBots, 1, 3, "0", '0');
+            NewBotIcon(panelBots, 0, 3, "C", KeyIcons.Blank, this.keyDelete);
+            NewBotIcon(panelBots, 2, 3, "OK", KeyIcons.Blank, this.keyEnter);
+            NewBotIcon(panelBots, 3, 3, "Esc", KeyIcons.Blank, this.keyEsc);
 
             this.Controls.Add(panelBots);
         }
@@ -244,7 +247,7 @@ namespace WellaVio.Forms.Keyboards
             bot.Width = (this.botSize * xx) + (this.botMargin * (xx - 1));
             bot.Height = this.botSize;
             bot.Location = new Point(x * (this.botSize + this.botMargin), y * (this.botSize + this.botMargin));
-            bot.Tag = new BotTag(key);
+            bot.Tag = new MoneyKeyboardBotTag(key);
 
             bot.Click += new EventHandler(bot_Click);
 
@@ -268,7 +271,7 @@ namespace WellaVio.Forms.Keyboards
                 return;
             this.Key
                 (
-                    ((BotTag)b.Tag).Key
+                    ((MoneyKeyboardBotTag)b.Tag).Key
                 );
         }
 

@@ -1,4 +1,5 @@
 using WellaVio.Forms.NewForms.CommonControls;
+using Core.Utils;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -147,9 +148,23 @@ namespace WellaVio.Forms.NewForms
                 _passa = ValueChange(p as CComboBox, parent, PropertyName, _passa);
             });
             cCombBox.SelectedValueChanged += cCombBox.Tag as EventHandler;
+            // The combo starts on the property's current value (enum lists hold the int value).
+            var value = ReflectionUtils.GetPropertyValue(Parent, PropertyName);
+            if (value != null)
+                cCombBox.SelectedValue = value is Enum ? (object)Convert.ToInt32(value) : value;
         }
         static bool ValueChange(System.Windows.Forms.ComboBox cCombBox, object Parent, string PropertyName, bool _passa)
         {
+            // A user's choice is written to the property, converted to its type; selections made
+            // while the list itself is being replaced are not.
+            var combo = cCombBox as CComboBox;
+            if (combo != null && !combo.InListRefresh && combo.SelectedIndex >= 0 && combo.SelectedValue != null)
+            {
+                var type = ReflectionUtils.GetPropertyType(Parent, PropertyName);
+                type = Nullable.GetUnderlyingType(type) ?? type;
+                var v = combo.SelectedValue;
+                ReflectionUtils.SetPropertyValue(Parent, PropertyName, type.IsEnum ? Enum.ToObject(type, v) : type.IsInstanceOfType(v) ? v : Convert.ChangeType(v, type));
+            }
             _passa = true;
             return _passa;
         }

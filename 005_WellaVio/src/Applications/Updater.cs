@@ -5,7 +5,6 @@ using System.IO;
 using System.Reflection;
 using System.Diagnostics;
 
-using WellaVio.DataAccess;
 using WellaVio.Net.Frames;
 using WellaVio.ApplicationUpdate;
 
@@ -69,10 +68,10 @@ namespace WellaVio.Applications
                 // Verifica se tem atualizações disponíveis
                 if (_app is IbgService)
                 {
-                    Atualizou = upd.GetUpdates(Mode.Service, true);
+                    Atualizou = upd.GetUpdates(Mode.Quiet, true);
                 }
                 else
-                    Atualizou = upd.GetUpdates(Mode.Client, false);
+                    Atualizou = upd.GetUpdates(Mode.Verbose, false);
 
             }
             catch (Exception)

@@ -392,7 +392,7 @@ namespace WellaVio.Applications
 
                     if (MyLog != null) MyLog.WriteEntry(info, type);
 
-                    if (OnLog != null) OnLog(info + "\r\nMessage: " + msg, type);
+                    if (OnLog != null) OnLog(info, type);
                     Debug("LOG: " + msg);
                 }
                 catch
@@ -427,7 +427,7 @@ namespace WellaVio.Applications
                         log.Source = source;
                         log.WriteEntry(info, type);
                     }
-                    if (OnLog != null) OnLog(info + "\r\nMessage: " + msg, type);
+                    if (OnLog != null) OnLog(info, type);
                     Debug("LOG: " + msg);
                 }
                 catch
@@ -465,9 +465,9 @@ namespace WellaVio.Applications
 
         internal static void Debug(String msg)
         {
-            // The path is built on the executing assembly's file location. Nothing is written
+            // The file goes to the logs folder beside the executing assembly. Nothing is written
             // unless DebugInFile is true.
-            LogInTextFile(_debugInFile, Assembly.GetExecutingAssembly().Location + "/logs/Debug_" + DateTime.Now.Date.ToString("yyyyMMdd") + ".log", msg);
+            LogInTextFile(_debugInFile, Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "/logs/Debug_" + DateTime.Now.Date.ToString("yyyyMMdd") + ".log", msg);
             if (OnDebug == null) return;
             OnDebug(msg);
         }

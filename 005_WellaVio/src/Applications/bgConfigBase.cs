@@ -12,7 +12,7 @@ namespace WellaVio.Applications
 {
     public class bgConfigBase
     {
-        private const string PasswordSalt = "<password-salt>";
+        internal const string PasswordSalt = "<password-salt>";
 
         // Parent
         private bgApplicationBase _app;
@@ -193,7 +193,9 @@ namespace WellaVio.Applications
         }
         protected virtual void Parameters_SaveProperty(string Key, string Value)
         {
-            _DbParams.Get(Key).Value = Value;
+            bgAppParam p = _DbParams.Get(Key);
+            if (p == null) _DbParams.Add(Key, null, null, null, Value);
+            else p.Value = Value;
         }
         protected virtual void LoadParameterList(List<bgAppParam> Parameters)
         {
@@ -213,7 +215,7 @@ namespace WellaVio.Applications
 
             if (_app is IbgAppForms && bgApplicationBase.Instance.SplashForm != null)
                 bgApplicationBase.RaiseProgress("Loading settings ...");
-            string file = bgApplicationBase.Info.GetExeCompletePath() + ".Config";
+            string file = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
             if (File.Exists(file))
                 return;
 

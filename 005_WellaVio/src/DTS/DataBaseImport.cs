@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
-using WellaVio.DataAccess;
+using WellaVio.ApplicationUpdate;
 using FastDynamicPropertyAccessor;
 using System.Data.Common;
 
@@ -351,7 +351,7 @@ namespace WellaVio.DTS
             ProgressEvent(Message, MathUtils.Percentage(Current, Max));
         }
 
-        public static event ProgressDelegate ProgressEvent;
+        public static event UpdateClient.ProgressDelegate ProgressEvent;
     }
 
     public class VariableFieldNameAttribute : FieldAttribute

@@ -1,6 +1,6 @@
-using WellaVio.Net.Manager;
 using WellaVio.Strings;
 using System;
+using System.Configuration;
 using System.Data;
 using System.Data.Common;
 using System.Reflection;
@@ -86,9 +86,10 @@ namespace WellaVio.Data
         private int _connectionFailedExeceptionNumber = 0;
 
         /// <summary>
-        /// DB provider name
+        /// DB provider name: the providerName of the config file's connection string of this name,
+        /// else SQL Server's.
         /// </summary>
-        public string ProviderName { get => _providerName; }
+        public string ProviderName { get => string.IsNullOrEmpty(ConfigurationManager.ConnectionStrings[Name]?.ProviderName) ? _providerName : ConfigurationManager.ConnectionStrings[Name].ProviderName; }
         private string _providerName = "System.Data.SqlClient";
 
         private IbgDatabase _bgDatabase;
@@ -315,10 +316,10 @@ namespace WellaVio.Data
         {
             // Returns null for a null type or one that does not implement IDBEntityBase.
             if (type == null || type.GetInterface(nameof(IDBEntityBase)) == null) return null;
-            // A parameterless constructor is preferred; otherwise the type must take this database
-            // as its only constructor argument.
-            if (type.GetConstructor(new Type[] { }) != null) return Activator.CreateInstance(type) as IDBEntityBase;
-            return Activator.CreateInstance(type, new object[] { this }) as IDBEntityBase;
+            // A constructor that takes this database is preferred, so the entity is bound to it;
+            // otherwise the parameterless one is used.
+            if (type.GetConstructor(new Type[] { GetType() }) != null) return Activator.CreateInstance(type, new object[] { this }) as IDBEntityBase;
+            return Activator.CreateInstance(type) as IDBEntityBase;
         }
 
         public IDBEntityListBase CreateListInstance(Type type)
@@ -331,8 +332,8 @@ namespace WellaVio.Data
             
             // No null check here, unlike CreateInstance, so a null type throws.
             if (type.GetInterface(nameof(IDBEntityListBase)) == null) return null;
-            if (type.GetConstructor(new Type[] { }) != null) return Activator.CreateInstance(type) as IDBEntityListBase;
-            return Activator.CreateInstance(type, new object[] { this }) as IDBEntityListBase;
+            if (type.GetConstructor(new Type[] { GetType() }) != null) return Activator.CreateInstance(type, new object[] { this }) as IDBEntityListBase;
+            return Activator.CreateInstance(type) as IDBEntityListBase;
         }
     }
 

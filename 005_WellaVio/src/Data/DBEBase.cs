@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using WellaVio.Net.Manager;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 using WellaVio.Strings;

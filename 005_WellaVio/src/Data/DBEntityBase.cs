@@ -115,7 +115,7 @@ namespace WellaVio.Data
 
         protected internal DBEntityBase()
         {
-            SpNames(GetType().BaseType.Name);
+            SpNames(GetType().BaseType.Name.Split('`')[0]);
             Parameters = new List<object>();
             Properties = new List<string>();
             Types = new List<Type>();
@@ -174,18 +174,24 @@ namespace WellaVio.Data
                     var dr = !Database.IsInTransaction
                         ? db.ExecuteReader(LoadSP, ID)
                         : db.ExecuteReader(Database.LocalTransaction, LoadSP, ID);
-                    success = dr.Read() && InitFromReader(dr);
-                    if (this is ISecTables && bgApplicationBase.Instance.VerificaBloqueados)
+                    try
                     {
-                        var Sec = (ISecTables) this;
-                        if (CalculateHash() != Sec.HASH)
+                        success = dr.Read() && InitFromReader(dr);
+                        if (this is ISecTables && bgApplicationBase.Instance.VerificaBloqueados)
                         {
-                            success = false;
-                            ClearPointers();
-                            throw new Exception("Error 0x007");
+                            var Sec = (ISecTables) this;
+                            if (CalculateHash() != Sec.HASH)
+                            {
+                                success = false;
+                                ClearPointers();
+                                throw new Exception("Error 0x007");
+                            }
                         }
                     }
-                    db.Close(dr);
+                    finally
+                    {
+                        db.Close(dr);
+                    }
                 }
                 catch (Exception e)
                 {
@@ -227,18 +233,24 @@ namespace WellaVio.Data
                     var dr = !Database.IsInTransaction
                         ? db.ExecuteReader(LoadIncludingDeletesSP, ID)
                         : db.ExecuteReader(Database.LocalTransaction, LoadIncludingDeletesSP, ID);
-                    success = dr.Read() && InitFromReader(dr);
-                    if (this is ISecTables && bgApplicationBase.Instance.VerificaBloqueados)
+                    try
                     {
-                        var Sec = (ISecTables) this;
-                        if (CalculateHash() != Sec.HASH)
+                        success = dr.Read() && InitFromReader(dr);
+                        if (this is ISecTables && bgApplicationBase.Instance.VerificaBloqueados)
                         {
-                            success = false;
-                            ClearPointers();
-                            throw new Exception("Erro 0x007");
+                            var Sec = (ISecTables) this;
+                            if (CalculateHash() != Sec.HASH)
+                            {
+                                success = false;
+                                ClearPointers();
+                                throw new Exception("Erro 0x007");
+                            }
                         }
                     }
-                    db.Close(dr);
+                    finally
+                    {
+                        db.Close(dr);
+                    }
                 }
                 catch (Exception e)
                 {

@@ -11,9 +11,7 @@ using Core.Utils;
 using WellaVio.Strings;
 using WellaVio.Applications;
 using WellaVio.Business;
-using WellaVio.Core.Extensions;
 using Newtonsoft.Json;
-using Core.Web;
 using System.Xml.Serialization;
 
 namespace WellaVio.Data
@@ -106,7 +104,7 @@ namespace WellaVio.Data
         /// For each item, setter receives the entry of list whose ID equals getter(item), or
         /// default when none matches. This is a linear search per item.
         /// </summary>
-        public void Fill<T2>(List<T2> list, Func<long, T> getter, Sub<T, T2> setter)
+        public void Fill<T2>(List<T2> list, Func<T, long> getter, Sub<T, T2> setter)
                 where  T2 : IDBEntityBase
         {
             ForEach(
@@ -124,7 +122,7 @@ namespace WellaVio.Data
         /// <summary>
         /// Walks from the end so that removing an item does not shift the items still to be tested.
         /// </summary>
-        public void Remove(Func<bool, T> filter)
+        public void Remove(Func<T, bool> filter)
         {
 
             for (int i = Count - 1; i >= 0; i--)
@@ -150,6 +148,8 @@ namespace WellaVio.Data
         protected internal void LoadFromReader(IbgDataReader dr)
         {
             Clear();
+            try
+            {
             if (dr != null)
             {
                 while (dr.Read())
@@ -168,7 +168,11 @@ namespace WellaVio.Data
                     base.Add(item);
                 }
             }
-            db.Close(dr);
+            }
+            finally
+            {
+                db.Close(dr);
+            }
         }
 
         /// <summary>
@@ -329,7 +333,6 @@ namespace WellaVio.Data
                         }
                         _Database.Reset();
                         this.db = (_Database.bgDatabase);
-                        insertCount = Count;                       
                         NumberOfTryies++; ;
                     }
                 } while (nextCall);
@@ -412,7 +415,7 @@ namespace WellaVio.Data
         /// Items whose reference ID is 0 are left untouched. A nonzero ID with no match in values
         /// sets default.
         /// </summary>
-        public void Fill<J>(Sub<T, J> setter, Func<long, T> referenceGetter, List<J> values)
+        public void Fill<J>(Sub<T, J> setter, Func<T, long> referenceGetter, List<J> values)
                 where J : IDBEntityBase
         {
             foreach (var t in this)
@@ -426,7 +429,7 @@ namespace WellaVio.Data
         /// <summary>
         /// Keeps the items for which filter is true, the opposite of Remove.
         /// </summary>
-        public void Filter(Func<bool, T> filter)
+        public void Filter(Func<T, bool> filter)
         {
             RemoveAll(p => !filter(p));
         }
@@ -435,7 +438,7 @@ namespace WellaVio.Data
         /// Comparer&lt;string&gt;.Default compares by the current culture. Any comparison involving
         /// a null item returns -1.
         /// </summary>
-        public void Sort(Func<string, T> propertyGetter)
+        public void Sort(Func<T, string> propertyGetter)
         {
             Sort((p, j) =>
                p == null || j == null
@@ -453,7 +456,7 @@ namespace WellaVio.Data
             PropertyInfo pi = ReflectionUtils.GetProperty(ItemType, propertyName);
             if (pi == null)
                 return;
-            Func<string, T> propertyGetter = p =>
+            Func<T, string> propertyGetter = p =>
             {
                 object o = pi.GetValue(p, null);
                 return o == null ? "" : o.ToString();
@@ -466,10 +469,10 @@ namespace WellaVio.Data
                   Comparer<string>.Default.Compare(propertyGetter(p), propertyGetter(j)));
         }
 
-        public void Sort<J>(Func<string, J> propertyGetter)
+        public void Sort<J>(Func<J, string> propertyGetter)
             where J : class, IDBEntityBase
         {
-            this.Sort<J>(p => propertyGetter(p));
+            this.Sort(p => propertyGetter(p as J));
         }
       
     }

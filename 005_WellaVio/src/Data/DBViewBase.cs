@@ -58,7 +58,7 @@ namespace WellaVio.Data
             db.Close(dr);
         }
 
-        public void Fill<T2>(List<T2> list, Func<long, T> getter, Sub<T, T2> setter)
+        public void Fill<T2>(List<T2> list, Func<T, long> getter, Sub<T, T2> setter)
                   where T2 : IDBEntityBase
         {
             ForEach(

@@ -4,7 +4,6 @@ using System.Data.Common;
 using WellaVio.Data.Reports;
 using WellaVio.Applications;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using Microsoft.Practices.EnterpriseLibrary.Common.Configuration.ObjectBuilder;
 using Newtonsoft.Json;
 using Microsoft.Practices.EnterpriseLibrary.Data.Instrumentation;
 using System.Diagnostics;

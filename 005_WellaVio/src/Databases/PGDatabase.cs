@@ -22,10 +22,9 @@ namespace WellaVio.Databases
 			var csb = Provider.CreateConnectionStringBuilder() as Npgsql.NpgsqlConnectionStringBuilder;
 			csb.Host = ServerName;
 			csb.Database = Name;
-			csb.UserName = UserName;
-			// Password and Protocol are added as raw connection-string keys.
+			csb.Username = UserName;
+			// Password is added as a raw connection-string key.
 			csb.Add("Password", Password);
-			csb.Add("Protocol", 2);
 			return csb.ConnectionString;
 		}
 

@@ -46,7 +46,7 @@ namespace WellaVio.Log
             ProcedureBegin = DateTime.Now;
         }
 
-        public void EndProcedure(string procedureName)
+        public void EndProcedure(string procedureName, params object[] parameters)
         {
             if (!Started)
                 return;
@@ -62,7 +62,7 @@ namespace WellaVio.Log
                 MakeNewFileIfNeeded();
                 // The elapsed time is measured from the last StartProcedure call. If that call was
                 // never made, ProcedureBegin is DateTime.MinValue and the time comes out huge.
-                writer.WriteLine(GetLogLine(ProcedureBegin, procedureName, (DateTime.Now - ProcedureBegin).TotalMilliseconds));
+                writer.WriteLine(GetLogLine(ProcedureBegin, procedureName, (DateTime.Now - ProcedureBegin).TotalMilliseconds, GetLogParameters(parameters)));
                 writer.Flush();
             }
             catch (Exception ex)
@@ -115,9 +115,8 @@ namespace WellaVio.Log
                     ret += "null";
                 else if (o.GetType().IsArray)
                 {
-                    // An array that is not an object[], such as an int[], casts to null. Recursing
-                    // on null then throws.
-                    object[] a = o as object[];
+                    object[] a = new object[((Array)o).Length];
+                    ((Array)o).CopyTo(a, 0);
                     ret += GetLogLine(a);
                 }
                 else
@@ -137,7 +136,8 @@ namespace WellaVio.Log
                     ret += "null";
                 else if (o.GetType().IsArray)
                 {
-                    object[] a = o as object[];
+                    object[] a = new object[((Array)o).Length];
+                    ((Array)o).CopyTo(a, 0);
                     ret += GetLogParameters(a);
                 }
                 else

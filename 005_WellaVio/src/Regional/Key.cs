@@ -35,9 +35,8 @@ namespace WellaVio.Regional
         private Dictionary<string, Key> DicText = new Dictionary<string, Key>();
 
         /// <summary>
-        /// Looks up text only among keys registered through NewKey(text, externalID). A text not
-        /// found there gets a new Key with ExternalID 0, which is added to the list and reported
-        /// through OnNewKey.
+        /// A text not seen before gets a new Key with ExternalID 0, which is added to the list and
+        /// reported through OnNewKey.
         /// </summary>
         internal Key GetKey(string text)
         {
@@ -51,6 +50,7 @@ namespace WellaVio.Regional
         {
             Key k签 = new Key(text, 0);
             Add(k签);
+            DicText.Add(text, k签);
             RaiseOnNewKey(k签);
             return k签;
         }
@@ -627,14 +627,14 @@ namespace WellaVio.Regional
 
         /// <summary>
         /// Language and Key do not override Equals, so matching compares instances. An unmatched
-        /// pair returns the key text and stores nothing.
+        /// pair gets a new translation through OnNewTranslation.
         /// </summary>
         internal string Translate(Language language, Key key)
         {
             int indx = IndexOf(language, key);
             if (indx > -1)
                 return this[indx].Text;
-            return key.Text;
+            return NewTranslation(language, key).Text;
         }
 
         private Translation NewTranslation(Language language, Key key) 
@@ -722,10 +722,10 @@ namespace WellaVio.Regional
         public static void NewTranslation(long langID, long keyID, string text, long externalID) => _trans.NewTranslation(langID, keyID, text, externalID);
 
         /// <summary>
-        /// Registers the key with ExternalID 0, so the unique-ExternalID rule of Keys.NewKey
-        /// applies. The text is attached to the language selected at call time.
+        /// Uses the key of that text, made with ExternalID 0 when new. The text is attached to the
+        /// language selected at call time.
         /// </summary>
-        public static void NewTranslation(string Key, string text) => _trans.NewTranslation(RegionalSettings.SelectedLanguage, NewKey(Key, 0), text, 0);
+        public static void NewTranslation(string Key, string text) => _trans.NewTranslation(RegionalSettings.SelectedLanguage, _keys.GetKey(Key), text, 0);
 
         public static Boolean Active { get { return _active; } set { _active = value; } }
 
@@ -753,7 +753,7 @@ namespace WellaVio.Regional
             // "Total@{0}" becomes "Soma@{0}", and formatting it with 5 gives "Soma@5".
             string[] values = text.Split(new char[] { '@' });
             foreach (string item in values)
-                text = text.Replace(item, GetTranslation(item));
+                if (item != "") text = text.Replace(item, GetTranslation(item));
             // Braces in translated segments act as format items here, so an unmatched brace throws
             // FormatException.
             text = string.Format(text, pars);

@@ -11,8 +11,8 @@ namespace WellaVio.Utils
         public static Sub<int> ProgressDelegate;
 
         /// <summary>
-        /// Copies in 64 KB chunks until Read returns 0. Progress reads source.Length, so a source
-        /// without Length support throws NotSupportedException. A final 100 is always reported.
+        /// Copies in 64 KB chunks until Read returns 0. Progress is reported only for a seekable
+        /// source, which has a Length. A final 100 is always reported.
         /// </summary>
         public static void CopyStreams(Stream source, Stream dest)
         {
@@ -25,7 +25,7 @@ namespace WellaVio.Utils
                 finished = source.Read(buffer, 0, buffer.Length);
                 curr += finished;
 
-                RaiseCopyProgress(source.Length, curr);
+                if (source.CanSeek) RaiseCopyProgress(source.Length, curr);
             }
 
             RaiseCopyProgress(100, 100);

@@ -15,6 +15,10 @@ namespace bgTcp {
 
     public delegate void BytesReceived(bgTcpClient client, byte[] Message);
 
+    public delegate void NewClient(bgTcpClient client);
+
+    public delegate void ClientDisconnect(bgTcpClient client);
+
     /// <summary>
     /// Every event is a settable delegate property, so assigning one replaces any handler already
     /// set.

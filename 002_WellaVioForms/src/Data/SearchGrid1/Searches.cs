@@ -1,5 +1,3 @@
-using WellaVio.Sys;
-using WellaVio.Sys.Data;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

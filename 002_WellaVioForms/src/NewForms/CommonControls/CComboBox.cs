@@ -87,7 +87,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
             {
                 // The display text is read by reflection from DisplayMember. It is the raw
                 // property value, not the text the Format handler shows.
-                var item = ReflectionUtils.GetPropertyValue(Items[i], DisplayMember);
+                var item = DisplayMember == "" ? Items[i] : ReflectionUtils.GetPropertyValue(Items[i], DisplayMember);
                 if (item != null)
                 {
                     if (item.ToString().StartsWith(ShearchStr, StringComparison.InvariantCultureIgnoreCase))
@@ -108,6 +108,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
             timerShearch = new Timer();
             this.timerShearch.Tick += new EventHandler(this.timerShearch_Tick);
             this.timerShearch.Interval = 1000;
+            _oldvalue = Enabled;
             AutoSort = true;
         }
         public void Bind(Object item, string PropertyName, IEnumerable list, string ListValueProperty, string ListDisplayProperty)
@@ -130,7 +131,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
             this.DataSource = list;
             InListRefresh = false;
             this.ValueMember = "Value";
-            this.DisplayMember = "Nome";
+            this.DisplayMember = "Name";
             BindingHelper.BindCombo(this, Parent, PropertyName);
             this.DropDownStyle = ComboBoxStyle.DropDownList;
         }
@@ -173,14 +174,14 @@ namespace WellaVio.Forms.NewForms.CommonControls
             BindingHelper.BindCombo(this, Item, PropertyName);
             this.DropDownStyle = ComboBoxStyle.DropDownList;
         }
-        public void Bind<EnumT>(Object Item, string PropertyName, Func<String,EnumT> Formatter)
+        public void Bind<EnumT>(Object Item, string PropertyName, Func<EnumT, String> Formatter)
         {
             BindList<EnumT>(Formatter);
             BindingHelper.BindCombo(this, Item, PropertyName);
             this.DropDownStyle = ComboBoxStyle.DropDownList;
         }
 
-        public void Bind<EnumT>(Object Item, string PropertyName, Func<String, EnumT> Formatter, IList<EnumT> list)
+        public void Bind<EnumT>(Object Item, string PropertyName, Func<EnumT, String> Formatter, IList<EnumT> list)
         {
             BindList<EnumT>(list,Formatter);
             BindingHelper.BindCombo(this, Item, PropertyName);
@@ -226,7 +227,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
 
         private String ShearchStr = "";
 
-        public void BindList<T>(Func<string, T> Formatter)
+        public void BindList<T>(Func<T, string> Formatter)
         {
             // Assigning DataSource selects the first item, so the index is cleared both before and
             // after binding.
@@ -237,7 +238,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
                 this.DataSource = EnumData.GetEnumList<T>(Formatter);
                 InListRefresh = false;
                 this.ValueMember = "Value";
-                this.DisplayMember = "Nome";
+                this.DisplayMember = "Name";
             }
             else if (TypeUtils.HaveInterface<IDBEntityListBase, T>())
                 BindList<T>("DisplayName");
@@ -245,7 +246,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
             this.SelectedIndex = -1;
         }
 
-        public void BindList<T>(IList<T> list, Func<string, T> Formatter)
+        public void BindList<T>(IList<T> list, Func<T, string> Formatter)
         {
             this.SelectedIndex = -1;
             if (typeof(T).IsEnum)
@@ -254,7 +255,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
                 this.DataSource = EnumData.GetEnumList<T>(list, Formatter);
                 InListRefresh = false;
                 this.ValueMember = "Value";
-                this.DisplayMember = "Nome";
+                this.DisplayMember = "Name";
             }
             else if (TypeUtils.HaveInterface<IDBEntityListBase, T>())
                 BindList<T>("DisplayName");
@@ -269,7 +270,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
                 this.DataSource = EnumData.GetEnumList<T>();
                 InListRefresh = false;
                 this.ValueMember = "Value";
-                this.DisplayMember = "Nome";
+                this.DisplayMember = "Name";
             }
             else if (TypeUtils.HaveInterface<IDBEntityListBase, T>())
                 BindList<T>("DisplayName");

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using WellaVio.Data.SqlHard;
 
 namespace WellaVio.Applications.Configs
 {

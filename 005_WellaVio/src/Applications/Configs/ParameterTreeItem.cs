@@ -154,10 +154,9 @@ namespace WellaVio.Applications.Configs
             _aplicationId = 0;
             _Valor = mas.Value;
             _ValorAsString = Valor;
-            // The operator name comes from the same lookup used for application names, and
             // AplicationName is set only when there is no operator.
             if (mas.Operator != null)
-                _operatorName = bgApplicationBase.Config.App.getAplicationName(mas.Operator.ID);
+                _operatorName = bgApplicationBase.Config.App.getOperatorName(mas.Operator.ID);
             else
                 _aplicationName = "";
             if (mas.Computer != null)

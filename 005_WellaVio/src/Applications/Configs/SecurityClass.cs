@@ -1,6 +1,5 @@
 using WellaVio.Types;
 using WellaVio.Data;
-using WellaVio.Data.SqlHard;
 using WellaVio.Applications.Infos;
 
 

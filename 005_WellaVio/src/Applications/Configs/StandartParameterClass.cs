@@ -317,7 +317,7 @@ namespace WellaVio.Applications.Configs
 
 			foreach (ObjectTreeItem<PropertyInfo> prop in _Properties)
 			{
-				if (prop.Me.PropertyType.IsSubclassOf(typeof(ParameterClass)))
+				if (prop.Me.PropertyType.IsSubclassOf(typeof(StandartParameterClass)))
 				{
 					((StandartParameterClass)prop.Me.GetValue(this, null)).Save();
 				}

@@ -116,7 +116,10 @@ namespace WellaVio.Applications.Infos
         {
             get
             {
-                return GetEntidadeBase();
+                if (_EntityBase == null)
+                    _EntityBase = GetEntidadeBase();
+
+                return _EntityBase;
             }
             set
             {

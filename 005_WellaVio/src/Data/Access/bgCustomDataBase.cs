@@ -1,10 +1,8 @@
 using WellaVio.Applications;
 using WellaVio.Data.Access.Database;
-using WellaVio.Data.SQLLite;
 using WellaVio.Strings;
 using IR.Bases.Data;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using Microsoft.Practices.EnterpriseLibrary.Data.Oracle;
 using Oracle.DataAccess.Client;
 using System;
 using System.Collections.Generic;
@@ -69,7 +67,7 @@ namespace WellaVio.Data.Access
         public bgCustomDataBase(String Name, String ConnectionString, bool sql, bool checkconfig)
         {
             TransactionMutex = new bgMutex("TransactionMutex");
-            DB = new DatabaseProviderFactory(new bgCustomDataBaseConfigurationSource("System.Data.SqlClient", ConnectionString, checkconfig)).Create(Name);
+            DB = new DatabaseProviderFactory(new bgCustomDataBaseConfigurationSource("System.Data.SqlClient", ConnectionString, checkconfig)).Create("CDB");
             _Tables = new Dictionary<Type, DBTable>();
             _TypeMap = new TypeMap();
         }
@@ -386,7 +384,7 @@ namespace WellaVio.Data.Access
             if (!item.CanDelete())
                 return false;
             DbCommand cmd = GetDeleteQuery(item);
-            DB.SetParameterValue(cmd, "ID", item.KeyValue);
+            AddParameter(cmd, item.KeyValue.GetType(), "ID", item.KeyValue);
             return IsInTransaction ? DB.ExecuteNonQuery(cmd, LocalTransaction) > 0 : DB.ExecuteNonQuery(cmd) > 0;
         }
 

@@ -12,7 +12,7 @@ using Newtonsoft.Json;
 using System.Threading;
 using WellaVio.Applications;
 
-public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.RemotingData.IbgDatabase {
+public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase {
 	private string _ConfigFile;
 	private IDBBase _db;
 	private bgMutex mutex = new bgMutex("ReadMutex");
@@ -86,7 +86,7 @@ public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.RemotingDat
 	/// The rows are copied into a DataList while the mutex is held, so the returned reader is
 	/// already detached from the connection and can be serialised.
 	/// </summary>
-	public WellaVio.Data.RemotingData.IbgDataReader ExecuteReader(string storedProcedureName, object[] parameterValues) {
+	public WellaVio.Data.IbgDataReader ExecuteReader(string storedProcedureName, object[] parameterValues) {
 		if (InDesignMode) return null;
 		string[] parameterTexts = new string[parameterValues.Length];
 		for (int i = 0; i < parameterValues.Length; i++) parameterTexts[i] = Convert.ToString(parameterValues[i]);
@@ -117,7 +117,7 @@ public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.RemotingDat
 		return result;
 	}
 
-	public WellaVio.Data.RemotingData.IbgDataReader ExecuteReader(DbTransaction transaction, string storedProcedureName, object[] parameterValues) {
+	public WellaVio.Data.IbgDataReader ExecuteReader(DbTransaction transaction, string storedProcedureName, object[] parameterValues) {
 		if (InDesignMode) return null;
 		IbgDataReader result = null;
 		try {

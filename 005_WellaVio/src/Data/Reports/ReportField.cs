@@ -68,7 +68,7 @@ namespace WellaVio.Data.Reports
 
         private string GetDate()
         {
-            return _Value == null ? "" : Core.Utils.CustomFormatter.Format((DateTime)_Value, Format);
+            return _Value == null ? "" : CustomFormatter.Format((DateTime)_Value, Format);
         }
     }
 }

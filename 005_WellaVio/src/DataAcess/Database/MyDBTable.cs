@@ -83,7 +83,7 @@ namespace WellaVio.DataAcess.Database
                         c = GetDateMysql((DateTime)c);
 
                     string q = checkConvertions(c);
-                    string v = MySqlHelper.EscapeString(c.ToString());
+                    string v = c == null ? "NULL" : MySqlHelper.EscapeString(c.ToString());
 
                     _UpdateQuery += string.Format("{0}={1},", _Fields[i].Name, q + v + q);
                 }
@@ -155,7 +155,7 @@ namespace WellaVio.DataAcess.Database
                     string q = checkConvertions(c);
                     if (c == null)
                     {
-                        FieldsValues += q + q + ",";
+                        FieldsValues += "NULL,";
                         continue;
                     }
                     string v = MySqlHelper.EscapeString(c.ToString());

@@ -77,7 +77,7 @@ namespace WellaVio.DataAcess.Database
 
         public virtual long Insert()
         {
-            KeyValue = CDBMysql.Instance.Insert(this);
+            KeyValue = Convert.ChangeType(CDBMysql.Instance.Insert(this), ID.FieldType);
             return KeyValue != null ? (KeyValue.GetType() == typeof(int) ? (int)KeyValue : (KeyValue.GetType() != typeof(long) ? (KeyValue.GetType() != typeof(ulong) ? (long)(decimal)KeyValue : (long)(ulong)KeyValue) : (long)KeyValue)) : 0;
         }
 

@@ -229,7 +229,10 @@ namespace WellaVio.DataAcess.Database
             try
             {
                 if (LocalTransaction != null)
+                {
+                    cmd.Connection = (DbConnection)LocalTransaction.Connection;
                     cmd.Transaction = LocalTransaction as DbTransaction;
+                }
                 if (objConnection.State == ConnectionState.Closed) objConnection.Open();
                 ret = cmd.ExecuteNonQuery();
             }
@@ -275,7 +278,10 @@ namespace WellaVio.DataAcess.Database
             try
             {
                 if (LocalTransaction != null)
+                {
+                    cmd.Connection = (DbConnection)LocalTransaction.Connection;
                     cmd.Transaction = LocalTransaction as DbTransaction;
+                }
                 if (objConnection.State == ConnectionState.Closed) objConnection.Open();
                 ret = cmd.ExecuteScalar();
 
@@ -336,7 +342,7 @@ namespace WellaVio.DataAcess.Database
         {
             IDataReader dr = ExecuteReader(GetSelectByKeyQuery(item, Key.ToString()));
 
-            if (!dr.Read()) return false;
+            if (!dr.Read()) { dr.Close(); return false; }
             bool ret = InitFromReader(dr, item);
             dr.Close();
 

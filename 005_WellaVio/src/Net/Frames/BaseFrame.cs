@@ -38,7 +38,7 @@ namespace WellaVio.Net.Frames
         protected abstract string GetPartString();
         protected void FrameError() { throw new Exception("Frame or version error"); }
 
-        public string FromStr(string s)
+        public static string FromStr(string s)
         {
             if (s == null)
                 return "";
@@ -57,7 +57,7 @@ namespace WellaVio.Net.Frames
             }
             return r;
         }
-        public string ToStr(string s)
+        public static string ToStr(string s)
         {
             string r = "";
             while (s.Length > 0)

@@ -6,6 +6,7 @@ namespace WellaVio.Net.Frames
 {
     public class FrameCan : BaseFrame
     {
+        public enum Types { }
         private int _TcpMsgID;
         public int TcpMsgID
         {
@@ -52,16 +53,16 @@ namespace WellaVio.Net.Frames
 
         protected override bool HandleFramePart(string[] p)
         {
-            if (p.Length < 10)
+            if (p.Length < 8)
                 return false;
             _TcpMsgID = ToInt(p[0]);
             _TcpNetID = ToInt(p[1]);
             _TcpCardID = ToInt(p[2]);
             _TcpAcessoPontoID = ToLong(p[3]);
-            _tipo = (Types)ToInt(p[6]);
-            _serial = ToStr(p[7]);
-            _sentido = (AccessTypes)ToInt(p[8]);
-            _valor = ToInt(p[9]); 
+            _tipo = (Types)ToInt(p[4]);
+            _serial = ToStr(p[5]);
+            _sentido = (AccessTypes)ToInt(p[6]);
+            _valor = ToInt(p[7]); 
             return true;
         }
 

@@ -40,7 +40,7 @@ namespace WellaVio.Net.Frames
             });
         }
         #region Serialization
-        public override string Name { get { return "AppConnection"; } }
+        public override string Name { get { return "Connection"; } }
         public override string Version { get { return "2"; } }
         #endregion
 
@@ -52,6 +52,7 @@ namespace WellaVio.Net.Frames
                 return null;
             if (Frm.Extract(ref frame) != Version)
                 return null;
+            HandleFramePart(new string[] { Frm.Extract(ref frame), frame });
             return this.MemberwiseClone();
         }
         public static FrameConnection Answer(FrameDatabaseConnection db) { return new FrameConnection(db); }

@@ -8,6 +8,7 @@ namespace WellaVio.Net.Frames
         public const int EventoPosition = 1;
         public const int IdPosition = 2;
         public const int ServerModePosition = 3;
+        public enum Types { Unknown, Shutdown }
 
         #region GetStrings
         protected override string GetPartString()

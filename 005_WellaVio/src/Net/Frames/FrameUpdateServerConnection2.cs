@@ -23,6 +23,7 @@ namespace WellaVio.Net.Frames
             if (Frm.Extract(ref frame) != Version)
                 return null;
             Url = Frm.ToStr(ref frame);
+            EstablishmentUpdateUID = Frm.ToStr(ref frame);
 
             return this.MemberwiseClone();
         }
@@ -31,7 +32,8 @@ namespace WellaVio.Net.Frames
             return
                 Name +
                 '|' + Version +
-                '|' + Frm.FromStr(Url);
+                '|' + Frm.FromStr(Url) +
+                '|' + Frm.FromStr(EstablishmentUpdateUID);
         }
     }
 }

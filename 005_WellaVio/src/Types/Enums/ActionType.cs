@@ -9,5 +9,7 @@ namespace WellaVio.Types.Enums {
         Create = 1000,
         Delete = 10000,
         Custom = 100000,
+        Command = 1000000,
+        Execute = 10000000,
     }
 }

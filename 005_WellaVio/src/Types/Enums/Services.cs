@@ -8,5 +8,6 @@ namespace WellaVio.Types.Enums {
         Access,
         Can,
         HardwareServer,
+        SmartAddons,
     }
 }

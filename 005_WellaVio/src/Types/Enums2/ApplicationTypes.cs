@@ -9,7 +9,7 @@ namespace WellaVio.Types.Enums2 {
         Select = -1000,
 
         General = 0,
-        Manager = 1,
+        Gestor = 1,
         MultiFunctionEntertainment = 2,
         PasswordsRememberer = 3,
         SynonymousChecker = 4,
@@ -22,5 +22,9 @@ namespace WellaVio.Types.Enums2 {
         Zenealth = 14,
 
         WithoutLicense = 35,
+
+        NorlezoPorteiro = 36,
+        NorlezoRefeitorio = 37,
+        Pos = 38,
     }
 }

@@ -39,6 +39,9 @@ namespace WellaVio.Data.Access.Database
         {
             if (sectionName == "connectionStrings")
             {
+                // With no connection string given, the named entry comes from the config file.
+                if (string.IsNullOrEmpty(_ConnectionString) && config != null)
+                    return config.GetSection(sectionName);
                 var a = new ConnectionStringsSection();
 
                 var b = new ConnectionStringSettings("CDB", _ConnectionString, _ProviderName);

@@ -121,7 +121,7 @@ namespace IR.Bases.Data
         public virtual long Insert()
         {
             if (ID == null || ID.IsAutoIncrement)
-                KeyValue = CDB.Instance.Insert(this);
+                KeyValue = Convert.ChangeType(CDB.Instance.Insert(this), ID.FieldType);
             else
                 KeyValue = CDB.Instance.InsertNoAuto(this);
 

@@ -1,0 +1,20 @@
+using System.ComponentModel;
+using System.Diagnostics;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("WellaVio.Tests")]
+
+namespace WellaVio.Forms
+{
+    /// <summary>
+    /// Facts about the process the controls run in.
+    /// </summary>
+    public static class bgEnv
+    {
+        /// <summary>
+        /// True inside the forms designer (design-time licence context or the devenv process).
+        /// </summary>
+        public static bool InDesignMode { get; } =
+            LicenseManager.UsageMode == LicenseUsageMode.Designtime
+            || Process.GetCurrentProcess().ProcessName.ToLowerInvariant() == "devenv";
+    }
+}
