@@ -1429,7 +1429,7 @@ namespace WellaVio
             {
                 if (yearshort)
                     return new DateTime(
-                        int.Parse(p.Substring(0, 2)),
+                        2000 + int.Parse(p.Substring(0, 2)),
                         int.Parse(p.Substring(2, 2)),
                         int.Parse(p.Substring(4, 2)),
                         int.Parse(p.Substring(6, 2)),

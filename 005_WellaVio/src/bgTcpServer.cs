@@ -65,7 +65,6 @@ public class bgTcpServer : bgTcp.ITcpComunicator
         // Establish the local endpoint for the socket.  
         IPEndPoint localEndPoint = new IPEndPoint(IPAddress.Any, _Port);
         // Create a TCP/IP socket.  
-        ipAddress = Dns.GetHostAddresses(Dns.GetHostName())[0];
         // Only IPv4 clients are accepted. Address holds the first address the host name resolves
         // to, while the socket binds to every interface.
         listener = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
@@ -81,6 +80,7 @@ public class bgTcpServer : bgTcp.ITcpComunicator
             listener.BeginAccept(
                 new AsyncCallback(AcceptCallback),
                 listener);
+            ipAddress = Dns.GetHostAddresses(Dns.GetHostName())[0];
         }
         catch (Exception ex)
         {
@@ -119,8 +119,9 @@ public class bgTcpServer : bgTcp.ITcpComunicator
         listener.Close();
         for (int i = ConnectedClients.Count - 1; i >= 0; i--)
         {
-            ConnectedClients[i].Stop();
-            RemoveClient(ConnectedClients[i]);
+            bgTcpClient client = ConnectedClients[i];
+            RemoveClient(client);
+            client.Stop();
         }
     }
 

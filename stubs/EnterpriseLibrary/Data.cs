@@ -2,18 +2,15 @@
 // (Microsoft.Practices.EnterpriseLibrary.Data), which the package registries do not serve.
 // A small working replacement over ADO.NET's DbProviderFactory with only the members the code
 // calls: the provider comes from the connectionStrings entry's providerName (looked up in
-// DbProviderFactories, so the app config may register MySql.Data or Npgsql); a stored-procedure
-// call with values finds the procedure's parameters through the provider's
-// CommandBuilder.DeriveParameters, caches them and assigns the values in order. Outside a
-// transaction each call opens its own connection (a reader closes it when closed); inside one the
-// transaction's connection is used.
+// DbProviderFactories, so the app config may register MySql.Data); a stored-procedure call with
+// values finds the procedure's parameters in INFORMATION_SCHEMA.PARAMETERS, caches them and
+// assigns the values in order. Outside a transaction each call opens its own connection (a reader
+// closes it when closed); inside one the transaction's connection is used.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using System.Data.Common;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
 using Microsoft.Practices.EnterpriseLibrary.Common.Configuration;
 using Microsoft.Practices.EnterpriseLibrary.Data.Instrumentation;
 
@@ -277,29 +274,40 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             return command;
         }
 
-        /// <summary>Asks the server, on a connection of its own, for the procedure's parameters.</summary>
+        /// <summary>
+        /// Asks the server, on a connection of its own, for the procedure's parameters in order,
+        /// through the SQL-standard INFORMATION_SCHEMA.PARAMETERS view (SQL Server, MySQL and
+        /// MariaDB have it; MySql.Data's own DeriveParameters cannot read MariaDB's metadata).
+        /// </summary>
         private DbParameter[] DiscoverParameters(string storedProcedureName)
         {
-            MethodInfo derive = dbProviderFactory.CreateCommandBuilder().GetType().GetMethod("DeriveParameters", BindingFlags.Public | BindingFlags.Static);
-            if (derive == null)
-                throw new NotSupportedException("The provider cannot list the parameters of stored procedure " + storedProcedureName + ".");
+            List<DbParameter> parameters = new List<DbParameter>();
             using (DbConnection connection = CreateConnection())
             {
-                DbCommand discovery = CreateCommand(CommandType.StoredProcedure, storedProcedureName);
+                DbCommand discovery = CreateCommand(CommandType.Text,
+                    "SELECT PARAMETER_NAME, PARAMETER_MODE FROM INFORMATION_SCHEMA.PARAMETERS " +
+                    "WHERE SPECIFIC_NAME = @name AND PARAMETER_NAME IS NOT NULL ORDER BY ORDINAL_POSITION");
                 discovery.Connection = connection;
+                DbParameter name = discovery.CreateParameter();
+                name.ParameterName = "@name";
+                name.Value = storedProcedureName;
+                discovery.Parameters.Add(name);
                 connection.Open();
-                try
+                using (DbDataReader reader = discovery.ExecuteReader())
                 {
-                    derive.Invoke(null, new object[] { discovery });
+                    while (reader.Read())
+                    {
+                        DbParameter parameter = dbProviderFactory.CreateParameter();
+                        string parameterName = reader.GetString(0);
+                        parameter.ParameterName = parameterName.StartsWith("@") ? parameterName : "@" + parameterName;
+                        string mode = reader.GetString(1);
+                        parameter.Direction = mode == "OUT" ? ParameterDirection.Output
+                            : mode == "INOUT" ? ParameterDirection.InputOutput : ParameterDirection.Input;
+                        parameters.Add(parameter);
+                    }
                 }
-                catch (TargetInvocationException e)
-                {
-                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                }
-                DbParameter[] parameters = new DbParameter[discovery.Parameters.Count];
-                discovery.Parameters.CopyTo(parameters, 0);
-                return parameters;
             }
+            return parameters.ToArray();
         }
     }
 }

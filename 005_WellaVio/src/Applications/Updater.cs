@@ -82,7 +82,7 @@ namespace WellaVio.Applications
 
             if (upd != null && !upd.GetCanRanWithThisDBLocal())
             {
-                bgApplicationBase.RaiseProgress(bgResources.IncorrectBDVersion);
+                bgApplicationBase.RaiseProgress(string.Format(bgResources.IncorrectBDVersion, UpdateClient.GetDBVersion(_app.Name, _app.Database.ConnectionString), UpdateClient.GetLocalDbVersion()));
                 if (bgApplicationBase.Instance is IbgAppForms)
                     (bgApplicationBase.Instance as IbgAppForms).ShowError(string.Format("Incorrect database version (4)"), false);
 
@@ -133,6 +133,7 @@ namespace WellaVio.Applications
                         }
                     }
                 }
+                Reader.Close();
             }
             finally
             {

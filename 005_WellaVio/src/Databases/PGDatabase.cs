@@ -30,22 +30,22 @@ namespace WellaVio.Databases
 
 		protected internal override string GetAllTablesQuery()
 		{
-			return "select object_id as ID,Name from sys.tables";
+			// PostgreSQL's catalog: the tables of the public schema, by oid.
+			return "select oid::int as ID,relname as Name from pg_class where relkind = 'r' and relnamespace = 'public'::regnamespace";
 		}
 
 		protected internal override string GetAllColumnFromTable(int id)
 		{
 			// id is an int, so only digits and a sign are added to the SQL text.
-			return @"select sys.columns.name,
-	                        sys.systypes.Name as ColumnTypeDescription,
-	                        sys.columns.is_nullable as  IsNullable,
-	                        sys.columns.max_length as Lenght,
-	                        sys.columns.is_identity as IsIdentity,
-                    	    sys.columns.is_computed as IsCalculated
-                    from sys.columns
-                    inner join sys.systypes on 
-                    sys.systypes.xusertype = system_type_id
-                    where sys.columns.object_id=" + id.ToString();
+			return @"select a.attname as name,
+	                        format_type(a.atttypid, a.atttypmod) as ColumnTypeDescription,
+	                        not a.attnotnull as IsNullable,
+	                        a.attlen as Lenght,
+	                        a.attidentity <> '' as IsIdentity,
+                    	    a.attgenerated <> '' as IsCalculated
+                    from pg_attribute a
+                    where a.attnum > 0 and not a.attisdropped
+                    and a.attrelid=" + id.ToString();
 		}
 
 		public override DateTime GetDateTime()

@@ -80,7 +80,7 @@ namespace bgTcp
 
         private void AutoReconnect()
         {
-            if (!_autoReconnect || _status == ConnectionStatus.DisconnectedByUser)
+            if (!_autoReconnect)
                 return;
             _status = ConnectionStatus.AutoReconnecting;
             ThreadPool.QueueUserWorkItem(o => { Thread.Sleep(1000); if (_status == ConnectionStatus.AutoReconnecting) Connect(); });
