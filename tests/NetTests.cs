@@ -271,6 +271,7 @@ namespace WellaVio.Tests
             stand.Start();
             AppClient client = new AppClient("127.0.0.1", port);
             Assert.True(client.Start());
+            Assert.True(client.TesteServer()); // the server has taken the client in before it stops
             stand.Stop();
 
             List<string> errors = new List<string>();

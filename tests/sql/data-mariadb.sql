@@ -1,0 +1,77 @@
+-- Tables and stored procedures the data-layer tests (tests/DataTests.cs) call on MariaDB, which
+-- stands in for SQL Server. Procedures are named <Entity>_<Action>, as DBEntityBase and
+-- DBEntityListBase call them; an insert returns the new ID as its only value.
+DROP TABLE IF EXISTS Artigo;
+CREATE TABLE Artigo (
+  ID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  Nome VARCHAR(100) NULL,
+  Preco DECIMAL(10,2) NOT NULL DEFAULT 0,
+  Deleted INT NOT NULL DEFAULT 0,
+  DataAlteracao DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP ON UPDATE CURRENT_TIMESTAMP
+);
+
+DELIMITER //
+CREATE OR REPLACE PROCEDURE Artigo_Insert(IN pNome VARCHAR(100), IN pPreco DECIMAL(10,2), IN pDeleted INT)
+BEGIN
+  INSERT INTO Artigo (Nome, Preco, Deleted) VALUES (pNome, pPreco, pDeleted);
+  SELECT CAST(LAST_INSERT_ID() AS SIGNED) AS ID;
+END //
+CREATE OR REPLACE PROCEDURE Artigo_Update(IN pID BIGINT, IN pNome VARCHAR(100), IN pPreco DECIMAL(10,2))
+BEGIN
+  UPDATE Artigo SET Nome = pNome, Preco = pPreco WHERE ID = pID;
+END //
+CREATE OR REPLACE PROCEDURE Artigo_Delete(IN pPC BIGINT, IN pOperador BIGINT, IN pID BIGINT)
+BEGIN
+  UPDATE Artigo SET Deleted = 1 WHERE ID = pID;
+END //
+CREATE OR REPLACE PROCEDURE Artigo_Purge(IN pID BIGINT)
+BEGIN
+  DELETE FROM Artigo WHERE ID = pID;
+END //
+CREATE OR REPLACE PROCEDURE Artigo_Select(IN pID BIGINT)
+BEGIN
+  SELECT ID, Nome, Preco, Deleted FROM Artigo WHERE ID = pID AND Deleted = 0;
+END //
+CREATE OR REPLACE PROCEDURE Artigo_SelectIncludingDeleteds(IN pID BIGINT)
+BEGIN
+  SELECT ID, Nome, Preco, Deleted FROM Artigo WHERE ID = pID;
+END //
+CREATE OR REPLACE PROCEDURE Artigo_SelectAll()
+BEGIN
+  SELECT ID, Nome, Preco, Deleted FROM Artigo WHERE Deleted = 0 ORDER BY ID;
+END //
+CREATE OR REPLACE PROCEDURE Artigo_SelectAllIncludingDeleteds()
+BEGIN
+  SELECT ID, Nome, Preco, Deleted FROM Artigo ORDER BY ID;
+END //
+CREATE OR REPLACE PROCEDURE Artigo_GetUpdates(IN pDate DATETIME)
+BEGIN
+  SELECT ID, Nome, Preco, Deleted FROM Artigo WHERE DataAlteracao >= pDate ORDER BY ID;
+END //
+DELIMITER ;
+
+-- ==== Updater section (L20: Applications/Updater.cs polls tblUpdatesDisponiveis; UpdateClient.GetDBVersion
+-- runs corVersao_LoadLast and reads its columns 3 and 2 as "Versao.Revisao"). Appended; tests/AutoUpdateTests.cs.
+DROP TABLE IF EXISTS tblUpdatesDisponiveis;
+CREATE TABLE tblUpdatesDisponiveis (
+  ID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  AppID VARCHAR(100) NOT NULL,
+  Versao VARCHAR(50) NOT NULL,
+  Data DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  CanUpdate INT NOT NULL DEFAULT 1,
+  Deleted INT NOT NULL DEFAULT 0
+);
+DROP TABLE IF EXISTS corVersao;
+CREATE TABLE corVersao (
+  ID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  Data DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  Revisao VARCHAR(20) NOT NULL,
+  Versao VARCHAR(20) NOT NULL
+);
+DELIMITER //
+CREATE OR REPLACE PROCEDURE corVersao_LoadLast()
+BEGIN
+  SELECT ID, Data, Revisao, Versao FROM corVersao ORDER BY ID DESC LIMIT 1;
+END //
+DELIMITER ;
+-- ==== end of the Updater section
