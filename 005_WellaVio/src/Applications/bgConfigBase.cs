@@ -12,7 +12,7 @@ namespace WellaVio.Applications
 {
     public class bgConfigBase
     {
-        internal const string PasswordSalt = "<password-salt>";
+        internal const string PasswordSalt = "SALT_PLACEHOLDER";
 
         // Parent
         private bgApplicationBase _app;

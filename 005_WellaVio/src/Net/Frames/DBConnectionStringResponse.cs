@@ -45,8 +45,8 @@ namespace WellaVio.Net.Frames
                 return _ConnectionString;
 
             string pass = _password;
-            if (SecurityRGPD.CheckEncript(pass, bgApplicationBase.Instance.Ppass, "SALT_PLACEHOLDER"))
-                pass = SecurityRGPD.DecryptData(pass, bgApplicationBase.Instance.Ppass, "SALT_PLACEHOLDER", "SHA1", 2, 256);
+            if (SecurityRGPD.CheckEncript(pass, bgApplicationBase.Instance.Ppass, bgConfigBase.PasswordSalt))
+                pass = SecurityRGPD.DecryptData(pass, bgApplicationBase.Instance.Ppass, bgConfigBase.PasswordSalt, "SHA1", 2, 256);
 
             return "server=" + _server + ";database=" + _database + ";User ID=" + _user + ";Password=" + pass;
         }
