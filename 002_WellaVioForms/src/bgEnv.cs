@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using System.Diagnostics;
 
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("WellaVio.Tests")]
-
 namespace WellaVio.Forms
 {
     /// <summary>

@@ -153,8 +153,8 @@ namespace WellaVio.Forms.NewForms.CommonControls
         public void Bind<T>(object Item, string PropertyName, string ListProperty, T list) where T : IDBEntityListBase
         {
             // With ConstrutorVazio set, the blank entry comes from the parameterless constructor
-            // of T. Otherwise the database creates an instance of the list's ItemType.
-            IDBEntityBase newitem = !ConstrutorVazio ? bgApplicationBase.Instance.Database.CreateInstance(list.ItemType) : Activator.CreateInstance<T>() as IDBEntityBase;
+            // of the list's ItemType. Otherwise the database creates that instance.
+            IDBEntityBase newitem = !ConstrutorVazio ? bgApplicationBase.Instance.Database.CreateInstance(list.ItemType) : Activator.CreateInstance(list.ItemType) as IDBEntityBase;
             if (CanHaveNull)
                 list.Insert(0, newitem);
             Bind(Item, PropertyName, list, "ID", ListProperty);
@@ -162,7 +162,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
 
         public void Bind<T>(object Item, string PropertyName, string ListProperty, T list, string ValueProperty) where T : IDBEntityListBase
         {
-            IDBEntityBase newitem = !ConstrutorVazio ? bgApplicationBase.Instance.Database.CreateInstance(list.ItemType) : Activator.CreateInstance<T>() as IDBEntityBase;
+            IDBEntityBase newitem = !ConstrutorVazio ? bgApplicationBase.Instance.Database.CreateInstance(list.ItemType) : Activator.CreateInstance(list.ItemType) as IDBEntityBase;
             if (CanHaveNull)
                 list.Insert(0, newitem);
             Bind(Item, PropertyName, list, ValueProperty, ListProperty);
@@ -192,7 +192,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
 
         public void Bind<T>(Object Item, string PropertyName, T list) where T : IDBEntityListBase
         {
-            IDBEntityBase newitem = !ConstrutorVazio ? bgApplicationBase.Instance.Database.CreateInstance(list.ItemType) : Activator.CreateInstance<T>() as IDBEntityBase;
+            IDBEntityBase newitem = !ConstrutorVazio ? bgApplicationBase.Instance.Database.CreateInstance(list.ItemType) : Activator.CreateInstance(list.ItemType) as IDBEntityBase;
             if (CanHaveNull)
                 list.Insert(0, newitem);
             InListRefresh = true;
@@ -219,7 +219,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
                 {
                     // Enum lists hold EnumData items, and their Value is converted to T. With no
                     // selection, default(T) is returned, which is the enum's zero value.
-                    T value = (SelectedItem as EnumData) != null ? (T)Convert.ChangeType((SelectedItem as EnumData).Value, typeof(T)) : default(T);
+                    T value = (SelectedItem as EnumData) != null ? (T)Enum.ToObject(typeof(T), (SelectedItem as EnumData).Value) : default(T);
                     return value;
                 }
             }
@@ -287,7 +287,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
             // The list is sorted before the blank entry is inserted, so the blank stays at index
             // 0.
             list.Sort(DisplayProperty);
-            IDBEntityBase newitem = !ConstrutorVazio ? bgApplicationBase.Instance.Database.CreateInstance(list.ItemType) : Activator.CreateInstance<T>() as IDBEntityBase;
+            IDBEntityBase newitem = !ConstrutorVazio ? bgApplicationBase.Instance.Database.CreateInstance(list.ItemType) : Activator.CreateInstance(list.ItemType) as IDBEntityBase;
             if (CanHaveNull)
                 list.Insert(0, newitem);
             InListRefresh = true;
@@ -305,7 +305,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
 
         public void BindList<T>(string DisplayProperty, IDBEntityListBase list)
         {
-            IDBEntityBase newitem = !ConstrutorVazio ? bgApplicationBase.Instance.Database.CreateInstance(list.ItemType) : Activator.CreateInstance<T>() as IDBEntityBase;
+            IDBEntityBase newitem = !ConstrutorVazio ? bgApplicationBase.Instance.Database.CreateInstance(list.ItemType) : Activator.CreateInstance(list.ItemType) as IDBEntityBase;
             if (CanHaveNull)
                 list.Insert(0, newitem);
             InListRefresh = true;
