@@ -567,6 +567,7 @@ namespace WellaVio.ApplicationUpdate
                 if (httpWebResponse.StatusCode != HttpStatusCode.OK) return null;
                 XmlSerializer serializer = new XmlSerializer(typeof(UpdateApplication));
                 ServerAppInfo = (UpdateApplication)serializer.Deserialize(httpWebResponse.GetResponseStream());
+                response.Close();
             }
             catch (Exception ex)
             {
