@@ -18,6 +18,8 @@ using WellaVio.Print;
 using WellaVio.Types.Enums2;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WellaVio.Tests
 {
     /// <summary>An application of the tests' own; each one becomes bgApplicationBase.Instance.</summary>
@@ -115,6 +117,7 @@ namespace WellaVio.Tests
         public ListSecurity Clients { get; set; }
     }
 
+    // Forms, printing and the application's statics are shared by the whole process: one test at a time.
     [CollectionDefinition("bgApplicationBase", DisableParallelization = true)]
     public class AppCollection { }
 

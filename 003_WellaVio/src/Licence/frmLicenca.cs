@@ -1,4 +1,3 @@
-using WellaVio.Portugues.Strings;
 using WellaVio.Strings;
 using System.Windows.Forms;
 

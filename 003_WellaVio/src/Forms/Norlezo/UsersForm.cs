@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using WellaVio.Business.Users;
 
 namespace WellaVio.Forms.Norlezo
 {
@@ -17,6 +18,18 @@ namespace WellaVio.Forms.Norlezo
             // designer's. Ok starts disabled there and closes the dialog with OK.
             this.bgButton2.Text = "Cancel";
             this.bgButton1.Text = "Ok";
+            userSelector1.OnSelectionChange += () => bgButton1.Enabled = SelectedUser != null;
+        }
+
+        public User SelectedUser => userSelector1.SelectedUser;
+
+        /// <summary>
+        /// The user chosen, or null on Cancel.
+        /// </summary>
+        public static User Run()
+        {
+            using (UsersForm f = new UsersForm())
+                return f.ShowDialog() == DialogResult.OK ? f.SelectedUser : null;
         }
         protected override void Dispose(bool disposing)
         {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using WellaVio.Forms.Common;
 using WellaVio.Business.Config.Operators;
 using WellaVio.Norlezo.Business;
-using WellaVio.Data.Norlezo;
 
 namespace WellaVio.Forms.Norlezo
 {
@@ -73,12 +72,23 @@ namespace WellaVio.Forms.Norlezo
 
         /// <summary>
         /// Runs on every close, including after a successful login. It fires after CloseThis has
-        /// done its work.
+        /// done its work, on Run's dialog and on the application's (bgApplicationBase) alike.
         /// </summary>
         private void frmLogin_FormClosing(object sender, FormClosingEventArgs e)
         {
             // resetar a seguranca default
             SecurityNS.Securities.ReturnToOperatorByDefault();
+            DialogResult result = DialogResult;
+            if (result == DialogResult.OK)
+            {
+                // This check runs when the dialog closes with OK, so the expiry dialog and
+                // the licence warning have already run. The caller still receives Cancel.
+                if (OpAccessDenied())
+                {
+                    DialogResult = DialogResult.Cancel;
+                    MessageBox.Show("Access denied", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+            }
         }
 
         /// <summary>
@@ -169,8 +179,15 @@ namespace WellaVio.Forms.Norlezo
                 {
                     WellaVio.Applications.bgApplicationBase.Log("X2", EventLogEntryType.Error);
                 }
+                else if (user.SelectByLogin(login) && user.CheckPassword(tbPassword.Text) && Operator.SelectByUser(user))
+                {
+                    WellaVio.Business.RegistrationAccessInfo.RegisterLogin.Add(login, "USR", WellaVio.Business.bgApplication.Aplicacao.Name, true);
+                    WellaVio.Business.bgApplication.Login(Operator, tbPassword.Text);
+                    CloseThis(DialogResult.OK, AutoLogin);
+                }
                 else
                 {
+                    WellaVio.Business.RegistrationAccessInfo.RegisterLogin.Add(login, "USR", WellaVio.Business.bgApplication.Aplicacao.Name, false);
                     btnAccess.Enabled = true;
                     // Clearing the fields raises TextChanged, which disables Access again until
                     // both fields are filled in.
@@ -219,18 +236,7 @@ namespace WellaVio.Forms.Norlezo
                 Form.lAdministracao.Visible = true;
                 Form.tbOperator.Text = "";
             }
-            DialogResult result = Form.ShowDialog();
-            if (result == DialogResult.OK)
-            {
-                // This check runs after the dialog has closed with OK, so the expiry dialog and
-                // the licence warning have already run. The caller still receives Cancel.
-                if (OpAccessDenied())
-                {
-                    result = DialogResult.Cancel;
-                    MessageBox.Show("Access denied", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                }
-            }
-            return result;
+            return Form.ShowDialog();
         }
 
         static bool OpAccessDenied()
@@ -282,6 +288,7 @@ namespace WellaVio.Forms.Norlezo
 
         private void frmLogin_FormClosed(object sender, FormClosedEventArgs e)
         {
+            WellaVio.Business.bgApplication.OnSetPassword -= bgApplication_OnSetPassword;
         }
 
         private void frmLogin_Load(object sender, EventArgs e)
@@ -303,7 +310,8 @@ namespace WellaVio.Forms.Norlezo
         private void linkLabel3_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // Opened modeless, so the login form stays usable while this window is open. The same
-            // instance is shown on every click.
+            // instance is shown until it is closed.
+            if (fg.IsDisposed) fg = new forgot();
             fg.Show();
         }
 
@@ -517,7 +525,7 @@ namespace WellaVio.Forms.Norlezo
             // 
             // tbPassword
             // 
-            this.tbPassword.DataType = WellaVio.Forms.Common.bgTextBox.DataTypes.String;
+            this.tbPassword.DataType = WellaVio.Forms.Common.bgTextBox.DataTypes._string;
             this.tbPassword.DecimalPlaces = 2;
             this.tbPassword.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.tbPassword.HasSearchDelay = false;
@@ -546,7 +554,7 @@ namespace WellaVio.Forms.Norlezo
             // 
             // tbOperator
             // 
-            this.tbOperator.DataType = WellaVio.Forms.Common.bgTextBox.DataTypes.String;
+            this.tbOperator.DataType = WellaVio.Forms.Common.bgTextBox.DataTypes._string;
             this.tbOperator.DecimalPlaces = 2;
             this.tbOperator.HasSearchDelay = false;
             this.tbOperator.HourFormat = "HH:MM";

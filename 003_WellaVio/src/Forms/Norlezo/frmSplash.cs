@@ -7,18 +7,9 @@ using WellaVio.Norlezo.Application;
 using WellaVio.Norlezo.Business;
 using WellaVio.Business;
 using WellaVio.Forms.Common;
-using WellaVio.Forms.Common.DevGres;
-using WellaVio.Forms.Licences;
-using WellaVio.Forms.Splash;
-using WellaVio.Forms.Resources;
-using WellaVio.Forms.Application;
 using WellaVio.Licences;
 using WellaVio.Strings;
 using WellaVio.Types.Enums2;
-using WellaVio.Message.Application;
-using WellaVio.Message.Messages;
-using BusinessLayer.BaseForm;
-using BusinessLayer.BaseForm.Common;
 using System.Globalization;
 
 namespace WellaVio.Forms.Norlezo {
@@ -47,6 +38,10 @@ namespace WellaVio.Forms.Norlezo {
             bgApplication.MainForm = this;
 
             InitializeComponent();
+            InitLanguageCulture();
+            FormInit(Icon, GetImage(type));
+            lLicense.Text = NorlezoAppBase.Info.ComputerName;
+            AppInit(type);
         }
 
         private Image GetImage(ApplicationTypes type) {
@@ -73,7 +68,7 @@ namespace WellaVio.Forms.Norlezo {
             // Texts always load in pt-PT, whatever the machine culture. A missing resource key
             // yields null for that string.
             _culture = CultureInfo.CreateSpecificCulture("pt-PT");
-            _resourceManager = new System.Resources.ResourceManager("QuabeLor.Forms.SIGE3.Properties.Resources", typeof(frmSplash).Assembly);
+            _resourceManager = bgResources.ResourceManager;
 
             _strConnectingToDataBase = _resourceManager.GetString("strConnectingToDataBase", _culture);
             _strAutomaticUpdate = _resourceManager.GetString("strAutomaticUpdate", _culture);
@@ -81,8 +76,8 @@ namespace WellaVio.Forms.Norlezo {
             _strLoadingConfig = _resourceManager.GetString("strLoadingConfig", _culture);
             _strConnectingToServer = _resourceManager.GetString("strConnectingToServer", _culture);
 
-            _strSIGEServerOpenFail = _resourceManager.GetString("strSIGEServerOpenFail", _culture);
-            _strSIGEServerUpdating = _resourceManager.GetString("strSIGEServerUpdating", _culture);
+            _strSIGEServerOpenFail = _resourceManager.GetString("strWellaVioServerOpenFail", _culture);
+            _strSIGEServerUpdating = _resourceManager.GetString("strWellaVioServerUpdating", _culture);
             _strTerminalNoAccess = _resourceManager.GetString("strTerminalNoAccess", _culture);
             _strBDVersionIncompatible = _resourceManager.GetString("strBDVersionIncompatible", _culture);
             _strDefaultError = _resourceManager.GetString("strDefaultError", _culture);
@@ -133,11 +128,9 @@ namespace WellaVio.Forms.Norlezo {
         }
 
         private void app_OnCreateAppConfig(string fileName) {
-            // The chosen file is overwritten through the StreamWriter. The process then relaunches
-            // once the dialog returns.
+            // The chosen file is overwritten through the StreamWriter. The application
+            // (bgConfigBase.TestAppConfig) then relaunches the process once the dialog returns.
             frmCreateAppConfig.Run(new System.IO.StreamWriter(fileName), SystemTypes.NorlezoGestor, false, Types.Enums.Services.SmartAddons);
-
-            System.Windows.Forms.Application.Restart();
         }
 
         private void OnCloseApplication() {
@@ -237,7 +230,7 @@ namespace WellaVio.Forms.Norlezo {
             }
         }
 
-        private void RaiseDuringSplash() {
+        internal void RaiseDuringSplash() {
             if (_onDuringSplash == null)
                 return;
 
@@ -366,7 +359,7 @@ namespace WellaVio.Forms.Norlezo {
 
         public string Info {
             get { return lLicense.Text; }
-            set { lLicense.Text = value; }
+            set { lLicense.Text = GetTranslatedMessage(value); }
         }
 
         DialogResult Applications.IfrmSplash.ShowDialog() {

@@ -2,9 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Norlezo.Resources;
-using WellaVio.Forms.Graphics;
-using WellaVio.Strings.strings;
 using WellaVio.Business.Users;
 
 namespace WellaVio.Forms.Norlezo

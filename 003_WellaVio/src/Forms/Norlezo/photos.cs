@@ -119,6 +119,9 @@ namespace WellaVio.Forms.Norlezo {
 
             // loads images
             if (ImgFotoDefeito == null) ImgFotoDefeito = Resources1.GetBitmap("photo_default");
+            if (ImgMessage == null) ImgMessage = Resources1.GetBitmap("message");
+            if (ImgMulta == null) ImgMulta = Resources1.GetBitmap("multa");
+            if (ImgVela == null) ImgVela = Resources1.GetBitmap("vela");
         }
 
         private void photos_Load(object sender, EventArgs e) {

@@ -1,22 +1,14 @@
 using System;
 using System.Windows.Forms;
-using WellaVio.Common.Config;
 using WellaVio.Forms.Common;
 using WellaVio;
 using WellaVio.Strings;
 using WellaVio.Forms;
 using WellaVio.Forms.NewForms.CommonControls;
-using WellaVio.Enums;
-using WellaVio.Resources;
 using WellaVio.Business.Users;
-using WellaVio.Business.Config.Bets;
-using WellaVio.Licensing;
 using WellaVio.Business.Config.Operators;
-using WellaVio.Forms.Norlezo.CashManagement;
-using WellaVio.CashOps;
 using System.Runtime.CompilerServices;
-using WellaVio.Forms.Norlezo.Sistem.CashOps.User.Login;
-using WellaVio.Plus;
+using WellaVio.Forms.Msgboxs;
 
 namespace WellaVio.Forms.Norlezo.Login {
 	public partial class frmSetPasswordOperador :FormBase {
@@ -37,13 +29,14 @@ namespace WellaVio.Forms.Norlezo.Login {
 		/// </summary>
 		private System.ComponentModel.IContainer components = null;
 
-        public frmSetPasswordOperador(WellaVio.Business.Config.Operators.Operator ut)
+        public frmSetPasswordOperador(WellaVio.Business.Config.Operators.Operator ut) : this(ut.User)
         {
 
         }
         public frmSetPasswordOperador(WellaVio.Business.Users.User ut) {
             // A null user is rejected before any controls are built.
             if (ut == null) { throw new NullReferenceException("ut"); }
+            User = ut;
 			
 			InitializeComponent();
 			// Runs after InitializeComponent so the text boxes exist; with all three empty, OK
@@ -61,6 +54,14 @@ namespace WellaVio.Forms.Norlezo.Login {
 		private void btnOk_Click(object sender, EventArgs e) {
 			if (CanFinishDialog()) 
 			{
+				string error = !User.CheckPassword(txtPassAntiga.Text) ? "The old password is not correct"
+					: User.PasswordError(txtPassNova.Text, txtPassNova2.Text, 9);
+				if (error != null)
+				{
+					MsgBox.Go(MsgType.Error, error, MsgBots.Ok);
+					return;
+				}
+				if (User.SetPassword(txtPassNova.Text)) DialogResult = DialogResult.OK;
             }
 		}
 

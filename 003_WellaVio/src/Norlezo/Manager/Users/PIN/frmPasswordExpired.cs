@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using WellaVio.Forms.Common;
 using WellaVio.Business.Users;
+using WellaVio.Forms.Msgboxs;
 
 namespace WellaVio.Norlezo.Manager.Users.PIN
 {
@@ -29,6 +30,15 @@ namespace WellaVio.Norlezo.Manager.Users.PIN
 
         private void btnOk_Click(object sender, EventArgs e)
         {
+            string error = !_us.CheckPassword(txtPasswordAntiga.Text) ? "The old password is not correct"
+                : User.PasswordError(tPinDepois.Text, tPinRepeticao.Text, 9);
+            if (error != null)
+            {
+                MsgBox.Go(MsgType.Error, error, MsgBots.Ok);
+                return;
+            }
+            PasswordChanged = _us.SetPassword(tPinDepois.Text);
+            if (PasswordChanged) Close();
         }
 
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)

@@ -108,7 +108,7 @@ namespace WellaVio.Norlezo.Manager.Users.PIN
             this.cLabel4.Name = "cLabel4";
             this.cLabel4.Size = new System.Drawing.Size(427, 150);
             this.cLabel4.TabIndex = 9;
-            this.cLabel4.Text = "A password introduzida não satisfaz os requisitos de segurança do sistema, por favor insira uma nova password.";
+            this.cLabel4.Text = "A password introduzida não satisfaz os requisitos de segurança do sistema (mínimo {X} caracteres), por favor insira uma nova password.";
             // 
             // frmPasswordSet
             // 

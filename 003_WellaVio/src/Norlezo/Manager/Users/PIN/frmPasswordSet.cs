@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using WellaVio.Business.Users;
+using WellaVio.Forms.Msgboxs;
 using WellaVio.Forms.Containers;
 using WellaVio.Forms.Common;
 using WellaVio.Forms.NewForms.CommonControls;
@@ -52,9 +53,20 @@ namespace WellaVio.Norlezo.Manager.Users.PIN
             frmPasswordSet f = new frmPasswordSet();
             return f.ShowDialog();
         }
+        /// <summary>
+        /// The administrator's password is the code's own (bgApplicationBase.S_altpass): for it
+        /// the new one is only checked.
+        /// </summary>
         private void btnOk_Click(object sender, EventArgs e)
         {
-           
+            string error = User.PasswordError(tPinDepois.Text, tPinRepeticao.Text, Admin ? 13 : 9);
+            if (error != null)
+            {
+                MsgBox.Go(MsgType.Error, error, MsgBots.Ok);
+                return;
+            }
+            PasswordChanged = Admin || _us.SetPassword(tPinDepois.Text);
+            if (PasswordChanged) Close();
         }
 
         /// <summary>

@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using WellaVio.Business.Users;
+using WellaVio.Forms.Msgboxs;
+using WellaVio.Strings;
 using WellaVio.Forms.Containers;
 using WellaVio.Forms.Common;
 using WellaVio.Forms.NewForms.CommonControls;
@@ -44,9 +46,13 @@ namespace WellaVio.Norlezo.Manager.Users.PIN
 
         private void btnOk_Click(object sender, EventArgs e)
         {
-           
-
-            
+            if (User.PasswordError(tPinDepois.Text, tPinRepeticao.Text, 4) != null)
+            {
+                MsgBox.Go(MsgType.Error, bgResources.YourPINWasntChanged, MsgBots.Ok);
+                return;
+            }
+            close = _us.SetPin(tPinDepois.Text);
+            if (close) Close();
         }
 
         private void btnApagar_Click(object sender, EventArgs e)
