@@ -106,7 +106,7 @@ namespace WellaVio.Tests
         private static readonly string Stamp = DateTime.Now.Ticks.ToString();
         private readonly FormsApp app = new FormsApp();
 
-        private static User NewUser(string login, string password, int daysSinceChange = 0, bool postoFilter = false)
+        internal static User NewUser(string login, string password, int daysSinceChange = 0, bool postoFilter = false)
         {
             var user = new User(NorlezoAppBase.Database)
             {
@@ -140,7 +140,7 @@ namespace WellaVio.Tests
             return rows;
         }
 
-        private static Action<frmLogin> LogIn(string login, string password) => f =>
+        internal static Action<frmLogin> LogIn(string login, string password) => f =>
         {
             f.Type("tbOperator", login);
             f.Type("tbPassword", password);
@@ -237,6 +237,8 @@ namespace WellaVio.Tests
         {
             using (Form login = app.GetFormLogin())
             {
+                // Shown and closed as the program does, so it leaves the static OnSetPassword again.
+                login.Show();
                 LinkLabel link = login.Find<LinkLabel>("linkLabel3");
                 MethodInfo click = typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic);
                 for (int i = 0; i < 2; i++)
@@ -246,6 +248,7 @@ namespace WellaVio.Tests
                     Assert.True(forgot.Visible);
                     forgot.Close();
                 }
+                login.Close();
             }
         }
 
