@@ -441,7 +441,12 @@ namespace WellaVio.Tests
                 foreach (Form f in Application.OpenForms)
                     if (f is PrintPreviewDialog) { title = f.Text; f.BeginInvoke(new Action(f.Close)); }
             };
-            PrintPreview.Run(doc, new ReportSettings(new PrinterSettings(), true, "Sales", null));
+            // On a thread of its own: an Application.Exit of an earlier test may have left a quit
+            // message for this thread's next message loop.
+            System.Threading.Thread ui = new System.Threading.Thread(() => PrintPreview.Run(doc, new ReportSettings(new PrinterSettings(), true, "Sales", null)));
+            ui.SetApartmentState(System.Threading.ApartmentState.STA);
+            ui.Start();
+            Assert.True(ui.Join(60000));
             Assert.Equal(1, pages);
             Assert.Equal("Sales", title);
 
