@@ -304,7 +304,7 @@ namespace WellaVio.Tests
                 Assert.True(a.Connect());
                 Assert.True(b.Connect());
 
-                Assert.True(a.Send(new ConnectionFrame("B") { Frame = "$FramePing|1%" }));
+                Assert.True(a.Send(new ConnectionFrame("Z") { Frame = "$FramePing|1%" }));
                 WaitFor(() => { lock (atA) return atA.Contains(">CNC ack err CNC"); });
 
                 b.Send(new ConnectionFrame("A") { Frame = "hello" });
