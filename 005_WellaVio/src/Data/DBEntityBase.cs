@@ -177,7 +177,7 @@ namespace WellaVio.Data
                     try
                     {
                         success = dr.Read() && InitFromReader(dr);
-                        if (this is ISecTables && bgApplicationBase.Instance.VerificaBloqueados)
+                        if (success && this is ISecTables && bgApplicationBase.Instance.VerificaBloqueados)
                         {
                             var Sec = (ISecTables) this;
                             if (CalculateHash() != Sec.HASH)
@@ -236,7 +236,7 @@ namespace WellaVio.Data
                     try
                     {
                         success = dr.Read() && InitFromReader(dr);
-                        if (this is ISecTables && bgApplicationBase.Instance.VerificaBloqueados)
+                        if (success && this is ISecTables && bgApplicationBase.Instance.VerificaBloqueados)
                         {
                             var Sec = (ISecTables) this;
                             if (CalculateHash() != Sec.HASH)
