@@ -60,7 +60,27 @@ namespace WellaVio.Tests
             f.Close();
         });
 
+        /// <summary>
+        /// On a thread of its own: an Application.Exit of an earlier test may have left a quit
+        /// message for another thread's next message loop.
+        /// </summary>
         public static R Drive<R>(Func<R> show, params (Func<Form, bool> match, Action<Form> act)[] steps)
+        {
+            R result = default(R);
+            Exception error = null;
+            var ui = new System.Threading.Thread(() =>
+            {
+                try { result = DriveHere(show, steps); }
+                catch (Exception ex) { error = ex; }
+            });
+            ui.SetApartmentState(System.Threading.ApartmentState.STA);
+            ui.Start();
+            ui.Join();
+            if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+            return result;
+        }
+
+        private static R DriveHere<R>(Func<R> show, (Func<Form, bool> match, Action<Form> act)[] steps)
         {
             var pending = new Queue<(Func<Form, bool> match, Action<Form> act)>(steps);
             var handled = new HashSet<Form>();
