@@ -1,8 +1,6 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Configuration;
-using System.Data;
-using System.Data.Common;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -40,12 +38,6 @@ namespace WellaVio.Tests
         public static void Main(string[] args)
         {
             if (args.Length > 0) { Record("started " + string.Join(" ", args)); return; }
-            // SQL Server is MariaDB here. DatabaseHelper's SqlClient is a framework provider, which
-            // no config file can replace, so its row in the provider table is changed.
-            DbProviderFactories.GetFactoryClasses();
-            DataTable providers = (DataTable)typeof(DbProviderFactories).GetField("_providerTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            providers.Columns["AssemblyQualifiedName"].ReadOnly = false;
-            providers.Rows.Find("System.Data.SqlClient")["AssemblyQualifiedName"] = typeof(MySqlClientFactory).AssemblyQualifiedName;
             UpdatingApp app = new UpdatingApp();
             ManualResetEvent closed = new ManualResetEvent(false);
             app.OnCloseApplication += () => { Record("closed"); closed.Set(); };
@@ -74,6 +66,8 @@ class App { static void Main(string[] a) { WellaVio.Tests.UpdatingApp.Main(a); }
         private readonly string srv;
         private readonly int port;
         private readonly Process server;
+        // The rows this test made.
+        private long versionRow, updateRow;
 
         public AutoUpdateTests()
         {
@@ -86,6 +80,8 @@ class App { static void Main(string[] a) { WellaVio.Tests.UpdatingApp.Main(a); }
 
             string bin = AppDomain.CurrentDomain.BaseDirectory;
             foreach (string dll in Directory.GetFiles(bin, "*.dll")) File.Copy(dll, Path.Combine(app, Path.GetFileName(dll)));
+            // Updater.exe's app config, as the desktop program's build holds it beside the program.
+            File.Copy(Path.Combine(bin, "Updater.exe.config"), Path.Combine(app, "Updater.exe.config"));
             File.Copy(Path.Combine(bin, "ApplicationUpdate.dll"), Path.Combine(srv, "ApplicationUpdate.dll"));
             File.Copy(Path.Combine(bin, "Updater.exe"), Path.Combine(srv, "Updater.exe"));
             CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(
@@ -110,9 +106,8 @@ class App { static void Main(string[] a) { WellaVio.Tests.UpdatingApp.Main(a); }
         {
             try { server.Kill(); } catch { }
             try { Directory.Delete(root, true); } catch { }
-            // The updater's tables are these tests' own.
-            Execute("DELETE FROM tblUpdatesDisponiveis");
-            Execute("DELETE FROM corVersao");
+            Execute("DELETE FROM tblUpdatesDisponiveis WHERE ID = @p0", updateRow);
+            Execute("DELETE FROM corVersao WHERE ID = @p0", versionRow);
         }
 
         private static void WriteXml(string path, int version)
@@ -122,7 +117,8 @@ class App { static void Main(string[] a) { WellaVio.Tests.UpdatingApp.Main(a); }
             using (StreamWriter writer = File.CreateText(path)) new XmlSerializer(typeof(UpdateApplication)).Serialize(writer, update);
         }
 
-        private static void Execute(string sql, params object[] values)
+        /// <summary>The ID of the row that it inserts.</summary>
+        private static long Execute(string sql, params object[] values)
         {
             using (MySqlConnection connection = new MySqlConnection(ConnectionString))
             using (MySqlCommand command = new MySqlCommand(sql, connection))
@@ -130,6 +126,7 @@ class App { static void Main(string[] a) { WellaVio.Tests.UpdatingApp.Main(a); }
                 for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
                 connection.Open();
                 command.ExecuteNonQuery();
+                return command.LastInsertedId;
             }
         }
 
@@ -139,12 +136,20 @@ class App { static void Main(string[] a) { WellaVio.Tests.UpdatingApp.Main(a); }
             File.WriteAllText(Path.Combine(app, "App.exe.config"), @"<?xml version=""1.0"" encoding=""utf-8""?>
 <configuration>
   <appSettings>
-    <add key=""UpdateURL"" value=""http://127.0.0.1:" + port + @"/"" />" + (poll ? @"
+    <add key=""UpdateURL"" value=""http://127.0.0.1:" + port + @"/"" />
+    <add key=""SqlServerProvider"" value=""MySql.Data.MySqlClient"" />" + (poll ? @"
     <add key=""Poll"" value=""1"" />" : "") + @"
   </appSettings>
   <connectionStrings>
     <add name=""WellaVioData"" connectionString=""" + ConnectionString + @""" />
   </connectionStrings>
+  <system.data>
+    <DbProviderFactories>
+      <remove invariant=""MySql.Data.MySqlClient"" />
+      <add name=""MySQL Data Provider"" invariant=""MySql.Data.MySqlClient"" description=""MySql.Data""
+           type=""MySql.Data.MySqlClient.MySqlClientFactory, MySql.Data"" />
+    </DbProviderFactories>
+  </system.data>
 </configuration>");
             return Process.Start(new ProcessStartInfo(Path.Combine(app, "App.exe")) { WorkingDirectory = app });
         }
@@ -181,15 +186,18 @@ class App { static void Main(string[] a) { WellaVio.Tests.UpdatingApp.Main(a); }
         [Fact]
         public void ANewerVersionInTblUpdatesDisponiveisMakesThePollUpdate_TheDBVersionIsRead()
         {
-            Execute("INSERT INTO corVersao (Revisao, Versao) VALUES (@p0, @p1)", "45", "7");
+            versionRow = Execute("INSERT INTO corVersao (Revisao, Versao) VALUES (@p0, @p1)", "45", "7");
             StartApp(true);
             Assert.Equal("update False\n", Record("update"));
 
             WriteXml(Path.Combine(srv, "App.xml"), 2);
-            Execute("INSERT INTO tblUpdatesDisponiveis (AppID, Versao) VALUES (@p0, @p1)", "<update-application-id>", "1.2.4.0");
+            updateRow = Execute("INSERT INTO tblUpdatesDisponiveis (AppID, Versao) VALUES (@p0, @p1)", "<update-application-id>", "1.2.4.0");
 
             Assert.Equal("update False\nclosed\nstarted False\n", Record("started"));
-            Assert.Contains("GetDBVersion 7.45", File.ReadAllText(Path.Combine(app, "Update.log")));
+            // Read by App.exe's poll and by the Updater.exe that it started, through their app configs.
+            string log = File.ReadAllText(Path.Combine(app, "Update.log"));
+            Assert.Contains("GetDBVersion 7.45", log);
+            Assert.DoesNotContain("GetDBVersion Fail", log);
         }
     }
 }

@@ -426,6 +426,7 @@ namespace WellaVio.Tests
                     f.Type("DBUserID", "wellavio");
                     f.Type("DBPassword", "wellavio");
                     f.Find<ComboBox>("Provider").SelectedIndex = 1;
+                    f.Type("UpdateURL", "http://127.0.0.1:8000/");
                     f.Press("btnOk");
                 }));
 
@@ -434,6 +435,9 @@ namespace WellaVio.Tests
             Assert.Equal("wellavio_test", config.AppSettings.Settings["DBdatabase"].Value);
             Assert.Equal("wellavio", config.AppSettings.Settings["DBPassword"].Value);
             Assert.Equal("MySql.Data.MySqlClient", config.ConnectionStrings.ConnectionStrings["NORLEZODB"].ProviderName);
+            // The update check's keys: its server, and the provider of its database-version query.
+            Assert.Equal("http://127.0.0.1:8000/", config.AppSettings.Settings["UpdateURL"].Value);
+            Assert.Equal("MySql.Data.MySqlClient", config.AppSettings.Settings["SqlServerProvider"].Value);
         }
 
         // F4

@@ -99,15 +99,17 @@ class App { static void Main(string[] a) {
         [Fact]
         public void UpdateClientStartsUpdaterWhichReplacesTheFilesAndStartsTheNewApplication()
         {
-            // No local Updater.exe yet: UpdateClient downloads it. A new ForceUpdate asks for all files.
+            // No local Updater.exe yet: UpdateClient downloads it. A new ForceUpdate asks for all files;
+            // started from another folder, it is taken to the application's folder all the same.
             WriteXml(Path.Combine(srv, "App.xml"), 2, "a.dll");
             File.WriteAllText(Path.Combine(srv, "ForceUpdate"), "1");
-            Process.Start(new ProcessStartInfo(Path.Combine(app, "App.exe")) { WorkingDirectory = app }).WaitForExit();
+            Process.Start(new ProcessStartInfo(Path.Combine(app, "App.exe")) { WorkingDirectory = root }).WaitForExit();
 
             Assert.Equal("new False\n", Started());
             Assert.Equal("new", Read(app, "a.dll"));
             Assert.Equal("old", Read(app, "BACKUP", "a.dll"));
             Assert.Equal(Read(srv, "App.xml"), Read(app, "App.xml"));
+            Assert.Equal("1", Read(app, "ForceUpdate"));
             Assert.False(File.Exists(Path.Combine(app, "UpdateStart")));
         }
 

@@ -188,7 +188,7 @@ namespace WellaVio.ApplicationUpdate
             int ServerID = 0;
             int LocalID = 0;
             if (File.Exists(ForcedUpdateFileName))int.TryParse(File.ReadAllText(ForcedUpdateFileName),out LocalID);
-            bool r = GetFile(("ForceUpdate"), "");
+            bool r = GetFile(("ForceUpdate"), GetAppFolder());
             if (r)
             {
                 int.TryParse(File.ReadAllText(ForcedUpdateFileName), out ServerID);
@@ -198,7 +198,7 @@ namespace WellaVio.ApplicationUpdate
             {
                 string ForcedUpdateFileName2 = Path.Combine(GetAppFolder(), _Aplicacao.Name + "ForceUpdate");
                 if (File.Exists(ForcedUpdateFileName2)) int.TryParse(File.ReadAllText(ForcedUpdateFileName2), out LocalID);
-                r = GetFile((_Aplicacao.Name + "ForceUpdate"), "");
+                r = GetFile((_Aplicacao.Name + "ForceUpdate"), GetAppFolder());
                 if (r)
                 {
                     int.TryParse(File.ReadAllText(ForcedUpdateFileName2), out ServerID);

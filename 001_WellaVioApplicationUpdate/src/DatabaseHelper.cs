@@ -22,9 +22,9 @@ namespace WellaVio.ApplicationUpdate
 
     /// <summary>
     /// Runs plain queries through the ADO.NET provider of the given kind. The provider is looked up
-    /// by its invariant name in DbProviderFactories, so the application's config may map it to
-    /// another factory; ConfigDefined takes the connection string and provider from the
-    /// connectionStrings entry of that name.
+    /// by its invariant name in DbProviderFactories; the SqlServer kind's is the app config's
+    /// appSettings SqlServerProvider, System.Data.SqlClient where it is absent. ConfigDefined takes
+    /// the connection string and provider from the connectionStrings entry of that name.
     /// </summary>
     public class DatabaseHelper
     {
@@ -49,7 +49,7 @@ namespace WellaVio.ApplicationUpdate
                     invariant = settings.ProviderName;
                     this.connectionString = settings.ConnectionString;
                     break;
-                default: invariant = "System.Data.SqlClient"; break;
+                default: invariant = ConfigurationManager.AppSettings["SqlServerProvider"] ?? "System.Data.SqlClient"; break;
             }
             factory = DbProviderFactories.GetFactory(invariant);
         }

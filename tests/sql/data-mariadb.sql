@@ -50,32 +50,6 @@ BEGIN
 END //
 DELIMITER ;
 
--- ==== Updater section (L20: Applications/Updater.cs polls tblUpdatesDisponiveis; UpdateClient.GetDBVersion
--- runs corVersao_LoadLast and reads its columns 3 and 2 as "Versao.Revisao"). Appended; tests/AutoUpdateTests.cs.
-DROP TABLE IF EXISTS tblUpdatesDisponiveis;
-CREATE TABLE tblUpdatesDisponiveis (
-  ID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
-  AppID VARCHAR(100) NOT NULL,
-  Versao VARCHAR(50) NOT NULL,
-  Data DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
-  CanUpdate INT NOT NULL DEFAULT 1,
-  Deleted INT NOT NULL DEFAULT 0
-);
-DROP TABLE IF EXISTS corVersao;
-CREATE TABLE corVersao (
-  ID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
-  Data DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
-  Revisao VARCHAR(20) NOT NULL,
-  Versao VARCHAR(20) NOT NULL
-);
-DELIMITER //
-CREATE OR REPLACE PROCEDURE corVersao_LoadLast()
-BEGIN
-  SELECT ID, Data, Revisao, Versao FROM corVersao ORDER BY ID DESC LIMIT 1;
-END //
-DELIMITER ;
--- ==== end of the Updater section
-
 -- ==== SecArtigo section (L8: soft Delete and the ISecTables row HASH of DBEntityBase, with a running
 -- application). Appended; tests/DataAppTests.cs.
 DROP TABLE IF EXISTS SecArtigo;

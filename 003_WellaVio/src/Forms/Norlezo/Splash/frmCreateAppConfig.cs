@@ -11,7 +11,8 @@ namespace WellaVio.Forms.Norlezo
     /// <summary>
     /// Asks the settings of a new app config and writes it: the database (appSettings DBserver,
     /// DBdatabase, DBUserID, DBPassword, DBClass, and the provider of the NORLEZODB connection
-    /// string), the language and the application server (AppServer, AppServerPort).
+    /// string, which SqlServerProvider names for the update client too), the language, the
+    /// application server (AppServer, AppServerPort) and the update server (UpdateURL, UpdateUID).
     /// </summary>
     public class frmCreateAppConfig : Dialog
     {
@@ -22,7 +23,7 @@ namespace WellaVio.Forms.Norlezo
         {
             Text = system + " - " + service;
             StartPosition = FormStartPosition.CenterScreen;
-            ClientSize = new Size(380, 300);
+            ClientSize = new Size(380, 360);
             AddField("DBserver", "Database server", new TextBox());
             AddField("DBdatabase", "Database", new TextBox());
             AddField("DBUserID", "User", new TextBox());
@@ -34,6 +35,8 @@ namespace WellaVio.Forms.Norlezo
             AddField("Language", "Language", new TextBox { Text = System.Globalization.CultureInfo.CurrentUICulture.Name });
             AddField("AppServer", "Application server", new TextBox());
             AddField("AppServerPort", "Port", new TextBox());
+            AddField("UpdateURL", "Update server", new TextBox());
+            AddField("UpdateUID", "Update ID", new TextBox());
             FlowLayoutPanel bots = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
             Button cancel = new Button { Name = "btnCancel", Text = "Cancel", DialogResult = DialogResult.Cancel };
             Button ok = new Button { Name = "btnOk", Text = "Ok", DialogResult = DialogResult.OK };
@@ -78,10 +81,11 @@ namespace WellaVio.Forms.Norlezo
         private void WriteSettings(XmlWriter x)
         {
             x.WriteStartElement("appSettings");
-            foreach (string key in new[] { "DBserver", "DBdatabase", "DBUserID", "DBPassword", "Language", "AppServer", "AppServerPort" })
+            foreach (string key in new[] { "DBserver", "DBdatabase", "DBUserID", "DBPassword", "Language", "AppServer", "AppServerPort", "UpdateURL", "UpdateUID" })
                 WriteAdd(x, "key", key, "value", Value(key));
             // An empty DBClass: the password is encrypted in place when first read (bgConfigBase).
             WriteAdd(x, "key", "DBClass", "value", "");
+            WriteAdd(x, "key", "SqlServerProvider", "value", Value("Provider"));
             x.WriteEndElement();
             x.WriteStartElement("connectionStrings");
             WriteAdd(x, "name", "NORLEZODB", "connectionString", "", "providerName", Value("Provider"));
