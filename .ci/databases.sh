@@ -25,6 +25,10 @@ CREATE USER IF NOT EXISTS 'wellavio'@'127.0.0.1' IDENTIFIED BY 'wellavio';
 CREATE USER IF NOT EXISTS 'wellavio'@'localhost' IDENTIFIED BY 'wellavio';
 GRANT ALL ON wellavio_test.* TO 'wellavio'@'127.0.0.1';
 GRANT ALL ON wellavio_test.* TO 'wellavio'@'localhost';
+-- A second database on the same server, for the tests of a procedure name that both hold.
+CREATE DATABASE IF NOT EXISTS wellavio_other;
+GRANT ALL ON wellavio_other.* TO 'wellavio'@'127.0.0.1';
+GRANT ALL ON wellavio_other.* TO 'wellavio'@'localhost';
 SQL
 for f in */sql/*mariadb*.sql; do
   if [ -f "$f" ]; then mysql -uroot wellavio_test < "$f"; fi

@@ -190,6 +190,20 @@ namespace WellaVio.Tests.DataJobs
             Assert.Equal(3.75m, dr.GetDecimal(2));
             db.bgDatabase.Close(dr);
 
+            // A procedure of that name in a second database of the server (.ci/databases.sh) is
+            // not this one's: its parameters are not taken too.
+            using (var c = db.bgDatabase.CreateConnection())
+            {
+                c.Open();
+                var command = c.CreateCommand();
+                foreach (string database in new[] { "wellavio_test", "wellavio_other" })
+                {
+                    command.CommandText = "CREATE OR REPLACE PROCEDURE " + database + ".Gateway_Echo(IN pValue INT) SELECT pValue";
+                    command.ExecuteNonQuery();
+                }
+            }
+            Assert.Equal(5, Convert.ToInt32(db.bgDatabase.ExecuteScalar("Gateway_Echo", 5)));
+
             IbgDatabase before = db.bgDatabase;
             db.Reset();
             Assert.NotSame(before, db.bgDatabase);
@@ -424,9 +438,19 @@ namespace WellaVio.Tests.DataJobs
             var db = new TestDb();
             string nome = Unique("im");
             long id = InsertArtigo(db, nome, 4.5m);
+            InsertArtigo(db, nome, 4.5m);
             var import = new DataBaseImport(Providers.ConfigDefined, "WellaVioSqlServer");
-            var rows = import.GetList<ImportArtigo>("Preco = 4.5");
+            var progress = new List<int>();
+            UpdateClient.ProgressDelegate onProgress = (message, percent) => progress.Add(percent);
+            ImportEvents.ProgressEvent += onProgress;
+            List<ImportArtigo> rows;
+            try { rows = import.GetList<ImportArtigo>("Preco = 4.5"); }
+            finally { ImportEvents.ProgressEvent -= onProgress; }
             var row = rows.Single(r => r.ID == id);
+            // Each row reports its share of the rows read, up to 100 on the last.
+            Assert.Equal(rows.Count, progress.Count);
+            Assert.True(progress[0] > 0 && progress.SequenceEqual(progress.OrderBy(p => p)));
+            Assert.Equal(100, progress.Last());
             Assert.Equal(nome, row.Nome);
             Assert.Equal(4.5m, row.Preco);
 

@@ -349,8 +349,8 @@ namespace WellaVio.Tests
             app.StoredParams.Add(new bgAppParam("Title", new ComputerBase { ID = 5 }, null, null, "Caixa 5"));
             app.StoredParams.Add(new bgAppParam("Beep", null, new ApplicationBase { ID = 3 }, null, "1"));
             app.StoredParams.Add(new bgAppParam("Day", null, null, null, "Friday"));
-            app.StoredParams.Add(new bgAppParam("Margin", null, null, null, "12"));
-            app.StoredSecurity.Add(new bgAppSecurity("Edit", null, null, "0"));
+            app.StoredParams.Add(new bgAppParam("Print.Margin", null, null, null, "12"));
+            app.StoredSecurity.Add(new bgAppSecurity("Clients.Edit", null, null, "0"));
 
             bgApplicationBase.Run(app);
             TestParams p = (TestParams)bgApplicationBase.Config.Params;
@@ -369,6 +369,8 @@ namespace WellaVio.Tests
             p.Load();
             Assert.Equal(4, p.Copies);
             Assert.Equal(20, p.Print.Margin);
+            // A group's property has one key, "Group.Prop", in Save, Load and the editor tree.
+            Assert.Equal("20", Assert.Single(p.GetSubParameters("Print")).Valor);
 
             TestSecurity s = (TestSecurity)bgApplicationBase.Config.Security;
             Assert.False(s.Clients.Edit);
@@ -376,7 +378,8 @@ namespace WellaVio.Tests
             Assert.True(s.Clients.AsReadOnly);
             s.Clients.Edit = true;
             s.Save();
-            Assert.Contains(bgApplicationBase.Config.Security_GetAll(), x => x.Key == "Edit" && x.Value == "True");
+            Assert.Contains(bgApplicationBase.Config.Security_GetAll(), x => x.Key == "Clients.Edit" && x.Value == "True");
+            Assert.Contains(s.GetSecurities4Configuration("Clients"), x => x.Key == "Clients.Edit" && x.Valor == "True");
 
             // The editor rows name the scope of a stored entry.
             ParameterTreeItem row = new ParameterTreeItem(new bgAppSecurity("Clients.Edit", other, new OperatorBase { ID = 4 }, "1"),

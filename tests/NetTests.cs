@@ -76,7 +76,7 @@ namespace WellaVio.Tests
                 new FrameAppConnection(),
                 Hardware("CardReadersRequestClose"),
                 FrameDatabaseConnection.Create(Special, "db", "u", "p"),
-                FrameConnection.Answer(FrameDatabaseConnection.Create("s", "db", "u", "p")),
+                FrameConnection.Answer(FrameDatabaseConnection.Create("dbsrv", "db", "u", Special)),
                 new FrameDBConnection(dbText),
                 new FramePing(),
                 FrameUpdateServer.Create(Special, 99),
@@ -111,6 +111,8 @@ namespace WellaVio.Tests
             Assert.Equal("p|w#$", ((FrameDBConnection)received[11]).Password);
             Assert.Equal(FrameConnection.Tipos.Answer, ((FrameConnection)received[10]).Tipo);
             Assert.Equal(1510, ((FrameConnection)received[10]).UpdateServer.Port);
+            Assert.Equal("dbsrv", ((FrameConnection)received[10]).Server);
+            Assert.Equal(Special, ((FrameConnection)received[10]).Password);
             Assert.Equal(Special, ((FrameUpdateServer)received[13]).Host);
             Assert.Equal("UID#1", ((FrameUpdateServerConnection2)received[15]).EstablishmentUpdateUID);
         }
@@ -128,13 +130,15 @@ namespace WellaVio.Tests
             Assert.True(((ConnectConnectionResponse)Assert.Single(received)).Resposta);
         }
 
-        // P2: mono bgTcpServer.exe listens on port 33 and reads a client until a key is read.
+        // P2: mono bgTcpServer.exe listens on port 33 and reads a client until a key is read; what
+        // it reads it writes with Debug.WriteLine, which Mono's trace listener puts on its output.
         [Fact]
         public void BgTcpServerConsoleListensOnPort33UntilAKey()
         {
             ProcessStartInfo psi = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "bgTcpServer.exe"))
-            { UseShellExecute = false, RedirectStandardInput = true };
+            { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            psi.EnvironmentVariables["MONO_TRACE_LISTENER"] = "Console.Out";
             using (Process p = Process.Start(psi))
             {
                 try
@@ -142,12 +146,13 @@ namespace WellaVio.Tests
                     WaitForPort(33);
                     using (TcpClient c = new TcpClient("127.0.0.1", 33))
                     {
-                        c.GetStream().Write(new byte[] { (byte)'h', (byte)'i' }, 0, 2);
+                        c.GetStream().Write(Encoding.ASCII.GetBytes("hello P2"), 0, 8);
                         Thread.Sleep(300);
                         Assert.False(p.HasExited);
                         p.StandardInput.Write("k");
                         p.StandardInput.Flush();
                         Assert.True(p.WaitForExit(10000));
+                        Assert.Contains("hello P2", p.StandardOutput.ReadToEnd());
                     }
                 }
                 finally

@@ -277,7 +277,8 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
         /// <summary>
         /// Asks the server, on a connection of its own, for the procedure's parameters in order,
         /// through the SQL-standard INFORMATION_SCHEMA.PARAMETERS view (SQL Server, MySQL and
-        /// MariaDB have it; MySql.Data's own DeriveParameters cannot read MariaDB's metadata).
+        /// MariaDB have it; MySql.Data's own DeriveParameters cannot read MariaDB's metadata), in
+        /// the connection's database (MySQL's schema, SQL Server's catalog).
         /// </summary>
         private DbParameter[] DiscoverParameters(string storedProcedureName)
         {
@@ -286,13 +287,18 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             {
                 DbCommand discovery = CreateCommand(CommandType.Text,
                     "SELECT PARAMETER_NAME, PARAMETER_MODE FROM INFORMATION_SCHEMA.PARAMETERS " +
-                    "WHERE SPECIFIC_NAME = @name AND PARAMETER_NAME IS NOT NULL ORDER BY ORDINAL_POSITION");
+                    "WHERE SPECIFIC_NAME = @name AND (SPECIFIC_SCHEMA = @database OR SPECIFIC_CATALOG = @database) " +
+                    "AND PARAMETER_NAME IS NOT NULL ORDER BY ORDINAL_POSITION");
                 discovery.Connection = connection;
                 DbParameter name = discovery.CreateParameter();
                 name.ParameterName = "@name";
                 name.Value = storedProcedureName;
                 discovery.Parameters.Add(name);
                 connection.Open();
+                DbParameter database = discovery.CreateParameter();
+                database.ParameterName = "@database";
+                database.Value = connection.Database;
+                discovery.Parameters.Add(database);
                 using (DbDataReader reader = discovery.ExecuteReader())
                 {
                     while (reader.Read())

@@ -65,12 +65,19 @@ namespace WellaVio.DTS
             int counter = 0;
 			try
 			{
+				// The rows are read first, so that each one reports its share of them all.
+				List<object[]> rows = new List<object[]>();
 				while (dt.Read())
 				{
+					object[] row = new object[pa.Count];
+					for (int i = 0; i < pa.Count; i++)
+						try { row[i] = dt.GetValue(i); } catch { }
+					rows.Add(row);
+				}
+				foreach (object[] row in rows)
+				{
 					counter++;
-					// For a SELECT, RecordsAffected is usually -1, which makes this percentage
-					// negative.
-					ImportEvents.ReportProgress(Title, (int)(counter * 100.0 / dt.RecordsAffected));
+					ImportEvents.ReportProgress(Title, counter, rows.Count);
 					T t = new T();
 					// Reader column i is matched to property i by position, because GetQuery
 					// selects columns in the same order as GetFieldList. A value that fails to
@@ -79,8 +86,7 @@ namespace WellaVio.DTS
 					{
 						try
 						{
-							object valor = dt.GetValue(i);
-							pa[i].Set(t, HandleNulls(valor, pa[i].PropertyType));
+							pa[i].Set(t, HandleNulls(row[i], pa[i].PropertyType));
 						}
 						catch { }
 					}

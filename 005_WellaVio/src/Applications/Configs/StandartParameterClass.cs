@@ -358,6 +358,11 @@ namespace WellaVio.Applications.Configs
 		}
 		public virtual string GetKeyName(PropertyInfo pro)
 		{
+			// A group's properties are keyed under the group's own key: "Group.Prop".
+			if (Parent != null)
+				foreach (ObjectTreeItem<PropertyInfo> group in Parent.Properties)
+					if (group.Me.GetValue(Parent, null) == this)
+						return (string)Parent.GetKeyName(pro, group.Me);
 			return pro.Name;
 		}
 		void LoadInfo()

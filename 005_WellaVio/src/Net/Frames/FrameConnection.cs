@@ -18,7 +18,7 @@ namespace WellaVio.Net.Frames
             :this()
         {
             _tipo = Tipos.Answer;
-            base.HandleFrame(db.GetString());
+            base.HandleFramePart(GetFramePart(db.GetString().Split(Delimiter), 2));
         }
 
         protected override bool HandleFramePart(string[] p)
@@ -27,6 +27,8 @@ namespace WellaVio.Net.Frames
                 return false;
             _tipo = (Tipos)ToInt(p[0]);
             _UpdateServer = FrameUpdateServer.FromString(p[1]);
+            // The database's parts follow the update server's four.
+            base.HandleFramePart(GetFramePart(p[1].Split(Delimiter), 4));
             return true;
         }
 
@@ -36,7 +38,8 @@ namespace WellaVio.Net.Frames
                 _UpdateServer = new FrameUpdateServer();
             return Append(new string[] { 
                 FromInt((int)_tipo),
-                _UpdateServer.GetString()
+                _UpdateServer.GetString(),
+                base.GetPartString()
             });
         }
         #region Serialization
