@@ -31,7 +31,8 @@ namespace WellaVio.Tests
         public IbgDatabase MyDatabase => Database.bgDatabase;
 
         /// <summary>
-        /// App.exe's Main: checks for updates; with the app config's Poll, lets the update poll run
+        /// App.exe's Main: runs the application as the program does, whose start checks for updates,
+        /// and records whether it stopped; with the app config's Poll, lets the update poll run
         /// every second instead of every minute until the application is closed. Started again by
         /// Updater.exe (with arguments), it only records them.
         /// </summary>
@@ -41,9 +42,10 @@ namespace WellaVio.Tests
             UpdatingApp app = new UpdatingApp();
             ManualResetEvent closed = new ManualResetEvent(false);
             app.OnCloseApplication += () => { Record("closed"); closed.Set(); };
-            Updater updater = new Updater(app);
-            Record("update " + updater.AutoUpdate());
+            Run(app);
+            Record("stopped " + Closing);
             if (ConfigurationManager.AppSettings["Poll"] == null) return;
+            Updater updater = (Updater)typeof(bgApplicationBase).GetField("updater", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(app);
             ((System.Timers.Timer)typeof(Updater).GetField("timerCheckUpdateAvialable", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(updater)).Interval = 1000;
             closed.WaitOne(60000);
         }
@@ -141,7 +143,7 @@ class App { static void Main(string[] a) { WellaVio.Tests.UpdatingApp.Main(a); }
     <add key=""Poll"" value=""1"" />" : "") + @"
   </appSettings>
   <connectionStrings>
-    <add name=""WellaVioData"" connectionString=""" + ConnectionString + @""" />
+    <add name=""WellaVioData"" providerName=""MySql.Data.MySqlClient"" connectionString=""" + ConnectionString + @""" />
   </connectionStrings>
   <system.data>
     <DbProviderFactories>
@@ -168,18 +170,19 @@ class App { static void Main(string[] a) { WellaVio.Tests.UpdatingApp.Main(a); }
         {
             StartApp(false).WaitForExit();
 
-            Assert.Equal("update False\n", Record("update"));
+            Assert.Equal("stopped False\n", Record("stopped"));
             Assert.False(Directory.Exists(Path.Combine(app, "UPDATE")));
         }
 
         [Fact]
-        public void NewerFilesOnTheServer_UpdaterExeIsLaunchedAndTheApplicationCloses()
+        public void NewerFilesOnTheServer_UpdaterExeIsLaunchedAndTheApplicationStops()
         {
             WriteXml(Path.Combine(srv, "App.xml"), 2);
             StartApp(false).WaitForExit();
 
-            // Updater.exe, downloaded by UpdateClient, takes the newer files to UPDATE/ and starts App.exe again.
-            Assert.Equal("closed\nupdate True\nstarted False\n", Record("started"));
+            // Updater.exe, downloaded by UpdateClient, takes the newer files to UPDATE/ and starts App.exe again;
+            // the first App.exe's start stops.
+            Assert.Equal("closed\nstopped True\nstarted False\n", Record("started"));
             Assert.Equal("new", File.ReadAllText(Path.Combine(app, "UPDATE", "a.dll")));
         }
 
@@ -188,12 +191,12 @@ class App { static void Main(string[] a) { WellaVio.Tests.UpdatingApp.Main(a); }
         {
             versionRow = Execute("INSERT INTO corVersao (Revisao, Versao) VALUES (@p0, @p1)", "45", "7");
             StartApp(true);
-            Assert.Equal("update False\n", Record("update"));
+            Assert.Equal("stopped False\n", Record("stopped"));
 
             WriteXml(Path.Combine(srv, "App.xml"), 2);
             updateRow = Execute("INSERT INTO tblUpdatesDisponiveis (AppID, Versao) VALUES (@p0, @p1)", "<update-application-id>", "1.2.4.0");
 
-            Assert.Equal("update False\nclosed\nstarted False\n", Record("started"));
+            Assert.Equal("stopped False\nclosed\nstarted False\n", Record("started"));
             // Read by App.exe's poll and by the Updater.exe that it started, through their app configs.
             string log = File.ReadAllText(Path.Combine(app, "Update.log"));
             Assert.Contains("GetDBVersion 7.45", log);

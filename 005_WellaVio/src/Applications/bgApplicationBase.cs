@@ -602,9 +602,9 @@ namespace WellaVio.Applications
                 if (DatabaseStarted != null) DatabaseStarted();
                 Log("Do Start BD iniciada");
                 BeforeUpdate();
-                // When Update returns true, the rest of startup is skipped: no hardware start, no
+                // When Update returns true, the application stops: no hardware start, no
                 // StartAfter and no "Concluded" progress.
-                if (DoUpdate && Update()) return;
+                if (DoUpdate && Update()) { DoStop(); return; }
                 AfterUpdate("");
 
                 #region Start do Hardware e END para terminais
