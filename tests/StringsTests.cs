@@ -11,6 +11,7 @@ namespace WellaVio.Tests
         {
             CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
             Assert.Equal("&Open", bgResources._Open);
+            Assert.Equal("Show only the products of the chosen supplier", bgResources.ShowOnlyProductsSupplierChosen);
             Assert.Equal("Incorrect version of BD 1, must be 2!\nPlease update Norlezo.\n",
                 string.Format(bgResources.IncorrectBDVersion.Replace("\r\n", "\n"), 1, 2));
 

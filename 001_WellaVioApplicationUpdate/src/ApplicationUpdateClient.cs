@@ -508,7 +508,7 @@ namespace WellaVio.ApplicationUpdate
                     {
                         int ChunkSize = (downloaded + 1000 > httpWebResponse.ContentLength) ?
                                (int)httpWebResponse.ContentLength - downloaded : 1000;
-                        bytes = source.ReadBytes(100);
+                        bytes = source.ReadBytes(ChunkSize);
                         if (bytes.Length == 0) throw new EndOfStreamException();
                         destination.Write(bytes);
                         destination.Flush();

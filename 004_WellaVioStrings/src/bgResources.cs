@@ -1890,11 +1890,11 @@ namespace WellaVio.Strings {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Show all.
+        ///   Looks up a localized string similar to Show only the products of the chosen supplier.
         /// </summary>
         public static string ShowOnlyProductsSupplierChosen {
             get {
-                return ResourceManager.GetString("Show_all_records", resourceCulture);
+                return ResourceManager.GetString("ShowOnlyProductsSupplierChosen", resourceCulture);
             }
         }
         
