@@ -268,6 +268,11 @@ namespace WellaVio.Tests
             Assert.Equal("two", File.ReadAllLines(Path.Combine(folder, "flB" + day + ".log"))[1].Split('|')[1]);
             Assert.False(File.Exists(old));
             Assert.True(File.Exists(recent));
+
+            // Threads logging at once each get every line written whole.
+            File.Delete(Path.Combine(folder, "flC" + day + ".log"));
+            System.Threading.Tasks.Parallel.For(0, 4000, n => FileLog.Instance.WriteFile("flC", "line " + n));
+            Assert.Equal(4000, File.ReadAllLines(Path.Combine(folder, "flC" + day + ".log")).Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^[-0-9]{10} [:0-9]{8}\|line \d+$")));
         }
 
         [Fact]
@@ -494,11 +499,17 @@ namespace WellaVio.Tests
             list.SetNewByteTemplate(template, 3);
             Assert.Equal(new[] { 10, 10 }, list.Select(f => f.Tamanho));
             Assert.Equal(19, list[0].fpi[9]);
+            FPIList wide = new FPIList();
+            wide.SetNewByteTemplate2(template, 3);
+            Assert.Equal(new[] { 10, 10 }, wide.Select(f => f.Tamanho));
 
             FPIList fromText = new FPIList();
             fromText.SetNewStringTemplate("000A0B0000000C", 4);
             Assert.Equal(new[] { 2, 1 }, fromText.Select(f => f.Tamanho));
             Assert.Equal(12, fromText[1].fpi[0]);
+            FPIList longText = new FPIList();
+            longText.SetNewStringTemplate(string.Concat(Enumerable.Repeat("11", 400)), 5);
+            Assert.Equal(new[] { 384, 16 }, longText.Select(f => f.Tamanho));
         }
     }
 }

@@ -86,6 +86,7 @@ namespace WellaVio.Tests
             Assert.False(WeekBool.DaysOfWeek.IsOn(new DateTime(2024, 3, 10)));
             Assert.Equal(33, MathUtils.Percentage(1, 3));
             Assert.Equal(100, MathUtils.Percentage(5L, 4L));
+            Assert.Equal(100, MathUtils.Percentage(0, 0));
         }
 
         [Fact]
@@ -119,6 +120,8 @@ namespace WellaVio.Tests
                 Assert.Equal("Não", Translator.Translate("No 1"));
                 Assert.Equal("Hi@5", Translator.TranslateFormat("Hello@{0}", 5));
                 Assert.Equal("Hi@", Translator.TranslateFormat("Hello@"));
+                Translator.NewTranslation("Hello all", "Hey everyone");
+                Assert.Equal("Hi@Hey everyone", Translator.TranslateFormat("Hello@Hello all"));
                 Assert.Same(en, RegionalSettings.FindBySigla("en"));
             }
             finally
@@ -176,6 +179,12 @@ namespace WellaVio.Tests
             Assert.Equal("bc", StringUtils.BetweenIndexes("abcd", 0, 3));
             Assert.Equal("ab", StringUtils.SafeLeft("ab", 5));
             Assert.Equal(new byte[] { 0x0A, 0xFF }, StringUtils.HexStringToByteArray("0AFF"));
+            Assert.Equal("", StringUtils.Capitalize(""));
+
+            // Resource managers share one cache: a name missing from a form's resources stays
+            // missing there, and found in the strings.
+            Assert.Null(new bgComponentResourceManager(typeof(WellaVio.Forms.Norlezo.frmLogin)).GetObject("_0"));
+            Assert.Equal("0", new bgResourceManager("WellaVio.Strings.bgResources", typeof(WellaVio.Strings.bgResources).Assembly).GetObject("_0"));
 
             Result r = Result.Error("{0} of {1}", 1, 2);
             Assert.True(r.NotOk);

@@ -65,10 +65,12 @@ namespace WellaVio
         {
             try
             {
-               
-                MakeNewFileIfNeeded(nome);
-                writer.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "|" + info);
-                writer.Flush();
+                lock (Lock)
+                {
+                    MakeNewFileIfNeeded(nome);
+                    writer.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "|" + info);
+                    writer.Flush();
+                }
             }
             catch (Exception)
             {

@@ -11,28 +11,29 @@ namespace WellaVio
         public bgComponentResourceManager(System.Type type) : base(type) { }
         #endregion
         /// <summary>
-        /// Caches by name only, so the culture of the first lookup is served to every later culture
-        /// and to every type sharing the cache.
+        /// Caches by base name, culture and name, in the cache it shares with bgResourceManager.
         /// </summary>
         public override object GetObject(string name, CultureInfo ci)
         {
             System.Object tem;
-            if (!bgResourceManager.Cache.TryGetValue(name, out tem))
+            string key = BaseName + "|" + (ci ?? CultureInfo.CurrentUICulture) + "|" + name;
+            if (!bgResourceManager.Cache.TryGetValue(key, out tem))
             {
                 tem = base.GetObject(name, ci);
                 // Add throws on a duplicate key, so two threads missing the same name at once can
                 // fail.
-                bgResourceManager.Cache.Add(name, tem);
+                bgResourceManager.Cache.Add(key, tem);
             }
             return tem;
         }
         public override object GetObject(string name)
         {
             System.Object tem;
-            if (!bgResourceManager.Cache.TryGetValue(name, out tem))
+            string key = BaseName + "|" + CultureInfo.CurrentCulture + "|" + name;
+            if (!bgResourceManager.Cache.TryGetValue(key, out tem))
             {
                 tem = base.GetObject(name, CultureInfo.CurrentCulture);
-                bgResourceManager.Cache.Add(name, tem);
+                bgResourceManager.Cache.Add(key, tem);
             }
             return tem;
         }

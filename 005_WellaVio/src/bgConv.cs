@@ -1546,10 +1546,11 @@ namespace WellaVio
         public override object GetObject(string name, CultureInfo ci)
         {
             Object r;
-            if (!Cache.TryGetValue(name, out r))
+            string key = BaseName + "|" + (ci ?? CultureInfo.CurrentCulture) + "|" + name;
+            if (!Cache.TryGetValue(key, out r))
             {
                 r = base.GetObject(name, ci ?? CultureInfo.CurrentCulture);
-                Cache.Add(name, r);
+                Cache.Add(key, r);
             }
 
             return r;
@@ -1559,10 +1560,11 @@ namespace WellaVio
         {
 
             Object r;
-            if (!Cache.TryGetValue(name, out r))
+            string key = BaseName + "|" + CultureInfo.CurrentCulture + "|" + name;
+            if (!Cache.TryGetValue(key, out r))
             {
                 r = base.GetObject(name, CultureInfo.CurrentCulture);
-                Cache.Add(name, r);
+                Cache.Add(key, r);
             }
 
             return r;

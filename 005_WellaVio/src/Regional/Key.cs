@@ -752,8 +752,9 @@ namespace WellaVio.Regional
             // '@' characters stay in the result. Example: with "Total" translated as "Soma",
             // "Total@{0}" becomes "Soma@{0}", and formatting it with 5 gives "Soma@5".
             string[] values = text.Split(new char[] { '@' });
-            foreach (string item in values)
-                if (item != "") text = text.Replace(item, GetTranslation(item));
+            for (int i = 0; i < values.Length; i++)
+                if (values[i] != "") values[i] = GetTranslation(values[i]);
+            text = string.Join("@", values);
             // Braces in translated segments act as format items here, so an unmatched brace throws
             // FormatException.
             text = string.Format(text, pars);

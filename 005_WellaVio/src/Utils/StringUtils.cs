@@ -108,6 +108,7 @@ namespace WellaVio.Utils
 
         public static string Capitalize(string str)
         {
+            if (str.Length == 0) return str;
             char[] letras = str.ToCharArray();
             letras[0] = char.ToUpper(letras[0]);
             return new string(letras);

@@ -172,23 +172,23 @@ namespace WellaVio.Applications.Hard
                 if (!sem_dados && i < 1536)
                 {
                     z++;
-                    if ((((i > templ.Length) && templ[i] == 0)
+                    if ((((i < templ.Length) && templ[i] == 0)
                                 && (i < 1535)
-                                && ((i + 1 > templ.Length) && templ[i + 1] == 0)
+                                && ((i + 1 < templ.Length) && templ[i + 1] == 0)
                                 && (i < 1534)
-                                && ((i + 2 > templ.Length) && templ[i + 2] == 0)
+                                && ((i + 2 < templ.Length) && templ[i + 2] == 0)
                                 && (i < 1533)
-                                && ((i + 3 > templ.Length) && templ[i + 3] == 0)
+                                && ((i + 3 < templ.Length) && templ[i + 3] == 0)
                                 && (i < 1532)
-                                && ((i + 4 > templ.Length) && templ[i + 4] == 0)
+                                && ((i + 4 < templ.Length) && templ[i + 4] == 0)
                                 && (i < 1531)
-                                && ((i + 5 > templ.Length) && templ[i + 5] == 0)
+                                && ((i + 5 < templ.Length) && templ[i + 5] == 0)
                                 && (i < 1530)
-                                && ((i + 6 > templ.Length) && templ[i + 6] == 0)
+                                && ((i + 6 < templ.Length) && templ[i + 6] == 0)
                                 && (i < 1529)
-                                && ((i + 7 > templ.Length) && templ[i + 7] == 0)
+                                && ((i + 7 < templ.Length) && templ[i + 7] == 0)
                                 && (i < 1528)
-                                && ((i + 8 > templ.Length) && templ[i + 8] == 0))
+                                && ((i + 8 < templ.Length) && templ[i + 8] == 0))
                             || (z == fpi.Length))
                     {
                         Add(new FPI(fpi, z, id));
@@ -226,7 +226,7 @@ namespace WellaVio.Applications.Hard
                 if (!sem_dados)
                 {
                     z++;
-                    if (templ.Length >= 4 && templ.Substring(0, 4) == "0000")
+                    if ((templ.Length >= 4 && templ.Substring(0, 4) == "0000") || (z == fpi.Length))
                     {
                         Add(new FPI(fpi, z, id));
                         z = 0;
