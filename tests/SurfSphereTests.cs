@@ -58,6 +58,17 @@ namespace WellaVio.Tests
                 Application.DoEvents();
                 Assert.Equal("Pesquisar...", search.Text);
                 Assert.Equal(Color.Gray, search.ForeColor);
+
+                // The gray border stands on the control's edge once it has painted.
+                search.Refresh();
+                Application.DoEvents();
+                using (Bitmap screen = new Bitmap(1, 1))
+                using (Graphics g = Graphics.FromImage(screen))
+                {
+                    Point corner = search.PointToScreen(new Point(search.Width / 2, 0));
+                    g.CopyFromScreen(corner, Point.Empty, new Size(1, 1));
+                    Assert.Equal(Color.LightGray.ToArgb(), screen.GetPixel(0, 0).ToArgb());
+                }
             }
         }
     }
