@@ -80,6 +80,35 @@ namespace WellaVio.Tests
         public void CreateAppConfig(StreamWriter w) => Calls.Add("CreateAppConfig");
     }
 
+    /// <summary>A forms application whose application server is not there.</summary>
+    public class NoServerApp : MainFormApp, WellaVio.Applications.IAppbgSrvClient
+    {
+        public Net.NorlezoServer.AppClient CreateServer(bgApplicationBase app)
+        {
+            System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            return new Net.NorlezoServer.AppClient("127.0.0.1", port);
+        }
+    }
+
+    /// <summary>A forms application with a splash, on a terminal without computer and application data.</summary>
+    public class NoPcApp : MainFormApp, IbgAppForms
+    {
+        public class Splash : Form, IfrmSplash { public string Info { get; set; } }
+        public new Form GetFormSplash() => new Splash();
+        public override IComputerBase GetFirstGestor() => new ComputerBase { ID = 1 };
+        protected override bgAplicationInfo CreateInfo() => new NoPcInfo(this);
+    }
+
+    public class NoPcInfo : bgAplicationInfo
+    {
+        public NoPcInfo(bgApplicationBase app) : base(app) { }
+        protected override IComputerBase GetComputer() => null;
+        protected override IApplicationBase GetApplication() => null;
+    }
+
     public class TestInfo : bgAplicationInfo
     {
         public TestInfo(bgApplicationBase app) : base(app) { }
@@ -110,6 +139,20 @@ namespace WellaVio.Tests
     public class PrintGroup : ParameterClass
     {
         public int Margin { get; set; } = 4;
+    }
+
+    /// <summary>Parameters whose group is set before Load, as a constructor would set it.</summary>
+    public class PresetParams : ParameterClass
+    {
+        public PrintGroup Print { get; set; } = new PrintGroup();
+        public Code Code { get; set; }
+    }
+
+    public class Code : Types.IParsable
+    {
+        private string text;
+        public object Parse(string value) { text = value; return this; }
+        public string GetString() => text;
     }
 
     public class TestSecurity : StandartSecurityClass.bgSecurityClass
@@ -374,7 +417,8 @@ namespace WellaVio.Tests
 
             TestSecurity s = (TestSecurity)bgApplicationBase.Config.Security;
             Assert.False(s.Clients.Edit);
-            Assert.True(s.Clients.New);
+            // A permission with nothing stored is not granted.
+            Assert.False(s.Clients.New);
             Assert.True(s.Clients.AsReadOnly);
             s.Clients.Edit = true;
             s.Save();
@@ -409,6 +453,73 @@ namespace WellaVio.Tests
                 Security.bgSecurity.OnNewKey -= onNewKey;
                 Security.bgSecurity.ClearAll();
             }
+        }
+
+        [Fact]
+        public void ParametersAndPermissionsTakeTheMostSpecificEntryOfTheirOwnScope()
+        {
+            ConsoleApp app = new ConsoleApp();
+            // Another application's entry on this computer, and a general entry before this computer's own.
+            app.StoredParams.Add(new bgAppParam("Copies", new ComputerBase { ID = 5 }, new ApplicationBase { ID = 9 }, null, "7"));
+            app.StoredParams.Add(new bgAppParam("Copies", null, null, null, "2"));
+            app.StoredParams.Add(new bgAppParam("Title", null, null, null, "all"));
+            app.StoredParams.Add(new bgAppParam("Title", new ComputerBase { ID = 5 }, null, null, "Caixa 5"));
+            app.StoredSecurity.Add(new bgAppSecurity("Clients.Edit", null, new OperatorBase { ID = 4 }, "1"));
+            app.StoredSecurity.Add(new bgAppSecurity("Clients.Delete", null, null, "0"));
+
+            bgApplicationBase.Run(app);
+            TestParams p = (TestParams)bgApplicationBase.Config.Params;
+            Assert.Equal(2, p.Copies);
+            Assert.Equal("Caixa 5", p.Title);
+
+            // Operator 4's permission is not another operator's; nothing stored for New grants nothing.
+            TestSecurity s = (TestSecurity)bgApplicationBase.Config.Security;
+            Assert.False(s.Clients.Edit);
+            Assert.False(s.Clients.New);
+            s.Clients.Delete = true;
+            s.Save();
+            bgApplicationBase.Info.Operator = new OperatorBase { ID = 4 };
+            s.Load();
+            Assert.True(s.Clients.Edit);
+            Assert.True(s.Clients.Delete);
+        }
+
+        [Fact]
+        public void ParameterTreesLoadPresetGroupsSortFindAndSetByKey()
+        {
+            bgApplicationBase.Run(new ConsoleApp());
+            PresetParams preset = new PresetParams();
+            preset.Load();
+            Assert.Equal(4, preset.Print.Margin);
+            Assert.Equal("Print.Margin", bgApplicationBase.Config.Params.GetValue("Print.Margin").Key);
+
+            StandartParameterClass.OnCreateInstance = t => Activator.CreateInstance(t);
+            try { preset.SetPropertyValue("Code", "A1"); }
+            finally { StandartParameterClass.OnCreateInstance = null; }
+            Assert.Equal("A1", preset.Code.GetString());
+            preset.SetPropertyValue("NoSuchKey", "1");
+
+            ParameterTreeItemList items = new ParameterTreeItemList();
+            for (int i = 0; i < 40; i++) items.Add(new ParameterTreeItem("K" + i, i % 2 == 0, ""));
+            items.SortByGroup();
+            Assert.Equal(Enumerable.Repeat(false, 20).Concat(Enumerable.Repeat(true, 20)), items.Select(i => i.IsGroup));
+        }
+
+        [Fact]
+        public void FormsStartStopsWhenTheServerIsGivenUpAndNamesNoApplicationForAnUnknownTerminal()
+        {
+            NoServerApp app = new NoServerApp();
+            System.Threading.Thread ui = new System.Threading.Thread(() => bgApplicationBase.Run(app));
+            ui.Start();
+            try { Assert.True(ui.Join(60000)); }
+            finally { bgApplicationBase.Closing = false; }
+            Assert.Equal(new[] { "StartBefore", "3|Unable to connect to the server", "StopAfter" }, app.Calls);
+
+            // A first manager lets the start through; the splash then refuses the terminal.
+            NoPcApp noPc = new NoPcApp();
+            try { Ui.Drive(() => { bgApplicationBase.Run(noPc); return 0; }, Ui.Message("str Terminal No Access")); }
+            finally { bgApplicationBase.Closing = false; }
+            Assert.Equal(new[] { "StartBefore", "StartAfter", "close ", "StopAfter" }, noPc.Calls);
         }
 
         [Fact]

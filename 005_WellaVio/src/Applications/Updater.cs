@@ -101,11 +101,11 @@ namespace WellaVio.Applications
 
         void timerCheckUpdateAvialable_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
+            System.Data.Common.DbDataReader Reader = null;
             try
             {
                 timerCheckUpdateAvialable.Enabled = false;
                 DatabaseHelper _Database = new DatabaseHelper(UpdateClient._connectionString);
-                System.Data.Common.DbDataReader Reader;
 
                 // Verificar se a versão mais atualizada para o software atual tem uma versão superior ao atual.
                 // Desta forma a aplicação pode exigir uma atualização e realizar essa atualização caso exista uma verão dísponivel
@@ -133,10 +133,11 @@ namespace WellaVio.Applications
                         }
                     }
                 }
-                Reader.Close();
             }
             finally
             {
+                // The reader holds the connection (DatabaseHelper closes it with the reader).
+                if (Reader != null) Reader.Close();
                 timerCheckUpdateAvialable.Enabled = true;
             }
         }

@@ -584,10 +584,10 @@ namespace WellaVio.Applications
                 if (this is IAppbgSrvClient)
                 {
                     // A forms user can stop the retries when ShowServerError returns false, and
-                    // startup then returns with started still false. Non-forms applications retry
-                    // at once, with no pause, until Start succeeds.
+                    // the application then stops with started still false. Non-forms applications
+                    // retry at once, with no pause, until Start succeeds.
                     while (!_server.Start())
-                        if (this is IbgAppForms && !ShowServerError("Unable to connect to the server")) return;
+                        if (this is IbgAppForms && !ShowServerError("Unable to connect to the server")) { DoStop(); return; }
                 }
 
                 // Started is set before the database step, so a later DoStop runs
@@ -1148,7 +1148,7 @@ namespace WellaVio.Applications
                 if (!MultiEntidade() && ( _info.Computer == null || !TestAppConfig())) //Erro de configuração
                 {
                     D.W("Computer is null");
-                    MessageBox.Show("str Terminal No Access", _info.Application.Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show("str Terminal No Access", _info.Application == null ? "" : _info.Application.Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     DoStop();                        
                     _formSplash.Close();
                     return;

@@ -86,8 +86,8 @@ namespace WellaVio.Applications
                 return params1.AsString;
             else
             {
-                Security_SaveProperty(Key, "");
-                return "true";
+                Security_SaveProperty(Key, "0");
+                return "0";
             }
 
         }
@@ -101,10 +101,7 @@ namespace WellaVio.Applications
         {
             bgAppSecurity securityB = _DbSecurity.Get(Key, computer, null, Op);
 
-            if (securityB == null)
-                return;
-
-            if (securityB.Computer != null && securityB.Operator != null && securityB.Computer.ID == computer.ID && securityB.Operator.ID == Op.ID)
+            if (securityB != null && (securityB.Computer?.ID ?? 0) == (computer?.ID ?? 0) && (securityB.Operator?.ID ?? 0) == (Op?.ID ?? 0))
                 _DbSecurity.Get(Key, computer, null, Op).Value = Value;
             else
                 _DbSecurity.Add(Key, computer, Op, Value);
@@ -174,10 +171,7 @@ namespace WellaVio.Applications
         {
             bgAppParam paramPosto = _DbParams.Get(Key, computer, app, null);
 
-            if (paramPosto == null)
-                return;
-
-            if (paramPosto.Computer != null && paramPosto.Application != null && paramPosto.Computer.ID == computer.ID && paramPosto.Application.ID == app.ID)
+            if (paramPosto != null && (paramPosto.Computer?.ID ?? 0) == (computer?.ID ?? 0) && (paramPosto.Application?.ID ?? 0) == (app?.ID ?? 0))
                 _DbParams.Get(Key, computer, app, null).Value = Value;
             else
                 _DbParams.Add(Key, computer, app, null, Value);

@@ -49,6 +49,8 @@ namespace WellaVio.Applications.Configs
         {
             if (!item1.IsGroup && item2.IsGroup)
                 return -1;
+            if (item1.IsGroup && !item2.IsGroup)
+                return 1;
             return 0;
         }
 

@@ -63,20 +63,21 @@ namespace WellaVio.Applications.Configs
 				if (pro.Me.PropertyType.IsSubclassOf(typeof(StandartParameterClass)))
 				{
 					// A group instance already set by the subclass (for example in its
-					// constructor) is kept as it is. Only a null group is replaced.
+					// constructor) is kept, and builds its tree like a new one. Only a null
+					// group is replaced.
 					StandartParameterClass spc = pro.Me.GetValue(this, null) as StandartParameterClass;
 					if (spc == null)
 					{
 						// Activator needs a public parameterless constructor on the group type. A
 						// group created here always gets the default Qualifier.
 						spc = Activator.CreateInstance(pro.Me.PropertyType) as StandartParameterClass;
-						// Parent links are set before the child builds its own tree, so that
-						// GetName on the child can already use ParentType.
-						spc.ParentType = this.GetType();
-						spc.Parent = this;
-						spc.LoadPropertiesInfo();
 						pro.Me.SetValue(this, spc, null);
 					}
+					// Parent links are set before the child builds its own tree, so that
+					// GetName on the child can already use ParentType.
+					spc.ParentType = this.GetType();
+					spc.Parent = this;
+					spc.LoadPropertiesInfo();
 					// The child's top-level items are attached under this group's item and then
 					// re-parented to it. This makes the group item their ancestor in the combined
 					// tree.
@@ -142,8 +143,8 @@ namespace WellaVio.Applications.Configs
 		}
 
 		/// <summary>
-		/// With null or empty text the incoming PropValue is returned unchanged. Called from
-		/// SetPropertyValue(string, string), that means null.
+		/// With null or empty text the incoming PropValue is returned unchanged: the fresh value
+		/// of New, from LoadPropertyValues and SetPropertyValue(string, string) alike.
 		/// </summary>
 		private static object ParseProperty(PropertyInfo pro, object PropValue, string StringValue)
 		{
@@ -471,7 +472,7 @@ namespace WellaVio.Applications.Configs
 		public ParameterTreeItem GetValue(string key)
 		{
 			ParameterTreeItemList lista = new ParameterTreeItemList();
-			foreach (ObjectTreeItem<PropertyInfo> prop in bgApplicationBase.Config.Params.Properties)
+			foreach (ObjectTreeItem<PropertyInfo> prop in this.Properties)
 			{
 				if (GetKeyName(prop.Me) == key)
 					return new ParameterTreeItem(this, prop);
@@ -688,7 +689,8 @@ namespace WellaVio.Applications.Configs
             // The PropertyInfo is found by key anywhere in the tree. The text is then parsed
             // against its type before assignment.
             var prop = this.GetPropertyInfo(Key);
-            var parsedPropValue = ParseProperty(prop, null, value);
+            if (prop == null) return;
+            var parsedPropValue = ParseProperty(prop, New(prop.PropertyType), value);
 
             this.SetPropertyValue(Key, parsedPropValue);
         }

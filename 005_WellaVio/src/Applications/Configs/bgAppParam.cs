@@ -135,9 +135,9 @@ namespace WellaVio.Applications.Configs
         }       
 
         /// <summary>
-        /// Scores one entry: -1 when the key differs, otherwise 3 when the computer matches, else 2
-        /// when the application matches. The operator slot is fixed at 0, so operator scoping plays
-        /// no part here.
+        /// Scores one entry: -1 when the key, application or computer differs, otherwise 3 when the
+        /// computer matches, else 2 when the application matches, else 1. The operator slot is
+        /// fixed at 0, so operator scoping plays no part here.
         /// </summary>
         int Compare(bgAppParam p, string Key, IComputerBase computer, IApplicationBase app, IOperatorBase oper)
         {
@@ -161,18 +161,18 @@ namespace WellaVio.Applications.Configs
                     return i + 1;
             }
 
-            // Entries that get here score 0, and since Get only takes scores above 0, they are
-            // never chosen.
-            return 0;
+            // Entries that get here name no computer or application: they apply to any, and score
+            // 1 so that Get, which only takes scores above 0, can still choose them.
+            return 1;
         }
 
         /// <summary>
-        /// Gives 0 when the entry names a specific ID, with ID 0 meaning "any", that differs from
-        /// the wanted one, and 1 otherwise; a null on either side also counts as a match.
+        /// Gives 1 when the entry names the wanted ID, 0 when it names none (null or ID 0, meaning
+        /// "any"), and -1 when it names another one or there is none wanted.
         /// </summary>
         int Compare(IParamValue p1, IParamValue p2)
         {
-            return (p1 != null && p2 != null && p1.ID != 0 && p1.ID != p2.ID && p1.ID != p2.ID) ? 0 : 1;
+            return (p1 == null || p1.ID == 0) ? 0 : (p2 != null && p1.ID == p2.ID) ? 1 : -1;
         }
 
         internal void InitList()

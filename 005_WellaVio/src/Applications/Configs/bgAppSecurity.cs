@@ -121,9 +121,9 @@ namespace WellaVio.Applications.Configs
         }
 
         /// <summary>
-        /// Scores: 4 when the operator matches, else 3 when the computer matches, else 1. The
-        /// fallback of 1, not 0, lets a key-only match still win in Get, which needs a score above
-        /// 0.
+        /// Scores: -1 when the key, computer or operator differs, else 4 when the operator matches,
+        /// else 3 when the computer matches, else 1. The fallback of 1, not 0, lets a key-only
+        /// match still win in Get, which needs a score above 0.
         /// </summary>
         int Compare(bgAppSecurity p, string Key, IComputerBase computer, IOperatorBase oper)
         {
@@ -148,9 +148,13 @@ namespace WellaVio.Applications.Configs
             return 1;
         }
 
+        /// <summary>
+        /// 1 when the entry names the wanted ID, 0 when it names none (null or ID 0, meaning "any"),
+        /// -1 when it names another one or there is none wanted.
+        /// </summary>
         int Compare(IParamValue p1, IParamValue p2)
         {
-            return (p1 != null && p2 != null && p1.ID != 0 && p1.ID != p2.ID && p1.ID != p2.ID) ? 0 : 1;
+            return (p1 == null || p1.ID == 0) ? 0 : (p2 != null && p1.ID == p2.ID) ? 1 : -1;
         }
 
        public List<bgAppSecurity> GetAllBDSecurities()
