@@ -446,6 +446,7 @@ namespace WellaVio.Tests
         {
             User user = NewUser("zeca", "segredo123");
             bool okBefore = true, okAfter = false;
+            List<User> selection = null;
             User chosen = Ui.Drive(UsersForm.Run, Ui.On<UsersForm>(f =>
             {
                 UsersGrid grid = f.Find<UsersGrid>("usersGrid1");
@@ -455,11 +456,13 @@ namespace WellaVio.Tests
                 grid.CurrentCell = row.Cells[0];
                 row.Selected = true;
                 okAfter = f.Find<Button>("bgButton1").Enabled;
+                selection = grid.GetSelectionAs(new List<User>());
                 f.Press("bgButton1");
             }));
 
             Assert.False(okBefore);
             Assert.True(okAfter);
+            Assert.Equal(user.ID, selection.Single().ID);
             Assert.Equal(user.ID, chosen.ID);
             Assert.Equal(user.Name, chosen.Name);
         }
@@ -484,13 +487,49 @@ namespace WellaVio.Tests
             }
         }
 
+        // F5: the birthday candle as the first icon, the user's details in the panel under the
+        // photo, a background colour set before the card is placed, and details shown and hidden.
+        [Fact]
+        public void PhotoCards_PaintTheirIconsAndDetailsAndKeepTheirSize()
+        {
+            Color placeholder = WellaVio.Resources.Resources1.GetBitmap("vela").GetPixel(0, 0);
+            var plain = new photos();
+            var birthday = new photos { aniversario = true, Location = new Point(140, 0) };
+            var photo = new photography { text = "Ana", BackColor = Color.White, Location = new Point(0, 160) };
+            var details = new photography { text = "Ana", posicao_detalhe = photography.posicao_detalhes.fundo, Location = new Point(0, 280) };
+            using (var form = new Form { ClientSize = new Size(500, 460) })
+            {
+                form.Controls.AddRange(new Control[] { plain, birthday, photo, details });
+                form.Show();
+                Assert.NotEqual(placeholder, PixelAt(plain, 80, plain.Height - 25));
+                Assert.Equal(placeholder, PixelAt(birthday, 80, birthday.Height - 25));
+                Assert.Equal(Color.White.ToArgb(), photo.BackColor.ToArgb());
+
+                Size size = photo.Size;
+                PixelAt(photo, 0, 0);
+                photo.show_details = true;
+                photo.show_details = false;
+                Assert.Equal(size, photo.Size);
+
+                details.user = new User(NorlezoAppBase.Database);
+                details.show_details = true;
+                // The panel is under the 115 px photo; its lines are dark text.
+                using (Bitmap bmp = Snapshot(details))
+                    Assert.Contains(Enumerable.Range(117, details.Height - 117), y => Enumerable.Range(0, details.Width).Any(x => bmp.GetPixel(x, y).R < 100));
+            }
+        }
+
+        private static Bitmap Snapshot(Control c)
+        {
+            var bmp = new Bitmap(c.Width, c.Height);
+            c.DrawToBitmap(bmp, new Rectangle(0, 0, c.Width, c.Height));
+            return bmp;
+        }
+
         private static Color PixelAt(Control c, int x, int y)
         {
-            using (var bmp = new Bitmap(c.Width, c.Height))
-            {
-                c.DrawToBitmap(bmp, new Rectangle(0, 0, c.Width, c.Height));
+            using (Bitmap bmp = Snapshot(c))
                 return bmp.GetPixel(x, y);
-            }
         }
 
         // F6

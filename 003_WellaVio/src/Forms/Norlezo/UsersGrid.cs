@@ -65,9 +65,10 @@ namespace WellaVio.Forms.Norlezo
 
         public static Type GetElementType(System.Collections.IList list)
         {
-            // Reads the base type's generic argument: a class deriving from List<User> gives User,
-            // while a plain List<User> has base object and gives null.
-            var type = list.GetType().BaseType;
+            // Reads the generic argument of the list's type, or of its base type when the list's
+            // own type is not generic: a List<User> and a class deriving from List<User> give User.
+            var type = list.GetType();
+            if (!type.IsGenericType) type = type.BaseType;
             if (type == null) return null;
             else
             {

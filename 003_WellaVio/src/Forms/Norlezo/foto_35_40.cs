@@ -177,19 +177,19 @@ namespace WellaVio.Forms.Norlezo
                 // Each line is drawn only if it ends 8 px above the panel bottom, and the free
                 // text only if it ends 2 px above, so small panels show fewer lines.
                 if (f.Height + deltapos <= (coordenadas.Height - 8))
-                    gr.DrawString("PC Name: " + hostname.ToString(), f, new SolidBrush(cor_texto), new RectangleF(coordenadas.Left + 10, deltapos, coordenadas.Width - 10, f.Height + 2));
+                    gr.DrawString("PC Name: " + hostname.ToString(), f, new SolidBrush(cor_texto), new RectangleF(coordenadas.Left + 10, coordenadas.Top + deltapos, coordenadas.Width - 10, f.Height + 2));
 
                 int posicao_y = deltapos + f.Height + 2;
                 if (f.Height + posicao_y <= (coordenadas.Height - 8))
-                    gr.DrawString("Name: " + username.ToString(), f, new SolidBrush(cor_texto), new RectangleF(coordenadas.Left + 10, posicao_y, coordenadas.Width - 10, f.Height + 2));
+                    gr.DrawString("Name: " + username.ToString(), f, new SolidBrush(cor_texto), new RectangleF(coordenadas.Left + 10, coordenadas.Top + posicao_y, coordenadas.Width - 10, f.Height + 2));
 
                 int posicao_y1 = posicao_y + f.Height + 2;
                 if (f.Height + posicao_y1 <= (coordenadas.Height - 8))
-                    gr.DrawString("IP: " + localIP.ToString(), f, new SolidBrush(cor_texto), new RectangleF(coordenadas.Left + 10, posicao_y1, coordenadas.Width - 10, f.Height + 2));
+                    gr.DrawString("IP: " + localIP.ToString(), f, new SolidBrush(cor_texto), new RectangleF(coordenadas.Left + 10, coordenadas.Top + posicao_y1, coordenadas.Width - 10, f.Height + 2));
 
                 int posicao_y2 = posicao_y1 + f.Height + 2;
                 if ((f.Height + posicao_y2) <= (coordenadas.Height - 2))
-                    gr.DrawString(texto_detalhes, f, new SolidBrush(cor_texto), new RectangleF(coordenadas.Left + 10, posicao_y2, coordenadas.Width - 10, f.Height + 2));
+                    gr.DrawString(texto_detalhes, f, new SolidBrush(cor_texto), new RectangleF(coordenadas.Left + 10, coordenadas.Top + posicao_y2, coordenadas.Width - 10, f.Height + 2));
             }
 
 

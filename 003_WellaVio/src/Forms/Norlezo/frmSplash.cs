@@ -301,6 +301,7 @@ namespace WellaVio.Forms.Norlezo {
         }
 
         private void LogError(string erro, Exception e) {
+            WellaVio.Applications.bgApplicationBase.Log(erro + e.ToString(), System.Diagnostics.EventLogEntryType.Error);
             // A failure while showing the message is swallowed, so the caller's Restart still
             // runs.
             try {
@@ -330,6 +331,7 @@ namespace WellaVio.Forms.Norlezo {
             if (e.KeyCode != Keys.ControlKey)
                 return;
 
+            if (Timer != null) Timer.Enabled = false;
             RunApp();
         }
 

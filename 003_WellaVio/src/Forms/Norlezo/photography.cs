@@ -432,9 +432,9 @@ namespace WellaVio.Forms.Norlezo
             {
                 // Without details, the photo size is recomputed from the control size on every
                 // paint, so tamanho_foto only has a lasting effect while details are shown.
-                tamanho_pic.Width = this.Width - 3;
+                tamanho_pic.Width = this.Width;
                 this.tamanho_pic.Height = _isFriend ? (float)this.Height : this.Height;
-                foto_xy.pinta_foto(this.Parent.BackColor, e.Graphics, new Rectangle(0, 0, Convert.ToInt32(tamanho_pic.Width), Convert.ToInt32(tamanho_pic.Height)));
+                foto_xy.pinta_foto(this.Parent.BackColor, e.Graphics, new Rectangle(0, 0, Convert.ToInt32(tamanho_pic.Width) - 3, Convert.ToInt32(tamanho_pic.Height)));
             }
             foto_xy.escreve_icone(icon_img, e.Graphics, posicao_da_foto(e.Graphics));
             foto_xy.shadow_text(e.Graphics, txt, posicao_da_foto(e.Graphics), this.Font, cor_txt, cor_fundo_txt);
@@ -483,9 +483,8 @@ namespace WellaVio.Forms.Norlezo
             get { return base.BackColor; }
             set
             {
-                // The assigned value is discarded. The background always takes the parent's
-                // colour, so Parent must be set when this runs.
-                base.BackColor = this.Parent.BackColor;
+                // Unset, the background takes the parent's colour.
+                base.BackColor = value;
             }
         }
         [Browsable(false)]

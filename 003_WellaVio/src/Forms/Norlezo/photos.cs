@@ -185,8 +185,10 @@ namespace WellaVio.Forms.Norlezo {
             int ss = jx - 15;
 
 
-            e.Graphics.DrawImage(ImgFotoDefeito, ss, Size.Height - 34);
-            ss -= 30;
+            if (birthday) {
+                e.Graphics.DrawImage(ImgVela, ss, Size.Height - 34);
+                ss -= 30;
+            }
 
             if (message) {
                 Image amrgim = ImgMessage;
