@@ -258,7 +258,7 @@ namespace WellaVio.Forms.Common
             base.OnTextChanged(e);
             #region Timer
             // Writes through the Text override set SetedByME. The control's own reformatting
-            // therefore never restarts the timer or reformats again.
+            // therefore never reformats again; typed keys restart the timer in RestartSearchDelay.
             if (SetedByME || bgEnv.InDesignMode || _internalTextChange)
             {
                 return;
@@ -308,7 +308,9 @@ namespace WellaVio.Forms.Common
                 return;
 
                 // SetValue marks the key handled for typed fields and rebuilds the text itself.
+                string before = Text;
                 SetValue(e);            
+                RestartSearchDelay(before);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
@@ -320,9 +322,24 @@ namespace WellaVio.Forms.Common
                 return;
             // Each handler returns at once for other data types, so only the one matching DataType
             // acts.
+            string before = Text;
             this.SelectPartFromHour(e);
             this.SetValueDelete(e);
             this.SetValueDeleteInt(e);
+            RestartSearchDelay(before);
+        }
+
+        /// <summary>
+        /// Typed fields write their edits through the Text override, which OnTextChanged skips, so
+        /// an edit they made restarts the pause count here.
+        /// </summary>
+        void RestartSearchDelay(string before)
+        {
+            if (Text != before && _onSearchDelay != null)
+            {
+                delayTime = 0;
+                this.TimerDelay.Enabled = true;
+            }
         }
 
         protected override void OnMouseClick(MouseEventArgs e)
@@ -678,7 +695,7 @@ namespace WellaVio.Forms.Common
                 }
                 else
                 {
-                    t = t.Substring(0, indexPos - 2);
+                    t = t.Substring(0, selIni - 1);
                 }
             }
             else

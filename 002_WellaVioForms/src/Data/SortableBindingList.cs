@@ -18,7 +18,8 @@ namespace WellaVio.Forms.Data
         /// </summary>
         PropertyDescriptor _lastProperty;
         /// <summary>
-        /// Set only inside Sort() so that re-applying keeps the direction instead of flipping it.
+        /// Set only inside the Sort methods so that applying keeps the direction instead of flipping
+        /// it.
         /// </summary>
         bool _sortRefresh;
 
@@ -116,7 +117,11 @@ namespace WellaVio.Forms.Data
 
         public void Sort(PropertyDescriptor property, ListSortDirection direction)
         {
+            // Sorts in the direction asked, as a refresh does with its stored one.
+            ds = direction;
+            _sortRefresh = true;
             ApplySortCore(property, direction);
+            _sortRefresh = false;
         }
 
         ListSortDirection ds;
@@ -147,8 +152,8 @@ namespace WellaVio.Forms.Data
             if (items != null)
             {
                 string sortDir;
-                // A different column always starts ascending.
-                if (_lastProperty != property)
+                // A different column always starts ascending, unless a direction was asked.
+                if (_lastProperty != property && !_sortRefresh)
                 {
                     ds = ListSortDirection.Ascending;
                     sortDir = "ASC";

@@ -74,13 +74,13 @@ namespace WellaVio.Forms.GridCilumns
         }
 
         /// <summary>
-        /// Name gets propertyName and PropertyName gets headerText. ColumnType is left as Boolean,
+        /// Name gets headerText and PropertyName gets propertyName. ColumnType is left as Boolean,
         /// the enum default.
         /// </summary>
         public DataGridColumn(string propertyName, string headerText)
         {
-            this._name = propertyName;
-            this._propertyName = headerText;
+            this._name = headerText;
+            this._propertyName = propertyName;
             this._visible = true;
         }
 

@@ -9,11 +9,11 @@ namespace WellaVio.Forms.GridCilumns
     {
         /// <summary>
         /// Finds the element type from the list's IList&lt;T&gt; interface; when that yields no
-        /// public properties, the first item's runtime type is used instead.
+        /// public properties or cannot be resolved, the first item's runtime type is used instead.
         /// </summary>
         public static PropertyInfo[] GetPropertiesFromListItem(IList list)
         {
-            PropertyInfo[] props = null;
+            PropertyInfo[] props = list.Count > 0 && list[0] != null ? list[0].GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public) : new PropertyInfo[0];
             Type[] Gin = list.GetType().GetInterfaces();
             foreach (Type grt in Gin)
             {

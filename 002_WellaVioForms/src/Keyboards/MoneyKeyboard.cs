@@ -462,8 +462,8 @@ namespace WellaVio.Forms.Keyboards
         }
 
         /// <summary>
-        /// Adds a coin or note to the current amount. If either part would exceed its limit, only
-        /// that part is put back. So 999 + 1 = 1000 keeps vi "999".
+        /// Adds a coin or note to the current amount. If either part would exceed its limit, the
+        /// amount is put back. So 999.99 + 0.01 = 1000.00 keeps 999.99.
         /// </summary>
         private void AddValor(decimal value)
         {
@@ -473,11 +473,11 @@ namespace WellaVio.Forms.Keyboards
             ConvValor(this.GetValor() + value);
 
             // this.vi is the new value here. The local vi holds the previous digits.
-            if (this.vi.Length > maxIntegerPlaces)
+            if (this.vi.Length > maxIntegerPlaces || this.vd.Length > maxDecimalPlaces)
+            {
                 this.vi = vi;
-
-            if (this.vd.Length > maxDecimalPlaces)
                 this.vd = vd;
+            }
 
             this.RefreshDisplay();
         }

@@ -54,9 +54,10 @@ namespace WellaVio.Forms.NewForms
                 }
                 catch (Exception)
                 {
-                    // On any failure the whole cache is disposed and emptied, then the call is
-                    // retried once; a second failure is rethrown.
-                    Clear();
+                    // On any failure the cache is emptied, leaving the bitmaps handed out to their
+                    // controls, then the call is retried once; a second failure is rethrown.
+                    images.Clear();
+                    GC.Collect();
                     if (!fillCache) return GetBitmap(i, size, true);
                     else throw;
                 }

@@ -74,8 +74,8 @@ namespace WellaVio.Forms.Data.SearchGrid1
         /// </summary>
         internal static void Search(bgDataGridSearch grid, int coluna, List<object> list)
         {
-            // This only sets the flag; FindRecords clears it again when the new search begins, so
-            // an older loop still running may see it as false.
+            // This only sets the flag; FindRecords clears it again when the new search begins, which
+            // waits for an older loop to see the flag and stop.
             CancelPendingSearch();
             _searching = true;
             string searchCriteria = grid.SearchBuffer;
@@ -95,6 +95,7 @@ namespace WellaVio.Forms.Data.SearchGrid1
             Debug.WriteLine("Search Cancelled at: " + DateTime.Now.ToString());
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private static void FindRecords(string dataPropertyName, string searchCriteria, List<object> list, List<string> searchItemList)
         {
             Debug.WriteLine("Search Start at: " + DateTime.Now.ToString());

@@ -80,9 +80,8 @@ namespace WellaVio.Forms.NewForms.CommonControls
                 return;
             if (StartIndex >= Items.Count)
                 StartIndex = 0;
-            // The loop does not stop at the first match. The last item at or after StartIndex
-            // whose display text starts with the search string ends up selected. StartIndex is not
-            // advanced here, so F3 repeats the same scan.
+            // The loop stops at the first item at or after StartIndex whose display text starts
+            // with the search string. StartIndex is not advanced here, so F3 repeats the same scan.
             for (int i = StartIndex; i < Items.Count; i++)
             {
                 // The display text is read by reflection from DisplayMember. It is the raw
@@ -91,7 +90,10 @@ namespace WellaVio.Forms.NewForms.CommonControls
                 if (item != null)
                 {
                     if (item.ToString().StartsWith(ShearchStr, StringComparison.InvariantCultureIgnoreCase))
+                    {
                         SelectedIndex = i;
+                        break;
+                    }
                 }
             }
             OldShearch = ShearchStr;

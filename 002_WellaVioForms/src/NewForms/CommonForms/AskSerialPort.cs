@@ -60,10 +60,11 @@ namespace WellaVio.Forms.NewForms.CommonForms
             cbSerialPorts.Items.Add("");
             cbSerialPorts.Items.AddRange(ports);
 
-            // With no ports, only the blank entry is listed and nothing is selected.
+            // With no ports, only the blank entry is listed and nothing is selected; else the first
+            // real port is.
             if (ports.Length == 0) return;
 
-            cbSerialPorts.SelectedIndex = 0;
+            cbSerialPorts.SelectedIndex = 1;
         }
 
         #endregion
