@@ -228,6 +228,27 @@ namespace WellaVio.Tests
         }
 
         [Fact]
+        public void TypedBoxesRaiseTheSearchDelayAndDeleteOnlyTheirDecimals()
+        {
+            var num = new bgTextBox { DataType = bgTextBox.DataTypes._int };
+            var one = new bgTextBox { DecimalPlaces = 1, DataType = bgTextBox.DataTypes._decimal, Top = 30 };
+            using (Show(num, one))
+            {
+                int fired = 0;
+                num.OnSearchDelay += () => fired++;
+                num.Focus();
+                Type(num, "12");
+                Pump(1500);
+                Assert.Equal(1, fired);
+                one.Focus();
+                Type(one, "12,3");
+                Assert.Equal("12,3", one.Text);
+                Press(one, Keys.Delete);
+                Assert.Equal("12", one.Text);
+            }
+        }
+
+        [Fact]
         public void DecimalBoxKeepsALeadingZeroDecimalAndKeepsDecimalsWhenTheWholePartChanges()
         {
             var box = new bgTextBox { DataType = bgTextBox.DataTypes._decimal };
@@ -291,6 +312,10 @@ namespace WellaVio.Tests
                 Key(pad, "0.50").PerformClick();
                 Key(pad, "0.50").PerformClick();
                 Assert.Equal(21m, pad.Valor);
+                // A coin that would take the amount past 999.99 leaves it as it was.
+                Key(pad, "C").PerformClick();
+                foreach (string k in Enumerable.Repeat("50", 19).Concat(new[] { "20", "20", "5", "2", "2", "0.50", "0.50" })) Key(pad, k).PerformClick();
+                Assert.Equal(999.5m, pad.Valor);
                 Key(pad, "OK").PerformClick();
                 Key(pad, "Esc").PerformClick();
                 Key(pad, "123").PerformClick();
@@ -388,6 +413,42 @@ namespace WellaVio.Tests
         }
 
         [Fact]
+        public void GridSearchStopsTheEarlierSearchWhenANewOneStarts()
+        {
+            var grid = new bgDataGridSearch { Dock = DockStyle.Fill, ReadOnly = true, DataSource = Enumerable.Range(0, 400).Select(i => new Person("Ana" + i, i)).ToList() };
+            var threads = new List<int>();
+            var done = new List<int>();
+            var second = new ManualResetEventSlim();
+            WellaVio.Forms.Data.SearchGrid1.Searches._OnSearchItemFound seen = (index, found, records, finished) =>
+            {
+                int search;
+                lock (threads)
+                {
+                    if (!threads.Contains(Thread.CurrentThread.ManagedThreadId)) threads.Add(Thread.CurrentThread.ManagedThreadId);
+                    search = threads.IndexOf(Thread.CurrentThread.ManagedThreadId);
+                    if (finished) done.Add(search);
+                }
+                // The first search holds its first find until the second search reports one.
+                if (search > 0) second.Set();
+                else if (!finished && found.Count == 1) second.Wait(2000);
+            };
+            WellaVio.Forms.Data.SearchGrid1.Searches.OnSearchItemFound += seen;
+            try
+            {
+                using (Show(grid))
+                {
+                    grid.CurrentCell = grid[grid.Columns["Name"].Index, 0];
+                    Type(grid, "a");
+                    Pump(3000, () => threads.Count > 0);
+                    Type(grid, "\u001bn");
+                    Pump(4000, () => done.Count == 2);
+                    Assert.Equal(new[] { 1 }, done);
+                }
+            }
+            finally { WellaVio.Forms.Data.SearchGrid1.Searches.OnSearchItemFound -= seen; }
+        }
+
+        [Fact]
         public void C7_SortableListSortsBothWaysFindsResetsSavesAndLoads()
         {
             var a = new SortableBindingList<Person>(new List<Person> { new Person("Bruno", 7), new Person("Ana", 40), new Person("Carla", 12) });
@@ -397,6 +458,10 @@ namespace WellaVio.Tests
             list.ApplySort(age, ListSortDirection.Ascending);
             Assert.Equal(new[] { 7, 12, 40 }, a.Select(p => p.Age));
             list.ApplySort(age, ListSortDirection.Ascending);
+            Assert.Equal(new[] { 40, 12, 7 }, a.Select(p => p.Age));
+            a.Sort(TypeDescriptor.GetProperties(typeof(Person))["Name"], ListSortDirection.Descending);
+            Assert.Equal(new[] { "Carla", "Bruno", "Ana" }, a.Select(p => p.Name));
+            a.Sort(age, ListSortDirection.Descending);
             Assert.Equal(new[] { 40, 12, 7 }, a.Select(p => p.Age));
 
             a.Find("name", "AN");
@@ -432,6 +497,12 @@ namespace WellaVio.Tests
                 Pump(2000, () => paint.Colour == Colour.Light_blue);
                 Assert.Equal(Colour.Light_blue, paint.Colour);
                 Assert.Equal(Colour.Light_blue, combo.GetSelected<Colour>());
+
+                var sale = new Sale();
+                combo.Bind(sale, "ClientID", new List<Client> { new Client(1, "Bruno"), new Client(2, "Ana"), new Client(3, "Andre") }, "ID", "Name");
+                Type(combo, "an");
+                Pump(2000, () => sale.ClientID != 2);
+                Assert.Equal(2, sale.ClientID);
             }
         }
 
@@ -493,6 +564,9 @@ namespace WellaVio.Tests
             Assert.Equal("Which port?", question);
             OnNextDialog(d => All(d).OfType<bgButton>().Single(b => b.Text == "Cancel").PerformClick());
             Assert.Null(AskSerialPort.ShowSerialPort("Which port?"));
+            // OK as offered gives the first port there is.
+            OnNextDialog(d => All(d).OfType<bgButton>().Single(b => b.Text == "Ok").PerformClick());
+            Assert.Equal(System.IO.Ports.SerialPort.GetPortNames().OrderBy(p => p, StringComparer.Ordinal).FirstOrDefault(), AskSerialPort.ShowSerialPort("Which port?"));
         }
 
         [Fact]
@@ -557,6 +631,16 @@ namespace WellaVio.Tests
                 Assert.Equal(new object[] { "Ana", 40 }, new[] { item.Display, item.Value });
                 var props = ListProperties.GetPropertiesFromListItem(new List<Person>()).Select(p => p.Name);
                 Assert.Equal(new[] { "Name", "Age", "Balance" }, props);
+                Assert.Equal(new[] { "Key", "Value" }, ListProperties.GetPropertiesFromListItem(new List<KeyValuePair<string, int>> { new KeyValuePair<string, int>("a", 1) }).Select(p => p.Name));
+                Assert.Equal(props, ListProperties.GetPropertiesFromListItem(new System.Collections.ArrayList { new Person("Ana", 40) }).Select(p => p.Name));
+                var column = new DataGridColumn("Age", "Years");
+                Assert.Equal(new[] { "Age", "Years" }, new[] { column.PropertyName, column.Name });
+
+                // A failed icon leaves the bitmaps that buttons already show intact.
+                var broken = new Icon(SystemIcons.Question, 16, 16);
+                broken.Dispose();
+                Assert.ThrowsAny<Exception>(() => new CButton { Icone = broken });
+                Assert.Equal(16, auto.Image.Width);
             }
         }
     }
