@@ -370,6 +370,11 @@ namespace WellaVio.Tests
                 OnNextDialog(d => d.DialogResult = DialogResult.Cancel);
                 All(folder).OfType<bgButton>().Single().PerformClick();
                 Assert.Equal("/tmp", folder.Folder);
+                Type(All(folder).OfType<bgTextBox>().Single(), "/wellavio-new");
+                Assert.False(folder.FolderExists);
+                OnNextDialog(d => d.DialogResult = DialogResult.Cancel);
+                All(folder).OfType<bgButton>().Single().PerformClick();
+                Assert.Equal("/tmp/wellavio-new", folder.Folder);
             }
         }
 
