@@ -72,7 +72,7 @@ namespace WellaVio.Tests
                 new DBConnectionStringResponse("n", Special, "db", "u", "p|w"),
                 (Frame)new FrameCan().HandleFrame("Can|3|1|2|3|4|5|s#1#x|1|9"),
                 new FrameCloseConnection(Special),
-                FrameSystem.Shutdown((FrameSystemEventos)2),
+                FrameSystem.Shutdown((FrameSystemEventos)2, 30),
                 new FrameAppConnection(),
                 Hardware("CardReadersRequestClose"),
                 FrameDatabaseConnection.Create(Special, "db", "u", "p"),
@@ -82,6 +82,7 @@ namespace WellaVio.Tests
                 FrameUpdateServer.Create(Special, 99),
                 new FrameUpdateServerConnection(Special, 98),
                 new FrameUpdateServerConnection2("http://h/?a=1|2", "UID#1"),
+                Hardware("CardReadersAnswerOpen"),
             };
             Frame[] parsers =
             {
@@ -107,6 +108,7 @@ namespace WellaVio.Tests
             Assert.Equal("p|w", ((DBConnectionStringResponse)received[3]).Password);
             Assert.Equal("s|x", ((FrameCan)received[4]).Serial);
             Assert.Equal(FrameSystem.Types.Shutdown, ((FrameSystem)received[6]).Tipo);
+            Assert.Equal(30, ((FrameSystem)received[6]).ShutdownTime);
             Assert.Equal(1502, ((FrameAppConnection)received[7]).UpdateServerConnection.Port);
             Assert.Equal("p|w#$", ((FrameDBConnection)received[11]).Password);
             Assert.Equal(FrameConnection.Tipos.Answer, ((FrameConnection)received[10]).Tipo);
@@ -115,6 +117,7 @@ namespace WellaVio.Tests
             Assert.Equal(Special, ((FrameConnection)received[10]).Password);
             Assert.Equal(Special, ((FrameUpdateServer)received[13]).Host);
             Assert.Equal("UID#1", ((FrameUpdateServerConnection2)received[15]).EstablishmentUpdateUID);
+            Assert.StartsWith("Hardware|8|2|", received[16].ToFrame()); // an answer
         }
 
         // L15: a frame of a newer version is refused without stopping the frames after it.
@@ -139,20 +142,22 @@ namespace WellaVio.Tests
             { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["MONO_TRACE_LISTENER"] = "Console.Out";
+            StringBuilder output = new StringBuilder();
             using (Process p = Process.Start(psi))
             {
+                p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                p.BeginOutputReadLine();
                 try
                 {
                     WaitForPort(33);
                     using (TcpClient c = new TcpClient("127.0.0.1", 33))
                     {
                         c.GetStream().Write(Encoding.ASCII.GetBytes("hello P2"), 0, 8);
-                        Thread.Sleep(300);
+                        WaitFor(() => { lock (output) return output.ToString().Contains("hello P2"); }, 30000);
                         Assert.False(p.HasExited);
                         p.StandardInput.Write("k");
                         p.StandardInput.Flush();
                         Assert.True(p.WaitForExit(10000));
-                        Assert.Contains("hello P2", p.StandardOutput.ReadToEnd());
                     }
                 }
                 finally
@@ -219,22 +224,64 @@ namespace WellaVio.Tests
             Assert.True(writeFail);
         }
 
+        // L17: a start on a port in use throws and can be retried; a new-client handler that throws
+        // does not stop the accepting; a client that closes is closed by the server too.
+        [Fact]
+        public void TcpServerStartAcceptAndClose()
+        {
+            int port = FreePort();
+            bgTcpServer first = new bgTcpServer(port);
+            first.StartListening();
+            int joined = 0;
+            bgTcpServer server = new bgTcpServer(port) { OnNewClient = c => { if (Interlocked.Increment(ref joined) == 1) throw new InvalidOperationException(); } };
+            Assert.ThrowsAny<SocketException>(() => server.StartListening());
+            first.Stop();
+            server.StartListening();
+            using (TcpClient a = new TcpClient("127.0.0.1", port))
+            using (TcpClient b = new TcpClient("127.0.0.1", port))
+            {
+                WaitFor(() => joined == 2);
+                b.Client.Shutdown(SocketShutdown.Send);
+                b.ReceiveTimeout = 5000;
+                Assert.Equal(0, b.GetStream().Read(new byte[1], 0, 1));
+            }
+            server.Stop();
+        }
+
+        // L17: clients joining while the server broadcasts.
+        [Fact]
+        public void TcpServerBroadcastsWhileClientsJoin()
+        {
+            int port = FreePort();
+            bgTcpServer server = new bgTcpServer(port);
+            server.StartListening();
+            List<TcpClient> clients = new List<TcpClient>();
+            Thread joiner = new Thread(() => { for (int i = 0; i < 40; i++) lock (clients) clients.Add(new TcpClient("127.0.0.1", port)); });
+            joiner.Start();
+            while (joiner.IsAlive || server.Clientes.Count < 40)
+                server.Send("x");
+            Assert.Equal(40, server.Clientes.Count);
+            server.Stop();
+            foreach (TcpClient c in clients)
+                c.Close();
+        }
+
         // L17: encodings: the server reads UTF-8 text, or raw bytes in HEX mode.
         [Fact]
         public void TcpServerReadsUtf8AndRawBytes()
         {
             int port = FreePort();
             bgTcpServer server = new bgTcpServer(port) { TCPEncodingTipo = TCPEncodingTypes.UTF8 };
-            string text = null;
+            string text = "", sent = new string('a', 1023) + "\u00e9\u20ac";
             byte[] bytes = null;
-            server.OnDataReceived = (c, m) => text = m;
+            server.OnDataReceived = (c, m) => text += m;
             server.OnDataByteReceived = (c, m) => bytes = m;
             server.StartListening();
             using (TcpClient c = new TcpClient("127.0.0.1", port))
             {
-                byte[] utf8 = Encoding.UTF8.GetBytes("\u00e9\u20ac");
+                byte[] utf8 = Encoding.UTF8.GetBytes(sent); // the 1024-byte read ends inside the é
                 c.GetStream().Write(utf8, 0, utf8.Length);
-                WaitFor(() => text == "\u00e9\u20ac");
+                WaitFor(() => text == sent);
                 server.TCPEncodingTipo = TCPEncodingTypes.HEX;
                 c.GetStream().Write(new byte[] { 0, 200 }, 0, 2);
                 WaitFor(() => bytes != null && bytes.Length == 2 && bytes[1] == 200);
@@ -334,6 +381,31 @@ namespace WellaVio.Tests
                 a.Stop();
                 b.Stop();
                 router.Stop();
+            }
+        }
+
+        // L18: a normal frame and an error frame read in one piece are each read by their own type.
+        [Fact]
+        public void RouterClientReadsEachFrameByItsType()
+        {
+            int port = FreePort();
+            bgTcpServer peer = new bgTcpServer(port);
+            peer.StartListening();
+            List<string> got = new List<string>();
+            ConnectionRouterClient a = new ConnectionRouterClient("A", "127.0.0.1", port);
+            a.OnFrameRecived = f => { lock (got) got.Add(f.Frame + (f is ErrorFrame ? " err " + ((ErrorFrame)f).Error : "")); };
+            try
+            {
+                Assert.True(a.Connect());
+                WaitFor(() => peer.Clientes.Count == 1);
+                peer.Send(new ConnectionFrame("A") { Frame = "hello" }.ToStr() + ErrorFrame.GetClientNotConnected("A").ToStr());
+                WaitFor(() => { lock (got) return got.Count == 2; });
+                Assert.Equal(new[] { "hello", "CNC err CNC" }, got);
+            }
+            finally
+            {
+                a.Stop();
+                peer.Stop();
             }
         }
 

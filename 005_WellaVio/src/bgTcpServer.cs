@@ -55,8 +55,8 @@ public class bgTcpServer : bgTcp.ITcpComunicator
 
     public  void StartListening()
     {
-        // A second call returns at once. Started is set even when Bind or Listen throws, so a
-        // failed start is not retried.
+        // A second call returns at once. Started is set only once the socket listens: when Bind
+        // or Listen throws, the socket is closed and the error goes to the caller, who may retry.
         if (Started)
             return;
         // Data buffer for incoming data.  
@@ -80,24 +80,30 @@ public class bgTcpServer : bgTcp.ITcpComunicator
             listener.BeginAccept(
                 new AsyncCallback(AcceptCallback),
                 listener);
+            Started = true;
             ipAddress = Dns.GetHostAddresses(Dns.GetHostName())[0];
         }
         catch (Exception ex)
         {
-          
+            if (Started)
+                return;
+            listener.Close();
+            throw;
         }
-        Started = true;
     }
 
     /// <summary>
     /// Broadcasts to every connected client. The &amp;= means every client is tried even after one
     /// fails. Returns true only if every Send returned true, and also returns true when no client
-    /// is connected.
+    /// is connected. Clients join and leave on pool threads, so the list is read under its lock.
     /// </summary>
     public bool Send(string Message)
     {
         bool response = true;
-        foreach (var item in ConnectedClients)
+        bgTcpClient[] clients;
+        lock (ConnectedClients)
+            clients = ConnectedClients.ToArray();
+        foreach (var item in clients)
         {
             response &= item.Send(Message);
         }
@@ -117,12 +123,13 @@ public class bgTcpServer : bgTcp.ITcpComunicator
     public void Stop()
     {
         listener.Close();
-        for (int i = ConnectedClients.Count - 1; i >= 0; i--)
-        {
-            bgTcpClient client = ConnectedClients[i];
-            RemoveClient(client);
-            client.Stop();
-        }
+        lock (ConnectedClients)
+            for (int i = ConnectedClients.Count - 1; i >= 0; i--)
+            {
+                bgTcpClient client = ConnectedClients[i];
+                RemoveClient(client);
+                client.Stop();
+            }
     }
 
     private void AcceptCallback(IAsyncResult ar)
@@ -146,14 +153,21 @@ public class bgTcpServer : bgTcp.ITcpComunicator
             handler.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0,
            new AsyncCallback(ReadCallback), state);
 
-            // The next accept is posted only after this one succeeds. Any throw above stops
-            // accepting and raises OnSocketClosed instead. This includes the
-            // ObjectDisposedException from EndAccept after Stop closes the listener.
             listener.BeginAccept(new AsyncCallback(AcceptCallback), listener);
 
         }
         catch (Exception ex)
         {
+            // A failed accept or a throwing OnNewClient loses only this client: the next accept
+            // is posted. Once Stop has closed the listener (ObjectDisposedException), or the
+            // accept cannot be posted again, accepting stops and OnSocketClosed is raised.
+            if (!(ex is ObjectDisposedException))
+                try
+                {
+                    ((Socket)ar.AsyncState).BeginAccept(new AsyncCallback(AcceptCallback), ar.AsyncState);
+                    return;
+                }
+                catch (Exception) { }
             RaiseSocketClosed();
         }
     }
@@ -181,18 +195,19 @@ public class bgTcpServer : bgTcp.ITcpComunicator
             // With the out SocketError overload, socket errors arrive in se rather than as
             // exceptions.
             int bytesRead = handler.EndReceive(ar, out se);
-            // On a socket error, OnReadFail is raised, then the client is dropped from the list
-            // and OnClientDisconnect fires.
+            // On a socket error, OnReadFail is raised, then the client is dropped from the list,
+            // OnClientDisconnect fires and the socket is closed.
             if (se != SocketError.Success)
             {
                 bgTcp.Logger.Error("Read Fail:" + se.ToString());
                 RaiseReadFail();
                 if (handler != null)
                     RemoveClient(handler);
+                handler.Close();
                 return;
             }
-            // Zero bytes means the peer closed the connection. The client is removed and no
-            // further receive is posted.
+            // Zero bytes means the peer closed the connection. The client is removed, its socket
+            // closed, and no further receive is posted.
             if (bytesRead > 0)
             {
                 // HEX matches neither case, so content stays empty and the raw bytes are reported
@@ -203,7 +218,9 @@ public class bgTcpServer : bgTcp.ITcpComunicator
                         content = Encoding.ASCII.GetString(state.buffer, 0, bytesRead);
                         break;
                     case WellaVio.bgTcp.Tcp.TCPEncodingTypes.UTF8:
-                        content = Encoding.UTF8.GetString(state.buffer, 0, bytesRead);
+                        // The connection's decoder keeps a character split between two reads.
+                        char[] chars = new char[state.decoder.GetCharCount(state.buffer, 0, bytesRead)];
+                        content = new string(chars, 0, state.decoder.GetChars(state.buffer, 0, bytesRead, chars, 0));
                         break;
                 }
                 bgTcpClient client = FindClient(handler);
@@ -222,6 +239,7 @@ public class bgTcpServer : bgTcp.ITcpComunicator
             else
             {
                 RemoveClient(handler);
+                handler.Close();
             }
         }
         catch (Exception ex)
@@ -294,7 +312,8 @@ public class bgTcpServer : bgTcp.ITcpComunicator
     private void AddClient(Socket handler)
     {
         bgTcp.bgTcpClient c = new bgTcp.bgTcpClient(handler);
-        ConnectedClients.Add(c);
+        lock (ConnectedClients)
+            ConnectedClients.Add(c);
         c.OnWriteFail += RaiseWriteFail;
 
         if (OnNewClient != null)
@@ -309,7 +328,8 @@ public class bgTcpServer : bgTcp.ITcpComunicator
         bgTcpClient ItemToRemove = FindClient(handler);
         if (ItemToRemove == null)
             return;
-        ConnectedClients.Remove(ItemToRemove);
+        lock (ConnectedClients)
+            ConnectedClients.Remove(ItemToRemove);
         if (OnClientDisconnect != null)
             OnClientDisconnect(ItemToRemove);
     }
@@ -321,7 +341,8 @@ public class bgTcpServer : bgTcp.ITcpComunicator
     {
         if (handler == null)
             return;
-        ConnectedClients.Remove(handler);
+        lock (ConnectedClients)
+            ConnectedClients.Remove(handler);
         if (OnClientDisconnect != null)
             OnClientDisconnect(handler);
     }
@@ -331,11 +352,12 @@ public class bgTcpServer : bgTcp.ITcpComunicator
     /// </summary>
     private bgTcpClient FindClient(Socket socket)
     {
-        for (int i = 0; i < ConnectedClients.Count; i++)
-        {
-            if (ConnectedClients[i].IsMe(socket))
-                return ConnectedClients[i];
-        }
+        lock (ConnectedClients)
+            for (int i = 0; i < ConnectedClients.Count; i++)
+            {
+                if (ConnectedClients[i].IsMe(socket))
+                    return ConnectedClients[i];
+            }
 
         return null;
     }
@@ -346,11 +368,12 @@ public class bgTcpServer : bgTcp.ITcpComunicator
     /// </summary>
     public bgTcpClient FindClient(string Address)
     {
-        for (int i = 0; i < ConnectedClients.Count; i++)
-        {
-            if (ConnectedClients[i].RemoteAddress == Address)
-                return ConnectedClients[i];
-        }
+        lock (ConnectedClients)
+            for (int i = 0; i < ConnectedClients.Count; i++)
+            {
+                if (ConnectedClients[i].RemoteAddress == Address)
+                    return ConnectedClients[i];
+            }
 
         return null;
     }
@@ -358,11 +381,12 @@ public class bgTcpServer : bgTcp.ITcpComunicator
     public List<bgTcpClient> FindClientes(string Address)
     {
         List<bgTcpClient> result = new List<bgTcpClient>();
-        for (int i = 0; i < ConnectedClients.Count; i++)
-        {
-            if (ConnectedClients[i].RemoteAddress == Address)
-                result.Add(ConnectedClients[i]);
-        }
+        lock (ConnectedClients)
+            for (int i = 0; i < ConnectedClients.Count; i++)
+            {
+                if (ConnectedClients[i].RemoteAddress == Address)
+                    result.Add(ConnectedClients[i]);
+            }
 
         return result;
     }
@@ -442,5 +466,8 @@ public class StateObject
 
     // Received data string.  
     public StringBuilder sb = new StringBuilder();
+
+    // Decoder of the UTF8 text read on this socket.
+    public Decoder decoder = Encoding.UTF8.GetDecoder();
 
 }

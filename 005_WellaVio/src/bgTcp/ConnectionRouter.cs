@@ -67,24 +67,22 @@ namespace bgTcp
                 if (!ConnectionFrame.CheckConnectionFrame(data))
                     return;
                 ConnectionFrame Conn;
-                // The frame type is chosen once from the whole buffer, so every frame drained in
-                // this pass is parsed into that same type.
-                if (!ConnectionFrame.CheckIfIsError(data))
-                {
-                    Conn = new ConnectionFrame();
-                }
-                else
-                {
-                    Conn = new ErrorFrame();
-                }
                 string f = "";
                 // Drains every complete frame; GetNextFrame removes it from data and returns an
                 // empty string when none is left.
                 while ((f = ConnectionFrame.GetNextFrame(ref data)) != "")
                 {
                     Log("RC>frame:" + f);
-                    // The same Conn instance is refilled for each frame, so a handler that keeps
-                    // the reference sees it change on the next frame.
+                    // The frame type is chosen from each frame, and each frame gets its own
+                    // instance.
+                    if (!ConnectionFrame.CheckIfIsError(f))
+                    {
+                        Conn = new ConnectionFrame();
+                    }
+                    else
+                    {
+                        Conn = new ErrorFrame();
+                    }
                     Conn.FromStr(f);
                     this.RaiseFrameRecived(Conn);
 

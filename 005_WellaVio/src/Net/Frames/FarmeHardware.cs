@@ -32,7 +32,7 @@ namespace WellaVio.Net.Frames
         }
         public static FarmeHardware CardReadersAnswerOpen()
         {
-            var r = new FarmeHardware(MsgTypes.Request, HardwareTypes.CardReaders, Commands.Open);
+            var r = new FarmeHardware(MsgTypes.Answer, HardwareTypes.CardReaders, Commands.Open);
             return r;
         }
         public static FarmeHardware CardReadersRequestClose()

@@ -8,6 +8,7 @@ namespace WellaVio.Net.Frames
         public const int EventoPosition = 1;
         public const int IdPosition = 2;
         public const int ServerModePosition = 3;
+        public const int ShutdownTimePosition = 4;
         public enum Types { Unknown, Shutdown }
 
         #region GetStrings
@@ -17,7 +18,8 @@ namespace WellaVio.Net.Frames
                 FromInt((int)_Tipo), 
                 FromInt((int)_Evento), 
                 FromLong(_ID),
-                FromInt((int)_ServerMode)
+                FromInt((int)_ServerMode),
+                FromInt(_ShutdownTime)
             });
         }
         #endregion
@@ -31,6 +33,8 @@ namespace WellaVio.Net.Frames
             _Evento = (FrameSystemEventos)ToInt(Parts[EventoPosition]);
             _ID = ToLong(Parts[IdPosition]);
             _ServerMode = (ServerModes)ToInt(Parts[ServerModePosition]);
+            // A frame written without the shutdown time reads as no delay.
+            _ShutdownTime = (Parts.Length > ShutdownTimePosition) ? ToInt(Parts[ShutdownTimePosition]) : 0;
             return true;
         }
         #endregion
