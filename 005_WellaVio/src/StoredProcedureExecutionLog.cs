@@ -214,8 +214,12 @@ namespace WellaVio
                 var arquivos = Directory.GetFiles(LogFileRoot);
                 for (int i = 0; i < arquivos.Length; i++)
                 {
-                    var arquivo = arquivos[i];
-                    if (arquivo.IndexOf(DateTime.Now.AddDays(-15).ToString("yyyyMMdd")) != -1)
+                    // The name ends in the file's "yyyyMMddHHmmss"; a file of 15 or more days ago
+                    // goes, also when the cleanup did not run on its fifteenth day.
+                    var arquivo = Path.GetFileNameWithoutExtension(arquivos[i]);
+                    DateTime dia;
+                    if (arquivo.Length >= 14 && DateTime.TryParseExact(arquivo.Substring(arquivo.Length - 14), "yyyyMMddHHmmss", null, System.Globalization.DateTimeStyles.None, out dia)
+                        && dia.Date <= DateTime.Now.Date.AddDays(-15))
                     {
                         try
                         {

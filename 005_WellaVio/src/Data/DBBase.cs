@@ -208,6 +208,10 @@ namespace WellaVio.Data
             catch (Exception ex2)
             {
                 System.Diagnostics.Debug.WriteLine(ex2.ToString());
+                // A failed commit also ends the transaction, and the caller is told.
+                if (Connection != null && Connection.State != ConnectionState.Closed) Connection.Close();
+                _LocalTransaction = null;
+                throw;
             }
             finally
             {

@@ -56,8 +56,8 @@ namespace WellaVio.Data
                 result = null;
             else if (!result.InitFromReader(dr))
                 result = null;
-            // Relies on the static wrapper having been set through CreateDatabase beforehand.
-            db.Close(dr);
+            // Closed through the given database's wrapper, not the shared static one.
+            database.bgDatabase.Close(dr);
 
             return result;
         }

@@ -39,7 +39,7 @@ namespace WellaVio.Data
                         str += x ? "1" : "0";
                         break;
                     default:
-                        str += obj.ToString();
+                        str += obj?.ToString();
                         break;
                 }
             }
@@ -692,8 +692,7 @@ namespace WellaVio.Data
         {
             if (!long.TryParse(Value, out var Value1))
                 return null;
-            Select(Value1);
-            return this;
+            return Select(Value1) ? this : null;
         }
 
         public string GetString() => ID.ToString();
@@ -778,9 +777,10 @@ namespace WellaVio.Data
         void EnsureRolbackTransaction(string Message)
         {
             if (!_Database.IsInTransaction) return;
+            // The caller's own transaction is left for the caller to end: it is told by the exception.
+            if (!IsInternalTransaction) throw new Exception(Message);
             _Database.Rollback();
             IsInternalTransaction = false;
-            if (!IsInternalTransaction) throw new Exception(Message);
         }
 
         void EnsureCommitTransaction()

@@ -333,6 +333,10 @@ namespace WellaVio.Data
                         }
                         _Database.Reset();
                         this.db = (_Database.bgDatabase);
+                        // A batch the user does not retry ends the call as failed; later batches
+                        // are not sent.
+                        if (!nextCall)
+                            return false;
                         NumberOfTryies++; ;
                     }
                 } while (nextCall);

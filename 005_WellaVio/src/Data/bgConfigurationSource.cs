@@ -10,8 +10,8 @@ namespace WellaVio.Data
         IDBBase _db;
 
 		/// <summary>
-		/// _db is only set by these two constructors. GetSection for "connectionStrings" on an
-		/// instance made with a public constructor throws a NullReferenceException.
+		/// _db is only set by these two constructors. An instance made with a public constructor
+		/// reads "connectionStrings" from the file.
 		/// </summary>
 		internal bgConfigurationSource(IDBBase db):this()
 		{
@@ -49,13 +49,13 @@ namespace WellaVio.Data
 		public ConfigurationSection GetSection(string sectionName)
 		{
 			// A non-empty database connection string replaces the file's connectionStrings with
-			// one entry named after _db. An empty one falls back to the file, which requires
-			// config to be non-null.
+			// one entry named after _db. An empty one, or no _db, falls back to the file (null
+			// when it could not be opened).
 			if (sectionName == "connectionStrings")
 			{
-                string s = _db.ConnectionString;
+                string s = _db != null ? _db.ConnectionString : null;
                 if (String.IsNullOrEmpty(s))
-                    return config.GetSection(sectionName);
+                    return config != null ? config.GetSection(sectionName) : null;
 
 				return new ConnectionStringsSection {
 				ConnectionStrings = {new ConnectionStringSettings (_db.Name,s) {ProviderName=_db.ProviderName }}

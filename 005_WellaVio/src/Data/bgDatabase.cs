@@ -204,16 +204,16 @@ namespace WellaVio.Data
                     ret = true;
                     IsRetry = true;
                     bgApplicationBase.Log(SpLogger.GetDetails(storedProcedureName, parameterValues), err);
-                    // Retry() is called a second time below, so the user can be asked twice for
-                    // one failure. The counter is checked only after the user says yes, so a call
-                    // runs at most five times: one first attempt and four retries (ExeptionCount 0
-                    // to 3) before this throws.
-                    if (Retry() && ExeptionCount >= 3)
+                    // The user is asked once for each failure. The counter is checked only after the
+                    // user says yes, so a call runs at most five times: one first attempt and four
+                    // retries (ExeptionCount 0 to 3) before this throws.
+                    bool retry = Retry();
+                    if (retry && ExeptionCount >= 3)
                     {
                         ret = false;
                         throw;
                     }
-                    if (!Retry())
+                    if (!retry)
                     {
                         ret = false;
                         throw;
@@ -258,6 +258,13 @@ namespace WellaVio.Data
                 // returned as null.
                 if (!bgApplicationBase.Closing)
                     throw;
+            }
+            catch (Exception)
+            {
+                // Any other failure also lets the mutex go, so later queries do not wait forever.
+                if (mutex.IsWating)
+                    mutex.ReleaseMutex("ExecuteReader");
+                throw;
             }
 
 
@@ -319,17 +326,25 @@ namespace WellaVio.Data
 
                     // Same retry limit as the reader path: the user is asked on each failure, and
                     // after four retries the exception is rethrown even if the user says yes.
-                    if (Retry() && RetryCount >= 3)
+                    bool retry = Retry();
+                    if (retry && RetryCount >= 3)
                     {
                         Aborted = false;
                         throw;
                     }
-                    if (!Retry())
+                    if (!retry)
                     {
                         Aborted = false;
                         throw;
                     }
                     RetryCount++;
+                }
+                catch (Exception)
+                {
+                    // Any other failure also lets the mutex go, so later queries do not wait forever.
+                    if (mutex.IsWating)
+                        mutex.ReleaseMutex("ExecuteScalar");
+                    throw;
                 }
             } while (RetyQuery);
             if (IsRetry)
@@ -377,17 +392,25 @@ namespace WellaVio.Data
                     RetryExecute = true;
                     IsRetry = true;
 
-                    if (Retry() && ExecuteCount >= 3)
+                    bool retry = Retry();
+                    if (retry && ExecuteCount >= 3)
                     {
                         Aborted = false;
                         throw;
                     }
-                    if (!Retry())
+                    if (!retry)
                     {
                         Aborted = false;
                         throw;
                     }
                     ExecuteCount++;
+                }
+                catch (Exception)
+                {
+                    // Any other failure also lets the mutex go, so later queries do not wait forever.
+                    if (mutex.IsWating)
+                        mutex.ReleaseMutex("ExecuteScalar");
+                    throw;
                 }
             } while (RetryExecute);
             if (IsRetry)
@@ -419,6 +442,13 @@ namespace WellaVio.Data
                     mutex.ReleaseMutex("ExecuteScalar");
                 bgApplicationBase.Log(SpLogger.GetDetails(storedProcedureName, parameterValues), err);
                 _database = null;
+                throw;
+            }
+            catch (Exception)
+            {
+                // Any other failure also lets the mutex go, so later queries do not wait forever.
+                if (mutex.IsWating)
+                    mutex.ReleaseMutex("ExecuteScalar");
                 throw;
             }
             return ret;
@@ -516,12 +546,13 @@ namespace WellaVio.Data
 
                     // Up to four retries after the first attempt, with the user asked on each
                     // failure. A command that fails partway can therefore run more than once.
-                    if (Retry() && ExecuteCount >= 3)
+                    bool retry = Retry();
+                    if (retry && ExecuteCount >= 3)
                     {
                         Aborted = false;
                         throw;
                     }
-                    if (!Retry())
+                    if (!retry)
                     {
                         Aborted = false;
                         throw;
@@ -568,12 +599,13 @@ namespace WellaVio.Data
 
                     bgApplicationBase.Log(SpLogger.GetDetails(storedProcedureName, parameterValues), err);
 
-                    if (Retry() && ExecuteCount >= 3)
+                    bool retry = Retry();
+                    if (retry && ExecuteCount >= 3)
                     {
                         Aborted = false;
                         throw;
                     }
-                    if (!Retry())
+                    if (!retry)
                     {
                         Aborted = false;
                         throw;
@@ -660,10 +692,9 @@ namespace WellaVio.Data
                     mutex.ReleaseMutex("ExecuteSelect");
                     _database = null;
                     // ret is set to false here as well, so the loop never repeats, and
-                    // RaiseRetrySuccess below is never reached. A failure ends with dataReader
-                    // null and a null result.
+                    // RaiseRetrySuccess below is never reached. A failure is rethrown to the caller.
                     ret = false;
-
+                    throw;
                 }
             } while (ret && Retry());
             if (ret)
@@ -673,9 +704,10 @@ namespace WellaVio.Data
                 return null;
 
             // The whole result is read into the list before Close, which closes the reader and
-            // releases the mutex taken above.
-            ReportList lis = new ReportList(dataReader);
-            Close(dataReader);
+            // releases the mutex taken above, also when reading fails.
+            ReportList lis;
+            try { lis = new ReportList(dataReader); }
+            finally { Close(dataReader); }
 
             return lis;
         }

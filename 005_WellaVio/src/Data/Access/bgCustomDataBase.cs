@@ -58,6 +58,7 @@ namespace WellaVio.Data.Access
 
         public bgCustomDataBase(String Name)
         {
+            SqlServerSyntax();
             TransactionMutex = new bgMutex("TransactionMutex");
             DB = new DatabaseProviderFactory(new bgCustomDataBaseConfigurationSource("System.Data.SqlClient", "")).Create(Name);
             _Tables = new Dictionary<Type, DBTable>();
@@ -66,6 +67,7 @@ namespace WellaVio.Data.Access
 
         public bgCustomDataBase(String Name, String ConnectionString, bool sql, bool checkconfig)
         {
+            SqlServerSyntax();
             TransactionMutex = new bgMutex("TransactionMutex");
             DB = new DatabaseProviderFactory(new bgCustomDataBaseConfigurationSource("System.Data.SqlClient", ConnectionString, checkconfig)).Create("CDB");
             _Tables = new Dictionary<Type, DBTable>();
@@ -74,6 +76,7 @@ namespace WellaVio.Data.Access
 
         public bgCustomDataBase(String ProviderName, String ConnectionString, bool checkconfig)
         {
+            SqlServerSyntax();
             if (ProviderName == "MySql.Data.MySqlClient")
             {
                 _HeaderStartField = "";
@@ -94,10 +97,23 @@ namespace WellaVio.Data.Access
 
         public bgCustomDataBase()
         {
+            SqlServerSyntax();
             TransactionMutex = new bgMutex("TransactionMutex");
             DB = DatabaseFactory.CreateDatabase("CDB");
             _Tables = new Dictionary<Type, DBTable>();
             _TypeMap = new TypeMap();
+        }
+
+        /// <summary>
+        /// The syntax settings are static: each new instance sets them back to SQL Server's, so an
+        /// earlier Oracle or MySQL instance does not leave them behind.
+        /// </summary>
+        private static void SqlServerSyntax()
+        {
+            _HeaderStartField = "[";
+            _FooterStartField = "]";
+            _CustomSyntaxParameter = "@";
+            IsOracle = false;
         }
 
         #region Metodos Privados
@@ -164,7 +180,8 @@ namespace WellaVio.Data.Access
 
         internal object GetLastInsertedID()
         {
-            return DB.ExecuteScalar(DB.GetSqlStringCommand("SELECT @@IDENTITY"));
+            DbCommand cmd = DB.GetSqlStringCommand("SELECT @@IDENTITY");
+            return IsInTransaction ? DB.ExecuteScalar(cmd, LocalTransaction) : DB.ExecuteScalar(cmd);
         }
 
         internal DbCommand GetDeleteQuery(IRItemBase iRItemBase)
@@ -416,7 +433,7 @@ namespace WellaVio.Data.Access
         public JJ GetProperty<JJ>(string Query)
         {
             object res = DB.ExecuteScalar(CommandType.Text, Query);
-            if (res != DBNull.Value)
+            if (res != null && res != DBNull.Value)
                 return (JJ)res;
             else
             {
@@ -542,6 +559,11 @@ namespace WellaVio.Data.Access
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine(ex.ToString());
+                // A failed commit also ends the transaction, and the caller is told.
+                if (Connection != null && Connection.State != ConnectionState.Closed)
+                    Connection.Close();
+                _LocalTransaction = null;
+                throw;
             }
             finally
             {
