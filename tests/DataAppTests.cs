@@ -106,5 +106,13 @@ namespace WellaVio.Tests.DataJobs
             }
             finally { bgApplicationBase.Stop(); }
         }
+
+        [Fact]
+        public void RowHashCoversAnEmptyValue()
+        {
+            bgApplicationBase.Run(new SecApp());
+            try { Assert.True(new SecArtigoT(new TestDb()) { Preco = 1m }.Insert() > 0); }
+            finally { bgApplicationBase.Stop(); }
+        }
     }
 }

@@ -216,7 +216,42 @@ namespace WellaVio.Tests.DataJobs
             var db = new TestDb { RetryAnswer = false };
             // The name is longer than the column allows: the server refuses the insert.
             Assert.ThrowsAny<System.Data.Common.DbException>(() => db.bgDatabase.ExecuteNonQuery("Artigo_Insert", new string('x', 150), 1m, 0));
-            Assert.True(db.RetryAsked > 0);
+            Assert.Equal(1, db.RetryAsked);
+            // The user is asked once per failure on every path.
+            Assert.ThrowsAny<System.Data.Common.DbException>(() => db.bgDatabase.ExecuteScalar("Artigo_Insert", new string('x', 150), 1m, 0));
+            Assert.ThrowsAny<System.Data.Common.DbException>(() => ((bgDatabase)db.bgDatabase).ExecuteScalar("SELECT Nome FROM NoSuchTable"));
+            Assert.ThrowsAny<System.Data.Common.DbException>(() => db.bgDatabase.ExecuteReader("NoSuch_Select"));
+            Assert.Equal(4, db.RetryAsked);
+        }
+
+        [Fact]
+        public async Task Gateway_CallsRefusedBeforeTheServerReleaseTheQueryGate()
+        {
+            var db = new TestDb { RetryAnswer = false };
+            Func<Task<bool>> othersCanQuery = async () =>
+            {
+                var other = Task.Run(() => db.bgDatabase.Close(db.bgDatabase.ExecuteReader("Artigo_Select", 0L)));
+                return await Task.WhenAny(other, Task.Delay(TimeSpan.FromSeconds(20))) == other;
+            };
+            // One value too few for the procedure: the gateway refuses the call itself.
+            Assert.Throws<InvalidOperationException>(() => db.bgDatabase.ExecuteScalar("Artigo_Insert", "x"));
+            Assert.True(await othersCanQuery(), "the query gate stayed held after a refused scalar call");
+            db.StartTransaction();
+            Assert.Throws<InvalidOperationException>(() => db.bgDatabase.ExecuteReader(db.LocalTransaction, "Artigo_Select", 1L, 2L));
+            db.Rollback();
+            Assert.True(await othersCanQuery(), "the query gate stayed held after a refused reader call");
+        }
+
+        [Fact]
+        public void Gateway_FailedCommitReachesTheCallerAndEndsTheTransaction()
+        {
+            var db = new TestDb();
+            db.StartTransaction();
+            // The server drops the idle transaction's connection: the commit cannot go through.
+            ((bgDatabase)db.bgDatabase).ExecuteScalar("SET SESSION wait_timeout = 1");
+            System.Threading.Thread.Sleep(3000);
+            Assert.ThrowsAny<Exception>(() => db.Commit());
+            Assert.False(db.IsInTransaction);
         }
 
         // L8: entity and list through their procedures.
@@ -257,6 +292,20 @@ namespace WellaVio.Tests.DataJobs
             all.SelectAll();
             Assert.False(all.Contains(item.ID));
             Assert.True(all.Contains(idA));
+        }
+
+        [Fact]
+        public void Entities_MissingRowsAreReportedNotThrownOrReturned()
+        {
+            var db = new TestDb();
+            long missing = InsertArtigo(db, Unique("mi"), 1m);
+            new ArtigoT(db) { ID = missing }.Purge();
+            Assert.Null(new ArtigoT(db).Parse(missing.ToString()));
+
+            string nome = Unique("wb");
+            var item = new ArtigoT(db) { ID = InsertArtigo(db, nome, 1m), Nome = nome, Preco = 2m };
+            Assert.False(item.UpdateWithBase(new ArtigoT(db) { ID = missing, Nome = "x" }));
+            Assert.False(db.IsInTransaction);
         }
 
         [Fact]
@@ -313,6 +362,12 @@ namespace WellaVio.Tests.DataJobs
             var fields = gateway.GetSelectFields("SELECT ID, Nome, DataAlteracao FROM Artigo");
             Assert.Equal(new[] { "ID", "Nome", "DataAlteracao" }, fields.Select(f => f.Name).ToArray());
             Assert.Equal(typeof(DateTime), fields[2].Type);
+
+            // A failed query reaches the caller; a result that cannot be read leaves other queries free.
+            Assert.ThrowsAny<System.Data.Common.DbException>(() => gateway.ExecuteSelect("SELECT Nome FROM NoSuchTable"));
+            Assert.ThrowsAny<Exception>(() => gateway.ExecuteSelect("SELECT CAST('0000-00-00' AS DATETIME) AS Dia"));
+            var other = Task.Run(() => gateway.ExecuteSelect("SELECT 1 AS Um"));
+            Assert.True(other.Wait(TimeSpan.FromSeconds(20)), "the query gate stayed held after a failed read");
         }
 
         // L10: the remoting gateway hands out detached readers.
@@ -360,6 +415,18 @@ namespace WellaVio.Tests.DataJobs
 
             Assert.True(loaded.Delete());
             Assert.Null(IRListBase<ArtigoIR>.GetByID(id));
+        }
+
+        [Fact]
+        public void TableMapped_SqlServerFlavourAfterAnOracleInstance()
+        {
+            string cs = ConfigurationManager.ConnectionStrings["WellaVioSqlServer"].ConnectionString;
+            // Oracle's client is not on this machine: that instance is not made, after its syntax was set.
+            Assert.ThrowsAny<ArgumentException>(() => CDB.Init("Oracle.DataAccess.Client", cs, false));
+            CDB.Init("WellaVioSqlServer");
+            Assert.True(new ArtigoIR { Nome = Unique("or"), Preco = 8m, Deleted = 0 }.Insert() > 0);
+            // No row: the value type's default.
+            Assert.Equal(0, CDB.Instance.GetProperty<int>("SELECT Deleted FROM Artigo WHERE 1 = 0"));
         }
 
         // L12: table-mapped CRUD in MySQL's dialect.
