@@ -429,6 +429,21 @@ namespace WellaVio.Tests.DataJobs
             Assert.Equal(0, CDB.Instance.GetProperty<int>("SELECT Deleted FROM Artigo WHERE 1 = 0"));
         }
 
+        [Fact]
+        public void TableMapped_FailedCommitReachesTheCaller()
+        {
+            CDB.Init("WellaVioSqlServer");
+            CDB.Instance.StartTransaction();
+            // The server drops the idle transaction's connection: the commit cannot go through.
+            var command = CDB.Instance.LocalTransaction.Connection.CreateCommand();
+            command.Transaction = CDB.Instance.LocalTransaction;
+            command.CommandText = "SET SESSION wait_timeout = 1";
+            command.ExecuteNonQuery();
+            System.Threading.Thread.Sleep(3000);
+            Assert.ThrowsAny<Exception>(() => CDB.Instance.Commit());
+            Assert.False(CDB.Instance.IsInTransaction);
+        }
+
         // L12: table-mapped CRUD in MySQL's dialect.
         [Fact]
         public void TableMapped_MysqlFlavourCrud()

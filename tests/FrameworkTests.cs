@@ -295,6 +295,35 @@ namespace WellaVio.Tests
             Assert.EndsWith("|((1,2),x)", w.Last());
         }
 
+        /// <summary>Starts the procedure log as a fresh program does, in a domain of its own.</summary>
+        public class ProcedureLogRun : MarshalByRefObject
+        {
+            public void Run(string folder)
+            {
+                StoredProcedureExecutionLog sp = StoredProcedureExecutionLog.Instance;
+                sp.Start(folder, "sp");
+                sp.StartProcedure();
+                sp.EndProcedure("spGet");
+                sp.Close();
+            }
+        }
+
+        [Fact]
+        public void ProcedureLogsOfFifteenDaysOrMoreAreDropped()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "wellavio-sp-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string old = Path.Combine(folder, "sp" + DateTime.Now.AddDays(-20).ToString("yyyyMMddHHmmss") + ".log");
+            string recent = Path.Combine(folder, "sp" + DateTime.Now.AddDays(-14).ToString("yyyyMMddHHmmss") + ".log");
+            File.WriteAllText(old, "");
+            File.WriteAllText(recent, "");
+            AppDomain domain = AppDomain.CreateDomain("splog", null, AppDomain.CurrentDomain.SetupInformation);
+            try { ((ProcedureLogRun)domain.CreateInstanceAndUnwrap(typeof(ProcedureLogRun).Assembly.FullName, typeof(ProcedureLogRun).FullName)).Run(folder); }
+            finally { AppDomain.Unload(domain); }
+            Assert.False(File.Exists(old));
+            Assert.True(File.Exists(recent));
+        }
+
         private static string[] ReadShared(string file)
         {
             using (StreamReader r = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
