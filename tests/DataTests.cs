@@ -85,6 +85,15 @@ namespace WellaVio.Tests.DataJobs
         public override IDBEntityListBase GetListInstance() { return new ArtigosT(Database); }
     }
 
+    /// <summary>The remoting gateway to a connection string with a misspelt option.</summary>
+    public class MisspeltRemoteTestDb : RemoteTestDb
+    {
+        protected override DBConnectionStringResponse GetConnectionString()
+        {
+            return new DBConnectionStringResponse("server=127.0.0.1;databse=wellavio_test");
+        }
+    }
+
     /// <summary>An entity whose rows cannot be read.</summary>
     public class UnreadableArtigo : Artigo<TestDb>
     {
@@ -119,6 +128,21 @@ namespace WellaVio.Tests.DataJobs
         public string Nome { get { return GetField<string>(1); } set { FieldValues[1] = value; } }
         public decimal Preco { get { return GetField<decimal>(2); } set { FieldValues[2] = value; } }
         public int Deleted { get { return GetField<int>(3); } set { FieldValues[3] = value; } }
+    }
+
+    /// <summary>The Artigo table mapped without its key.</summary>
+    public class ArtigoIRNoKey : IRItemBase
+    {
+        protected override string TableName { get { return "Artigo"; } }
+        protected override void InitFields()
+        {
+            AddField<string>("Nome");
+            AddField<decimal>("Preco");
+            AddField<int>("Deleted");
+        }
+        public string Nome { set { FieldValues[0] = value; } }
+        public decimal Preco { set { FieldValues[1] = value; } }
+        public int Deleted { set { FieldValues[2] = value; } }
     }
 
     /// <summary>The Artigo table mapped field by field (MySQL flavour).</summary>
@@ -337,6 +361,31 @@ namespace WellaVio.Tests.DataJobs
             Assert.False(dr.Read());
         }
 
+        [Fact]
+        public void Remoting_GetValuesCopiesEveryColumnOfARowWithNulls()
+        {
+            var db = new RemoteTestDb();
+            long id = InsertArtigo(db, null, 5m);
+            IbgDataReader dr = db.bgDatabase.ExecuteReader("Artigo_Select", id);
+            dr.Read();
+            var values = new object[dr.FieldCount];
+            Assert.Equal(dr.FieldCount, dr.GetValues(values));
+            Assert.Equal(DBNull.Value, values[1]);
+            Assert.Equal(5m, values[2]);
+        }
+
+        [Fact]
+        public void Remoting_FailedCallsReachTheCallerWhenRetryIsDeclined()
+        {
+            var db = new RemoteTestDb { RetryAnswer = false };
+            string tooLong = new string('x', 150);
+            Assert.ThrowsAny<System.Data.Common.DbException>(() => db.bgDatabase.ExecuteNonQuery("Artigo_Insert", tooLong, 1m, 0));
+            Assert.ThrowsAny<System.Data.Common.DbException>(() => db.bgDatabase.ExecuteScalar("Artigo_Insert", tooLong, 1m, 0));
+            Assert.ThrowsAny<System.Data.Common.DbException>(() => db.bgDatabase.ExecuteReader("Artigo_Insert", tooLong, 1m, 0));
+            Assert.ThrowsAny<System.Data.Common.DbException>(() => ((MioRemotingDatabase)db.bgDatabase).ExecuteSelect("SELECT NoColumn FROM Artigo"));
+            Assert.ThrowsAny<ArgumentException>(() => new MisspeltRemoteTestDb().bgDatabase.CreateConnection());
+        }
+
         // L11: table-mapped CRUD in SQL Server's dialect ([names], @@IDENTITY), the connection
         // named in the config file.
         [Fact]
@@ -360,6 +409,18 @@ namespace WellaVio.Tests.DataJobs
 
             Assert.True(loaded.Delete());
             Assert.Null(IRListBase<ArtigoIR>.GetByID(id));
+        }
+
+        [Fact]
+        public void TableMapped_SqlServerFlavourInsertsIntoATableWithNoKey()
+        {
+            CDB.Init("WellaVioSqlServer");
+            string nome = Unique("nk");
+            Assert.Equal(0, new ArtigoIRNoKey { Nome = nome, Preco = 2m, Deleted = 0 }.Insert());
+            var list = new IRListBase<ArtigoIR>();
+            list.FilterQuery("Nome = '" + nome + "'");
+            Assert.Equal(2m, list.Single().Preco);
+            list.Single().Delete();
         }
 
         // L12: table-mapped CRUD in MySQL's dialect.
@@ -398,6 +459,38 @@ namespace WellaVio.Tests.DataJobs
             Assert.Null(MyIRListBase<ArtigoMy>.GetByID(id));
         }
 
+        [Fact]
+        public void TableMapped_MysqlDecimalsUnderACommaCultureAndKeysByValue()
+        {
+            CDBMysql.Init(ConfigurationManager.ConnectionStrings["WellaVioData"].ConnectionString);
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("pt-PT");
+            try
+            {
+                long id = new ArtigoMy { Nome = Unique("pt"), Preco = 6.5m }.Insert();
+                var loaded = MyIRListBase<ArtigoMy>.GetByID(id);
+                Assert.Equal(6.5m, loaded.Preco);
+                loaded.Nome = null;
+                loaded.Preco = 7.25m;
+                Assert.True(loaded.Update());
+                var again = MyIRListBase<ArtigoMy>.GetByID(id);
+                Assert.Equal(7.25m, again.Preco);
+                Assert.True(again.EqualsByKey(loaded));
+                again.Delete();
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
+        [Fact]
+        public void TableMapped_MysqlClassCodeAndPropertyOfNoRow()
+        {
+            CDBMysql.Init(ConfigurationManager.ConnectionStrings["WellaVioData"].ConnectionString);
+            string code = CDBMysql.Instance.ClassCode("Artigo");
+            Assert.Contains("AddField<System.Int64>(\"ID\");", code);
+            Assert.Contains("public System.String Nome", code);
+            Assert.Equal(0L, CDBMysql.Instance.GetProperty<long>("SELECT ID FROM Artigo WHERE ID < 0"));
+        }
+
         // L13: the mini-ORM on PostgreSQL.
         [Fact]
         public void MiniOrm_PostgresReadsEntitiesAndRollsBack()
@@ -431,6 +524,28 @@ namespace WellaVio.Tests.DataJobs
             Assert.Equal(DateTime.Today, db.GetDateTime());
         }
 
+        [Fact]
+        public void MiniOrm_PostgresReadersCloseAndKeepThePendingTransaction()
+        {
+            var db = new PGDatabase("127.0.0.1", "wellavio_test", "wellavio", "wellavio");
+            db.GetAll<PgArtigo>();
+            db.Query<PgArtigo>("SELECT ID, Nome, Preco, Ativo, Criado FROM PgArtigo");
+            Assert.ThrowsAny<Exception>(() => db.GetFromCommand<PgArtigo>(db.CreateCommand("SELECT ID, Nome FROM PgArtigo")));
+
+            string nome = Unique("pt");
+            db.BeginTransaction();
+            var insert = db.CreateCommand("INSERT INTO PgArtigo (Nome) VALUES (@n)");
+            db.AddParameter(insert, "n", nome);
+            db.ExecuteNonQuery(insert);
+            var select = db.CreateCommand("SELECT ID, Nome, Preco, Ativo, Criado FROM PgArtigo WHERE Nome = @n");
+            db.AddParameter(select, "n", nome);
+            Assert.Single(db.GetFromCommand<PgArtigo>(select));
+            db.Commit();
+            var delete = db.CreateCommand("DELETE FROM PgArtigo WHERE Nome = @n");
+            db.AddParameter(delete, "n", nome);
+            Assert.Equal(1, db.ExecuteNonQuery(delete));
+        }
+
         // L14: import through DatabaseHelper with the provider named in the config file.
         [Fact]
         public void Import_ReadsTypedRowsAndSchema()
@@ -456,6 +571,20 @@ namespace WellaVio.Tests.DataJobs
 
             DataTable schema = import.GetShcema("Artigo");
             Assert.Contains(schema.Rows.Cast<DataRow>(), r => (string)r["ColumnName"] == "DataAlteracao");
+        }
+
+        [Fact]
+        public void Import_ReaderFailurePartwayReachesTheCaller()
+        {
+            var db = new TestDb();
+            string first = Unique("if"), second = Unique("if");
+            InsertArtigo(db, first, 1m);
+            InsertArtigo(db, second, 2m);
+            InsertArtigo(db, second, 3m);
+            var import = new DataBaseImport(Providers.ConfigDefined, "WellaVioSqlServer");
+            // The subquery finds one row for the first name and two for the second: the server
+            // fails after the first row is read.
+            Assert.ThrowsAny<System.Data.Common.DbException>(() => import.GetList<ImportArtigo>("Nome IN ('" + first + "','" + second + "') AND ID = (SELECT b.ID FROM Artigo b WHERE b.Nome = Artigo.Nome)"));
         }
     }
 }

@@ -93,7 +93,8 @@ namespace WellaVio.DTS
 					ret.Add(t);
 				}
 			}
-			catch { }
+			// A failure of the reader reaches the caller instead of a part of the rows.
+			catch { throw; }
 	    	return ret;
 		}
 

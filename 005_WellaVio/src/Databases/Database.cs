@@ -39,13 +39,14 @@ namespace WellaVio.Databases
 		#region General SQL
 
 		/// <summary>
-		/// This closes the connection as well as the reader. The next CreateCommand reopens it.
+		/// This closes the connection as well as the reader, unless a transaction is pending. The
+		/// next CreateCommand reopens it.
 		/// </summary>
 		public void CloseReader()
 		{
 			if (activeReader != null && !activeReader.IsClosed)
 				activeReader.Close();
-			connection.Close();
+			TryClose();
 			activeReader = null;
 		}
 		public void BeginTransaction()
@@ -192,9 +193,8 @@ namespace WellaVio.Databases
 
 		public List<T> GetFromCommand<T>(DbCommand cmd) where T : DBEntity, new()
 		{
-			List<T> ret =  GetTypeCache<T>().Read(ExecuteReader(cmd));
-			CloseReader();
-			return ret;
+			try { return GetTypeCache<T>().Read(ExecuteReader(cmd)); }
+			finally { CloseReader(); }
 		}
 		/// <summary>
 		/// Each entity type gets one TypeCacheItem per Database, built on first use. A type with an

@@ -44,7 +44,8 @@ namespace WellaVio.Databases
 		public string DefaultQuery { get; private set; }
 		public List<T> Query(string query)
 		{
-			return Read(Database.ExecuteReader(query));
+			try { return Read(Database.ExecuteReader(query)); }
+			finally { Database.CloseReader(); }
 		}
 
 		private void MakeReaders()
@@ -180,7 +181,8 @@ namespace WellaVio.Databases
 		{
 			// Append goes after the FROM clause, e.g. a WHERE or ORDER BY clause.
 			var Query = DefaultQuery + " " + Append;
-			return Read(Database.ExecuteReader(Query));
+			try { return Read(Database.ExecuteReader(Query)); }
+			finally { Database.CloseReader(); }
 		}
 		private string MakeDefaultQuery()
 		{

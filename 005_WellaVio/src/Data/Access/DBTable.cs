@@ -62,7 +62,7 @@ namespace WellaVio.Data.Access
             if (String.IsNullOrEmpty(_InsertQuery))
             {
                 _InsertQuery = String.Format("INSERT INTO {0} ({1}) VALUES ({2})", _Name, GetInsertFieldsString(), GetFieldsValuesString());
-                if (Key.IsAutoIncrement)
+                if (Key != null && Key.IsAutoIncrement)
                     _InsertQuery += "; SELECT " + bgCustomDataBase.CustomSyntaxParameter + bgCustomDataBase.CustomSyntaxParameter + "IDENTITY";
             }
             return _InsertQuery;

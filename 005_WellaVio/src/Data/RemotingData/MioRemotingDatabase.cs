@@ -10,6 +10,7 @@ using Microsoft.Practices.EnterpriseLibrary.Data.Instrumentation;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 using System.Threading;
+using System.Runtime.ExceptionServices;
 using WellaVio.Applications;
 
 public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase {
@@ -97,22 +98,26 @@ public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase
 		if (_db.IsInTransaction) return ExecuteReader(_db.LocalTransaction, storedProcedureName, parameterValues);
 		IbgDataReader result = null;
 		bool failed = false;
+		Exception error = null;
 		do {
 			try {
 				Debug.WriteLine(storedProcedureName);
 				mutex.WaitOne("ExecuteReader");
 				failed = false;
 				result = new bgRemotingDataReader(new DataList(_Database.ExecuteReader(storedProcedureName, parameterValues)));
-			} catch (Exception) {
+			} catch (Exception e) {
 				// Clearing _database makes the next access build a new Database object before the
 				// retry.
 				_database = null;
 				if (mutex.IsWating) mutex.ReleaseMutex("ExecuteReader");
 				failed = true;
+				error = e;
 			} finally {
 				if (mutex.IsWating) mutex.ReleaseMutex("ExecuteReader");
 			}
 		} while (failed && Retry());
+		// A failure the user declined to retry reaches the caller.
+		if (failed) ExceptionDispatchInfo.Capture(error).Throw();
 		Debug.WriteLine(DateTime.Now.ToString());
 		return result;
 	}
@@ -139,16 +144,19 @@ public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase
 		if (_db.IsInTransaction) return ExecuteScalar(_db.LocalTransaction, storedProcedureName, parameterValues);
 		object result = null;
 		bool failed;
+		Exception error = null;
 		do {
 			try {
 				failed = false;
 				result = _Database.ExecuteScalar(storedProcedureName, parameterValues);
-			} catch (Exception) {
+			} catch (Exception e) {
 				// Unlike the other methods, this retry loop does not take the mutex.
 				_database = null;
 				failed = true;
+				error = e;
 			}
 		} while (failed && Retry());
+		if (failed) ExceptionDispatchInfo.Capture(error).Throw();
 		return result;
 	}
 
@@ -194,20 +202,23 @@ public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase
 		if (_db.IsInTransaction) return ExecuteNonQuery(_db.LocalTransaction, storedProcedureName, parameterValues);
 		int result = 0;
 		bool failed = false;
+		Exception error = null;
 		do {
 			try {
 				mutex.WaitOne("ExecuteNonQuery");
 				failed = false;
 				result = _Database.ExecuteNonQuery(storedProcedureName, parameterValues);
-			} catch (Exception) {
+			} catch (Exception e) {
 				_database = null;
 				failed = true;
+				error = e;
 			} finally {
 				// The release here does not check IsWating first, unlike the transactional
 				// overloads.
 				mutex.ReleaseMutex("ExecuteNonQuery");
 			}
 		} while (failed && Retry());
+		if (failed) ExceptionDispatchInfo.Capture(error).Throw();
 		return result;
 	}
 
@@ -221,13 +232,14 @@ public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase
 				connection = _Database.CreateConnection();
 			} catch (Exception e) {
 				// Only a DbException whose ErrorCode equals ConnectionFailedExeceptionNumber
-				// causes a retry. Any other failure returns null without throwing.
+				// causes a retry. Any other failure, or a declined retry, reaches the caller.
 				if (e is DbException dbException) {
 					_database = null;
 					if (dbException.ErrorCode == _db.ConnectionFailedExeceptionNumber) failed = true;
 				}
+				if (!failed || !Retry()) throw;
 			}
-		} while (failed && Retry());
+		} while (failed);
 		return connection;
 	}
 
@@ -235,6 +247,7 @@ public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase
 		if (InDesignMode) return null;
 		bgDataReader reader = null;
 		bool failed = false;
+		Exception error = null;
 		do {
 			try {
 				mutex.WaitOne("ExecuteSelect");
@@ -244,16 +257,18 @@ public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase
 				reader = !_db.IsInTransaction
 					? new bgDataReader(_Database.ExecuteReader(CommandType.Text, SelectQuery))
 					: new bgDataReader(_Database.ExecuteReader(_db.LocalTransaction, CommandType.Text, SelectQuery));
-			} catch (Exception) {
+			} catch (Exception e) {
 				_database = null;
 				failed = true;
+				error = e;
 			} finally {
 				mutex.ReleaseMutex("ExecuteSelect");
 			}
 		} while (failed && Retry());
+		if (failed) ExceptionDispatchInfo.Capture(error).Throw();
 		Debug.WriteLine(DateTime.Now.ToString());
-		// The reader is read into a ReportList only after the mutex is released, and this returns
-		// null when no attempt succeeded.
+		// The reader is read into a ReportList only after the mutex is released; a failure the
+		// user declined to retry is thrown above.
 		return reader != null ? new ReportList(reader) : null;
 	}
 

@@ -161,9 +161,7 @@ public class bgRemotingDataReader : IbgDataReader {
 
 	public int GetValues(object[] values) {
 		for (int i = 0; i < _data.Fields.Length; i++) {
-			// As soon as a column holds DBNull this returns 0, and the values copied up to that
-			// point stay in the array.
-			if (_data[Current][i] == DBNull.Value) return 0;
+			// A column that holds DBNull is copied as DBNull, as a database reader does.
 			values[i] = _data[Current][i];
 		}
 		return _data.Fields.Length;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using WellaVio.Data;
 using WellaVio.Data.Access;
 using MySql.Data.MySqlClient;
@@ -83,13 +84,13 @@ namespace WellaVio.DataAcess.Database
                         c = GetDateMysql((DateTime)c);
 
                     string q = checkConvertions(c);
-                    string v = c == null ? "NULL" : MySqlHelper.EscapeString(c.ToString());
+                    string v = c == null ? "NULL" : MySqlHelper.EscapeString(Convert.ToString(c, CultureInfo.InvariantCulture));
 
                     _UpdateQuery += string.Format("{0}={1},", _Fields[i].Name, q + v + q);
                 }
             }
             if (_UpdateQuery.EndsWith(",")) _UpdateQuery = _UpdateQuery.Remove(_UpdateQuery.Length - 1);
-            _UpdateQuery += string.Format(" WHERE {0}='{1}'", _Key.Name, MySqlHelper.EscapeString(values[_KeyIndex].ToString()));
+            _UpdateQuery += string.Format(" WHERE {0}='{1}'", _Key.Name, MySqlHelper.EscapeString(values[KeyIndex].ToString()));
             return _UpdateQuery;
 
         }
@@ -158,7 +159,7 @@ namespace WellaVio.DataAcess.Database
                         FieldsValues += "NULL,";
                         continue;
                     }
-                    string v = MySqlHelper.EscapeString(c.ToString());
+                    string v = MySqlHelper.EscapeString(Convert.ToString(c, CultureInfo.InvariantCulture));
 
                     FieldsValues += q + v + q + ",";
                 }

@@ -91,7 +91,7 @@ namespace WellaVio.DataAcess.Database
 
         public bool EqualsByKey(MyIRItemBase ib)
         {
-            return ib != null && ib.KeyValue == KeyValue;
+            return ib != null && Equals(ib.KeyValue, KeyValue);
         }
 
 

@@ -389,7 +389,7 @@ namespace WellaVio.DataAcess.Database
         {
 
             object obj = ExecuteScalar(GetCommand(Query), null);
-            if (obj != DBNull.Value)
+            if (obj != null && obj != DBNull.Value)
                 return (JJ)obj;
             return default(JJ);
         }
@@ -436,7 +436,7 @@ namespace WellaVio.DataAcess.Database
 
             List<DBField> fs = new List<DBField>();
             string s = "";
-            DbCommand c = GetCommand(string.Format("SELECT TOP 1 * FROM {0}", TableName));
+            DbCommand c = GetCommand(string.Format("SELECT * FROM {0} LIMIT 1", TableName));
             DbDataReader dr = c.ExecuteReader();
 
             for (int i = 0; i < dr.FieldCount; i++)
@@ -449,7 +449,7 @@ namespace WellaVio.DataAcess.Database
         {
             List<DBField> fs = new List<DBField>();
             string s = "";
-            DbCommand c = GetCommand(string.Format("SELECT TOP 1 * FROM {0}", TableName));
+            DbCommand c = GetCommand(string.Format("SELECT * FROM {0} LIMIT 1", TableName));
             DbDataReader dr = c.ExecuteReader();
 
             for (int i = 0; i < dr.FieldCount; i++)
@@ -521,6 +521,9 @@ namespace WellaVio.DataAcess.Database
             catch (Exception e)
             {
                 Debug.WriteLine(e.ToString());
+                // The failed transaction is dropped and its failure reaches the caller.
+                _LocalTransaction = null;
+                throw;
             }
             finally
             {

@@ -116,12 +116,13 @@ namespace IR.Bases.Data
 
         /// <summary>
         /// With no key or an auto-increment key, CDB supplies the value. Otherwise the value
-        /// already in KeyValue is inserted. Either way, the result is written back to KeyValue.
+        /// already in KeyValue is inserted. Either way, the result is written back to KeyValue,
+        /// which a table with no key does not keep, so its Insert returns 0.
         /// </summary>
         public virtual long Insert()
         {
             if (ID == null || ID.IsAutoIncrement)
-                KeyValue = Convert.ChangeType(CDB.Instance.Insert(this), ID.FieldType);
+                KeyValue = ID == null ? CDB.Instance.Insert(this) : Convert.ChangeType(CDB.Instance.Insert(this), ID.FieldType);
             else
                 KeyValue = CDB.Instance.InsertNoAuto(this);
 
@@ -185,7 +186,8 @@ namespace IR.Bases.Data
         }
 
         /// <summary>
-        /// Null when the table has no key, that is, when KeyIndex is -1.
+        /// Null when the table has no key, that is, when KeyIndex is -1; a value set then is not
+        /// kept.
         /// </summary>
         protected internal object KeyValue
         {
@@ -197,7 +199,8 @@ namespace IR.Bases.Data
             }
             set
             {
-                FieldValues[TableInfo.KeyIndex] = value;
+                if (TableInfo.KeyIndex != -1)
+                    FieldValues[TableInfo.KeyIndex] = value;
             }
         }
 
