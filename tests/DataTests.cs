@@ -161,6 +161,19 @@ namespace WellaVio.Tests.DataJobs
         public decimal Preco { get { return GetField<decimal>(2); } set { FieldValues[2] = value; } }
     }
 
+    /// <summary>The Artigo table mapped without its key (MySQL flavour).</summary>
+    public class ArtigoMyNoKey : MyIRItemBase
+    {
+        protected override string TableName { get { return "Artigo"; } }
+        protected override void InitFields()
+        {
+            AddField<string>("Nome");
+            AddField<decimal>("Preco");
+            AddField<int>("Deleted");
+        }
+        public string Nome { set { FieldValues[0] = value; } }
+    }
+
     [Table("PgArtigo")]
     public class PgArtigo : DBEntity
     {
@@ -489,6 +502,17 @@ namespace WellaVio.Tests.DataJobs
             Assert.Contains("AddField<System.Int64>(\"ID\");", code);
             Assert.Contains("public System.String Nome", code);
             Assert.Equal(0L, CDBMysql.Instance.GetProperty<long>("SELECT ID FROM Artigo WHERE ID < 0"));
+        }
+
+        [Fact]
+        public void TableMapped_MysqlInsertsIntoATableWithNoKey()
+        {
+            CDBMysql.Init(ConfigurationManager.ConnectionStrings["WellaVioData"].ConnectionString);
+            string nome = Unique("mk");
+            Assert.Equal(0, new ArtigoMyNoKey { Nome = nome }.Insert());
+            var list = new MyIRListBase<ArtigoMy>();
+            list.FilterQuery("Nome = '" + nome + "'");
+            Assert.True(list.Single().Delete());
         }
 
         // L13: the mini-ORM on PostgreSQL.

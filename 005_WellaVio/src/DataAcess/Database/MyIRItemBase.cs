@@ -77,7 +77,7 @@ namespace WellaVio.DataAcess.Database
 
         public virtual long Insert()
         {
-            KeyValue = Convert.ChangeType(CDBMysql.Instance.Insert(this), ID.FieldType);
+            KeyValue = ID == null ? CDBMysql.Instance.Insert(this) : Convert.ChangeType(CDBMysql.Instance.Insert(this), ID.FieldType);
             return KeyValue != null ? (KeyValue.GetType() == typeof(int) ? (int)KeyValue : (KeyValue.GetType() != typeof(long) ? (KeyValue.GetType() != typeof(ulong) ? (long)(decimal)KeyValue : (long)(ulong)KeyValue) : (long)KeyValue)) : 0;
         }
 
@@ -98,7 +98,7 @@ namespace WellaVio.DataAcess.Database
         protected internal object KeyValue
         {
             get => TableInfo.KeyIndex == -1 ? null : FieldValues[TableInfo.KeyIndex];
-            set { FieldValues[TableInfo.KeyIndex] = value; }
+            set { if (TableInfo.KeyIndex != -1) FieldValues[TableInfo.KeyIndex] = value; }
         }
 
         protected internal bool InitFromReader(IDataReader dr)
