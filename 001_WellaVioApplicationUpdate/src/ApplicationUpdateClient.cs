@@ -51,7 +51,7 @@ namespace WellaVio.ApplicationUpdate
 
         #region Constructor
 
-        public UpdateClient(string Server,string establishmentUpdateUID, UpdateApplication App, string connnectionString)
+        public UpdateClient(string Server,string establishmentUpdateUID, UpdateApplication App, string connectionString)
         {
             if (App == null) Log("App is Null");
             this._AppFolder = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
@@ -61,7 +61,7 @@ namespace WellaVio.ApplicationUpdate
              this._AppFolder, "BACKUP");
             EstablishmentUpdateUID = establishmentUpdateUID;
             if (string.IsNullOrEmpty(EstablishmentUpdateUID)||EstablishmentUpdateUID==" ") EstablishmentUpdateUID = "xxxxxxxxxx";
-            _connectionString = connnectionString;
+            _connectionString = connectionString;
             this._Server = Server;
             this._Aplicacao = App;
             this._ServerUrl = Server;
@@ -69,7 +69,7 @@ namespace WellaVio.ApplicationUpdate
             this._FilesToUpdate = new List<ApplicationFile>();
         }
 
-        public UpdateClient(string Server, int port, UpdateApplication App, string connnectionString)
+        public UpdateClient(string Server, int port, UpdateApplication App, string connectionString)
         {
             if (App == null) Log("App is Null");
             this._AppFolder = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
@@ -77,7 +77,7 @@ namespace WellaVio.ApplicationUpdate
                 this._AppFolder, "UPDATE");
             this._BackupFolder = Path.Combine(
              this._AppFolder, "BACKUP");
-            _connectionString = connnectionString;
+            _connectionString = connectionString;
             this._Server = Server;
             this._Aplicacao = App;
             this._ServerUrl = "http://" + Server + ":" + port.ToString() + "/";
@@ -196,12 +196,12 @@ namespace WellaVio.ApplicationUpdate
             }
             else
             {
-                string ForcedUpdateFileName2 = Path.Combine(GetAppFolder(), _Aplicacao.Name + "ForceUpdate");
-                if (File.Exists(ForcedUpdateFileName2)) int.TryParse(File.ReadAllText(ForcedUpdateFileName2), out LocalID);
+                string AppForcedUpdateFileName = Path.Combine(GetAppFolder(), _Aplicacao.Name + "ForceUpdate");
+                if (File.Exists(AppForcedUpdateFileName)) int.TryParse(File.ReadAllText(AppForcedUpdateFileName), out LocalID);
                 r = GetFile((_Aplicacao.Name + "ForceUpdate"), GetAppFolder());
                 if (r)
                 {
-                    int.TryParse(File.ReadAllText(ForcedUpdateFileName2), out ServerID);
+                    int.TryParse(File.ReadAllText(AppForcedUpdateFileName), out ServerID);
                     if (ServerID == LocalID) r = false;
                 }
             }
@@ -226,7 +226,7 @@ namespace WellaVio.ApplicationUpdate
             if (update == null)return false;
             ApplicationFile serverFile = update.GetApplicationFileByName(UpdaterFileName);
             ApplicationFile localFile = GetLocalFileApplicationFile(UpdaterFileName);
-            if ((serverFile != null && localFile.IsOlderThan(serverFile)) || (((UpdateApplication)Aplicacao).GetApplicationFileByName(UpdaterFileName) == null))
+            if ((serverFile != null && localFile.IsOlderThan(serverFile)) || (Aplicacao.GetApplicationFileByName(UpdaterFileName) == null))
             {
                 Ghost(UpdaterFileName);
                 r = GetFile(UpdaterFileName, GetAppFolder());
@@ -288,13 +288,13 @@ namespace WellaVio.ApplicationUpdate
                         Report("Inicio de Actualizações");
                         try
                         {
-                            string mod = 1.ToString();
-                            if (isForcedUpdate) mod = ((int)Mode.Verbose).ToString();
+                            string updateType = ((int)UpdateType.NewerFiles).ToString();
+                            if (isForcedUpdate) updateType = ((int)UpdateType.AllFile).ToString();
                             string cmdString = Path.Combine(Path.GetDirectoryName(
-                            Assembly.GetEntryAssembly().Location), "Updater.exe");
+                            Assembly.GetEntryAssembly().Location), UpdaterExe);
                             UpdateStart();
-                            Report("A iniciar " + cmdString + " " + mod + " " + _Aplicacao.Name + " " + _ServerUrl + " " + ((int)mode).ToString() + " \"" + "***" + "\" " + (service? "1" : "0") +" "+ EstablishmentUpdateUID + "  New");
-                            Process.Start(cmdString, mod + " " + _Aplicacao.Name + " " + _ServerUrl + " " + ((int)mode).ToString() + " \"" + _connectionString + "\" " + (service ? "1" : "0") + " " + EstablishmentUpdateUID + "  New");
+                            Report("A iniciar " + cmdString + " " + updateType + " " + _Aplicacao.Name + " " + _ServerUrl + " " + ((int)mode).ToString() + " \"" + "***" + "\" " + (service? "1" : "0") +" "+ EstablishmentUpdateUID + "  New");
+                            Process.Start(cmdString, updateType + " " + _Aplicacao.Name + " " + _ServerUrl + " " + ((int)mode).ToString() + " \"" + _connectionString + "\" " + (service ? "1" : "0") + " " + EstablishmentUpdateUID + "  New");
                             Report("Close App");
                             CloseApp();// Para permitir alterar o propio Update sem ficheiros em uso.
                             r = true;
@@ -368,7 +368,7 @@ namespace WellaVio.ApplicationUpdate
                         ApplicationFile AppLocalFile = _Aplicacao.GetApplicationFileByName(_AplicacaoNoServidor.Files[i].Name);
                         if (AppLocalFile == null || !_AplicacaoNoServidor.Files[i].IsOlderThan(AppLocalFile))
                         {
-                            ReportProgress("A copiar ficheiro:" + _AplicacaoNoServidor.Files[i].Name, (int)(100d * ((double)i / (double)_AplicacaoNoServidor.Files.Count)));
+                            ReportProgress("A copiar ficheiro:" + _AplicacaoNoServidor.Files[i].Name, (int)(100d * ((double)i / _AplicacaoNoServidor.Files.Count)));
                             r = r && GetFile(_AplicacaoNoServidor.Files[i]);
                             _FilesToUpdate.Add(_AplicacaoNoServidor.Files[i]);
                             System.Windows.Forms.Application.DoEvents();
@@ -396,7 +396,7 @@ namespace WellaVio.ApplicationUpdate
             {
                 if (!BelongsToUpdater(_AplicacaoNoServidor.Files[i]))
                 {
-                    ReportProgress("A copiar ficheiro:" + _AplicacaoNoServidor.Files[i].Name, (int)((double)(100 * i) / (double)_AplicacaoNoServidor.Files.Count));
+                    ReportProgress("A copiar ficheiro:" + _AplicacaoNoServidor.Files[i].Name, (int)((double)(100 * i) / _AplicacaoNoServidor.Files.Count));
                     if(!IsTpa(_AplicacaoNoServidor.Files[i]))
                      {
                         r = r && GetFile(_AplicacaoNoServidor.Files[i]);
@@ -762,7 +762,7 @@ namespace WellaVio.ApplicationUpdate
                 Report("Replacing files.");
                 for (int i = 0; i < _FilesToUpdate.Count; i++)
                 {
-                    ReportProgress("Replacing file: " + _FilesToUpdate[i].Name, (int)((double)(100 * i) / (double)_FilesToUpdate.Count));
+                    ReportProgress("Replacing file: " + _FilesToUpdate[i].Name, (int)((double)(100 * i) / _FilesToUpdate.Count));
                     if (BelongsToUpdater(_FilesToUpdate[i])) continue;
                     string AppFileName = PathInFolder(_AppFolder, _FilesToUpdate[i].Name);
                     string CacheFileName = PathInFolder(_CacheFolder, _FilesToUpdate[i].Name);
@@ -795,7 +795,7 @@ namespace WellaVio.ApplicationUpdate
                         string BaseFile = PathInFolder(_AppFolder, _FilesToUpdate[i].Name);
                         string BackupFile = PathInFolder(_BackupFolder, _FilesToUpdate[i].Name);
                         ReportProgress("Backing up: " + _FilesToUpdate[i].Name, (int) (
-                            (double)(100 * i) / (double)_FilesToUpdate.Count));
+                            (double)(100 * i) / _FilesToUpdate.Count));
                         if (File.Exists(BaseFile)) File.Copy(BaseFile, BackupFile, true);
                         else Report("Does not exist:" + BaseFile);
                     }

@@ -22,7 +22,7 @@ namespace WellaVio.ApplicationUpdate
 
             // Keeps only the file name with its extension, so files in different folders compare
             // as equal by name.
-            _Name = new global::System.IO.FileInfo(Path).Name;
+            _Name = new FileInfo(Path).Name;
         }
 
         public static ApplicationFile Parse(String Version)
@@ -139,7 +139,7 @@ namespace WellaVio.ApplicationUpdate
         public UpdateApplication(String Path)
         {
             _Aplication = new ApplicationFile(Path);
-            global::System.IO.FileInfo fInfo = new global::System.IO.FileInfo(Path);
+            FileInfo fInfo = new FileInfo(Path);
             // Drops the last four characters, meant for the extension, so "Tool.exe" gives "Tool".
             // A file name shorter than four characters throws ArgumentOutOfRangeException.
             _Name = fInfo.Name.Remove(fInfo.Name.Length - 4);
