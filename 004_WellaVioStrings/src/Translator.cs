@@ -44,9 +44,8 @@ namespace WellaVio.Strings
 			if (Traducoes == null)
 				return traducao;
 
-			var valorOriginal = traducao;
 			var item = Traducoes.Find(p => p.Key == traducao);
-			return item != null ? item.Value : valorOriginal;
+			return item != null ? item.Value : traducao;
 		}
 		public static string Translate(string key, bool removecaracteres = true)
 		{
