@@ -252,7 +252,7 @@ namespace WellaVio.Forms.Norlezo
         public void cria_opacidade(Graphics gr, Rectangle coordenadas)
         {
             // Alpha comes from mascara_opacidade; the colour's own alpha is replaced.
-            gr.FillRectangle(new SolidBrush(Color.FromArgb(Convert.ToInt32(mascara_opacidade), cores_opacidade)), coordenadas);
+            gr.FillRectangle(new SolidBrush(Color.FromArgb(mascara_opacidade, cores_opacidade)), coordenadas);
         }
 
         public void escreve_icone(Icon icone, Graphics gr, Rectangle r)
@@ -287,15 +287,15 @@ namespace WellaVio.Forms.Norlezo
             // corners being left out.
             for (int i = 1; i <= shadow; i++)
             {
-                Canvas.DrawString(texto, f, color_shadow, r.X - (float)(i), r.Y - i, ss);
-                Canvas.DrawString(texto, f, color_shadow, (float)(r.X), r.Y - i, ss);
-                Canvas.DrawString(texto, f, color_shadow, r.X - (float)(i), r.Y, ss);
-                Canvas.DrawString(texto, f, color_shadow, r.X + (float)(i), r.Y + (float)(i), ss);
-                Canvas.DrawString(texto, f, color_shadow, (float)(r.X), r.Y + (float)(i), ss);
-                Canvas.DrawString(texto, f, color_shadow, r.X + (float)(i), r.Y, ss);
+                Canvas.DrawString(texto, f, color_shadow, r.X - i, r.Y - i, ss);
+                Canvas.DrawString(texto, f, color_shadow, r.X, r.Y - i, ss);
+                Canvas.DrawString(texto, f, color_shadow, r.X - i, r.Y, ss);
+                Canvas.DrawString(texto, f, color_shadow, r.X + i, r.Y + i, ss);
+                Canvas.DrawString(texto, f, color_shadow, r.X, r.Y + i, ss);
+                Canvas.DrawString(texto, f, color_shadow, r.X + i, r.Y, ss);
             }
 
-            Canvas.DrawString(texto, f, color_text, (float)(r.X), r.Y, ss);
+            Canvas.DrawString(texto, f, color_text, r.X, r.Y, ss);
             color_text.Dispose();
             color_shadow.Dispose();
         }

@@ -78,8 +78,7 @@ namespace WellaVio.Forms.Norlezo
         {
             // resetar a seguranca default
             SecurityNS.Securities.ReturnToOperatorByDefault();
-            DialogResult result = DialogResult;
-            if (result == DialogResult.OK)
+            if (DialogResult == DialogResult.OK)
             {
                 // This check runs when the dialog closes with OK, so the expiry dialog and
                 // the licence warning have already run. The caller still receives Cancel.

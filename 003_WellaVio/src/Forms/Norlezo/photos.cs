@@ -191,13 +191,7 @@ namespace WellaVio.Forms.Norlezo {
             }
 
             if (message) {
-                Image amrgim = ImgMessage;
-                double a1 = ss;
-                double a2 = Size.Height - 34;
-                double b1 = ss + amrgim.Width;
-                double b2 = Size.Height - 34 + amrgim.Height;
-
-                espaco_ocupado_por_mensagens = new RectangleF((float)a1, (float)a2, (float)b1, (float)b2);
+                espaco_ocupado_por_mensagens = new RectangleF(ss, Size.Height - 34, ss + ImgMessage.Width, Size.Height - 34 + ImgMessage.Height);
 
                 e.Graphics.DrawImage(ImgMessage, ss, Size.Height - 34);
                 ss -= 30;
@@ -215,7 +209,7 @@ namespace WellaVio.Forms.Norlezo {
 
             // Painted last so the mask, in the parent's background colour, fades the photo,
             // borders and icons together.
-            e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(Convert.ToInt32(mascara_opacidade), cor_fundo)), new Rectangle(0, 0, Size.Width -2, Size.Height - 2));
+            e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(mascara_opacidade, cor_fundo)), new Rectangle(0, 0, Size.Width -2, Size.Height - 2));
 
 
         }

@@ -41,7 +41,7 @@ namespace WellaVio.Norlezo.Manager.Users.PIN
         public static void  Run(User ut)
         {
             frmPinExpired f = new frmPinExpired(ut);
-            var dr = f.ShowDialog();
+            f.ShowDialog();
         }
 
         private void btnOk_Click(object sender, EventArgs e)
