@@ -79,7 +79,7 @@ namespace WellaVio.Forms.Norlezo
 
         public foto_35_40()
         {
-            ss.Alignment = StringAlignment.Near;
+            formato_texto.Alignment = StringAlignment.Near;
         }
 
         int _TamanhoInformacao = 180;
@@ -264,7 +264,7 @@ namespace WellaVio.Forms.Norlezo
             gr.DrawIcon(icone, new Rectangle(3, r.Y - 22, 48, 48));
         }
 
-        StringFormat ss = new StringFormat();
+        StringFormat formato_texto = new StringFormat();
 
         /// <summary>
         /// Draws the outline text with a shadow 2 px wide when a photo exists and 1 px otherwise,
@@ -279,7 +279,7 @@ namespace WellaVio.Forms.Norlezo
             System.Drawing.SolidBrush color_shadow = new SolidBrush(cor_fundo_txt);
             System.Drawing.SolidBrush color_text = new SolidBrush(cor_txt);
 
-            // Moves X to the rectangle's horizontal centre; with ss set to Near the text starts
+            // Moves X to the rectangle's horizontal centre; with formato_texto set to Near the text starts
             // there rather than being centred.
             r.X = (r.Width / 2) + r.X;
 
@@ -287,15 +287,15 @@ namespace WellaVio.Forms.Norlezo
             // corners being left out.
             for (int i = 1; i <= shadow; i++)
             {
-                Canvas.DrawString(texto, f, color_shadow, r.X - i, r.Y - i, ss);
-                Canvas.DrawString(texto, f, color_shadow, r.X, r.Y - i, ss);
-                Canvas.DrawString(texto, f, color_shadow, r.X - i, r.Y, ss);
-                Canvas.DrawString(texto, f, color_shadow, r.X + i, r.Y + i, ss);
-                Canvas.DrawString(texto, f, color_shadow, r.X, r.Y + i, ss);
-                Canvas.DrawString(texto, f, color_shadow, r.X + i, r.Y, ss);
+                Canvas.DrawString(texto, f, color_shadow, r.X - i, r.Y - i, formato_texto);
+                Canvas.DrawString(texto, f, color_shadow, r.X, r.Y - i, formato_texto);
+                Canvas.DrawString(texto, f, color_shadow, r.X - i, r.Y, formato_texto);
+                Canvas.DrawString(texto, f, color_shadow, r.X + i, r.Y + i, formato_texto);
+                Canvas.DrawString(texto, f, color_shadow, r.X, r.Y + i, formato_texto);
+                Canvas.DrawString(texto, f, color_shadow, r.X + i, r.Y, formato_texto);
             }
 
-            Canvas.DrawString(texto, f, color_text, r.X, r.Y, ss);
+            Canvas.DrawString(texto, f, color_text, r.X, r.Y, formato_texto);
             color_text.Dispose();
             color_shadow.Dispose();
         }

@@ -43,9 +43,9 @@ namespace WellaVio.Forms.Norlezo
         public static frmLogin Form { get => _form; set => _form = value; }
 
         // Função para pedir o utilizador
-        forgot_username f_u = new forgot_username();
+        forgot_username frmForgotUsername = new forgot_username();
         //Função para pedir a password
-        forgot fg = new forgot();
+        forgot frmForgot = new forgot();
 
         private System.ComponentModel.IContainer components = null;
 
@@ -297,21 +297,21 @@ namespace WellaVio.Forms.Norlezo
 
         private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            signupForm Form = new signupForm();
-            Form.ShowDialog();
+            signupForm signup = new signupForm();
+            signup.ShowDialog();
         }
 
         private void linkLabel2_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {         
-            f_u.ShowDialog();
+            frmForgotUsername.ShowDialog();
         }
 
         private void linkLabel3_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // Opened modeless, so the login form stays usable while this window is open. The same
             // instance is shown until it is closed.
-            if (fg.IsDisposed) fg = new forgot();
-            fg.Show();
+            if (frmForgot.IsDisposed) frmForgot = new forgot();
+            frmForgot.Show();
         }
 
         private void Login_FormClosing(object sender, FormClosingEventArgs e)

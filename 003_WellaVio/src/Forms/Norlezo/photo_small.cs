@@ -39,8 +39,8 @@ namespace WellaVio.Forms.Norlezo
         private string atalho = "";
 		private Int64 id_foto = 0;
 
-        object obj1 = null;
-        object obj2 = null;
+        object objecto_externo1 = null;
+        object objecto_externo2 = null;
 
 		public photo_small()
 		{
@@ -50,11 +50,11 @@ namespace WellaVio.Forms.Norlezo
         {
             get
             {
-                return obj1;
+                return objecto_externo1;
             }
             set
             {
-                obj1 = value;
+                objecto_externo1 = value;
             }
         }
 
@@ -62,11 +62,11 @@ namespace WellaVio.Forms.Norlezo
         {
             get
             {
-                return obj2;
+                return objecto_externo2;
             }
             set
             {
-                obj2 = value;
+                objecto_externo2 = value;
             }
         }
 

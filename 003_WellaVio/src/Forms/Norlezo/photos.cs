@@ -172,34 +172,34 @@ namespace WellaVio.Forms.Norlezo {
 
             g2.DrawRoundRectangle(borda1, 2, Size.Height - 61, Size.Width - 13, 60, 7);
 
-            int je = pessoa_nome.IndexOf(" ");
+            int primeiro_espaco = pessoa_nome.IndexOf(" ");
 
             // Keeps the first and last words, so "Ana Maria Silva" becomes "Ana Silva"; the field
             // itself is overwritten. A single word or a leading space leaves the name as it is.
-            if (pessoa_nome.Length > 0 && je > 0) pessoa_nome = pessoa_nome.Substring(0, je) + pessoa_nome.Substring(pessoa_nome.LastIndexOf(" "), pessoa_nome.Length - pessoa_nome.LastIndexOf(" "));
+            if (pessoa_nome.Length > 0 && primeiro_espaco > 0) pessoa_nome = pessoa_nome.Substring(0, primeiro_espaco) + pessoa_nome.Substring(pessoa_nome.LastIndexOf(" "), pessoa_nome.Length - pessoa_nome.LastIndexOf(" "));
 
             e.Graphics.DrawLine(borda2, 2, Size.Height - 35, Size.Width - 12, Size.Height - 35);
 
             // Icons are laid out from right to left, starting at x = 70 and moving 30 pixels left
             // for each one shown, so hidden icons leave no gap.
-            int ss = jx - 15;
+            int x_icone = jx - 15;
 
 
             if (birthday) {
-                e.Graphics.DrawImage(ImgVela, ss, Size.Height - 34);
-                ss -= 30;
+                e.Graphics.DrawImage(ImgVela, x_icone, Size.Height - 34);
+                x_icone -= 30;
             }
 
             if (message) {
-                espaco_ocupado_por_mensagens = new RectangleF(ss, Size.Height - 34, ss + ImgMessage.Width, Size.Height - 34 + ImgMessage.Height);
+                espaco_ocupado_por_mensagens = new RectangleF(x_icone, Size.Height - 34, x_icone + ImgMessage.Width, Size.Height - 34 + ImgMessage.Height);
 
-                e.Graphics.DrawImage(ImgMessage, ss, Size.Height - 34);
-                ss -= 30;
+                e.Graphics.DrawImage(ImgMessage, x_icone, Size.Height - 34);
+                x_icone -= 30;
             }
 
             if (multasn) {
-                e.Graphics.DrawImage(ImgMulta, ss, Size.Height - 34);
-                ss -= 30;
+                e.Graphics.DrawImage(ImgMulta, x_icone, Size.Height - 34);
+                x_icone -= 30;
             }
 
             // The class-name band is drawn only when a class name is set.
