@@ -260,7 +260,7 @@ namespace WellaVio.Forms.Norlezo
         {
             // Enter follows the same enable rule as the button. This path calls DoLogin directly,
             // without the wait cursor or disabling the button.
-            if (e.KeyChar == 13 && btnAccess.Enabled) // enter
+            if (e.KeyChar == (char)Keys.Enter && btnAccess.Enabled) // enter
             {
                 DoLogin();
             }
@@ -320,7 +320,7 @@ namespace WellaVio.Forms.Norlezo
 
         private void Login_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == 13 && btnAccess.Enabled) // enter
+            if (e.KeyChar == (char)Keys.Enter && btnAccess.Enabled) // enter
             {
                 DoLogin();
             }
