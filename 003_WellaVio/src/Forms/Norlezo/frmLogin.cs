@@ -43,9 +43,9 @@ namespace WellaVio.Forms.Norlezo
         public static frmLogin Form { get => _form; set => _form = value; }
 
         // Função para pedir o utilizador
-        forgot_username f_u = new forgot_username();
+        forgot_username frmForgotUsername = new forgot_username();
         //Função para pedir a password
-        forgot fg = new forgot();
+        forgot frmForgot = new forgot();
 
         private System.ComponentModel.IContainer components = null;
 
@@ -78,8 +78,7 @@ namespace WellaVio.Forms.Norlezo
         {
             // resetar a seguranca default
             SecurityNS.Securities.ReturnToOperatorByDefault();
-            DialogResult result = DialogResult;
-            if (result == DialogResult.OK)
+            if (DialogResult == DialogResult.OK)
             {
                 // This check runs when the dialog closes with OK, so the expiry dialog and
                 // the licence warning have already run. The caller still receives Cancel.
@@ -261,7 +260,7 @@ namespace WellaVio.Forms.Norlezo
         {
             // Enter follows the same enable rule as the button. This path calls DoLogin directly,
             // without the wait cursor or disabling the button.
-            if (e.KeyChar == 13 && btnAccess.Enabled) // enter
+            if (e.KeyChar == (char)Keys.Enter && btnAccess.Enabled) // enter
             {
                 DoLogin();
             }
@@ -298,21 +297,21 @@ namespace WellaVio.Forms.Norlezo
 
         private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            signupForm Form = new signupForm();
-            Form.ShowDialog();
+            signupForm signup = new signupForm();
+            signup.ShowDialog();
         }
 
         private void linkLabel2_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {         
-            f_u.ShowDialog();
+            frmForgotUsername.ShowDialog();
         }
 
         private void linkLabel3_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // Opened modeless, so the login form stays usable while this window is open. The same
             // instance is shown until it is closed.
-            if (fg.IsDisposed) fg = new forgot();
-            fg.Show();
+            if (frmForgot.IsDisposed) frmForgot = new forgot();
+            frmForgot.Show();
         }
 
         private void Login_FormClosing(object sender, FormClosingEventArgs e)
@@ -321,7 +320,7 @@ namespace WellaVio.Forms.Norlezo
 
         private void Login_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == 13 && btnAccess.Enabled) // enter
+            if (e.KeyChar == (char)Keys.Enter && btnAccess.Enabled) // enter
             {
                 DoLogin();
             }
