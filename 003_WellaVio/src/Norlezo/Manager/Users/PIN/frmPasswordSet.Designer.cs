@@ -129,7 +129,7 @@ namespace WellaVio.Norlezo.Manager.Users.PIN
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Expired password";
-            this.Load += new System.EventHandler(this.frmPasswordExpired_Load);
+            this.Load += new System.EventHandler(this.frmPasswordSet_Load);
             this.mioGroupBox1.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();

@@ -82,7 +82,7 @@ namespace WellaVio.Norlezo.Manager.Users.PIN
 
          
 
-        private void frmPasswordExpired_Load(object sender, EventArgs e)
+        private void frmPasswordSet_Load(object sender, EventArgs e)
         {
 
         }
