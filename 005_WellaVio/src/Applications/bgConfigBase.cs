@@ -81,9 +81,9 @@ namespace WellaVio.Applications
 
         private string Security_GetProperty(string Key)
         {
-            bgAppSecurity params1 = _DbSecurity.Get(Key);
-            if (params1 != null)
-                return params1.AsString;
+            bgAppSecurity security = _DbSecurity.Get(Key);
+            if (security != null)
+                return security.AsString;
             else
             {
                 Security_SaveProperty(Key, "0");
@@ -147,9 +147,9 @@ namespace WellaVio.Applications
 
         private string Parameters_GetProperty(string Key)
         {
-            bgAppParam params1 = _DbParams.Get(Key);
-            if (params1 != null)
-                return params1.AsString;
+            bgAppParam param = _DbParams.Get(Key);
+            if (param != null)
+                return param.AsString;
             else
             {
                 if (_DbParams.Get(Key,null,null,null) == null)
@@ -160,9 +160,9 @@ namespace WellaVio.Applications
 
         public virtual string Parameters_GetProperty(string Key, IComputerBase computer, IApplicationBase app)
         {
-            bgAppParam params1 = _DbParams.Get(Key, computer, app, null);
-            if (params1 != null)
-                return params1.AsString;
+            bgAppParam param = _DbParams.Get(Key, computer, app, null);
+            if (param != null)
+                return param.AsString;
             else
 
                 return "";

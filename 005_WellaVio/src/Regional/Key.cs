@@ -40,19 +40,19 @@ namespace WellaVio.Regional
         /// </summary>
         internal Key GetKey(string text)
         {
-            DicText.TryGetValue(text, out Key k签);
-            if (k签 == null)
-                k签 = NewKey(text);
-            return k签;
+            DicText.TryGetValue(text, out Key key);
+            if (key == null)
+                key = NewKey(text);
+            return key;
         }
 
         private Key NewKey(string text)
         {
-            Key k签 = new Key(text, 0);
-            Add(k签);
-            DicText.Add(text, k签);
-            RaiseOnNewKey(k签);
-            return k签;
+            Key key = new Key(text, 0);
+            Add(key);
+            DicText.Add(text, key);
+            RaiseOnNewKey(key);
+            return key;
         }
 
         private int IndexOf(string text)
@@ -75,19 +75,19 @@ namespace WellaVio.Regional
         /// </summary>
         internal Key NewKey(string text, long externalID)
         {
-            Key k签 = new Key(text, externalID);
-            Add(k签);
-            Dic.Add(externalID, k签);
+            Key key = new Key(text, externalID);
+            Add(key);
+            Dic.Add(externalID, key);
             if (!DicText.ContainsKey(text))
-                DicText.Add(text, k签);
-            return k签;
+                DicText.Add(text, key);
+            return key;
         }
 
         internal Key GetByExternalID(long keyID)
         {
             // Returns null for an unknown id.
-            Dic.TryGetValue(keyID, out Key k签);
-            return k签;
+            Dic.TryGetValue(keyID, out Key key);
+            return key;
         }
 
         private int IndexOfExternalID(long externalID)
@@ -703,9 +703,9 @@ namespace WellaVio.Regional
 
         private static Keys InitKeys()
         {
-            Keys k签 = new Keys();
-            k签.OnNewKey += new Keys.EventNewKey(k_OnNewKey);
-            return k签;
+            Keys keys = new Keys();
+            keys.OnNewKey += new Keys.EventNewKey(k_OnNewKey);
+            return keys;
         }
 
         public static Key NewKey(string key, long externalID) => _keys.NewKey(key, externalID);
@@ -738,8 +738,8 @@ namespace WellaVio.Regional
                 return text;
             // An unseen text becomes a new Key and is reported through OnNewKey before it is
             // translated.
-            Key k签 = _keys.GetKey(text);
-            return _trans.Translate(RegionalSettings.SelectedLanguage, k签);
+            Key key = _keys.GetKey(text);
+            return _trans.Translate(RegionalSettings.SelectedLanguage, key);
         }
 
         public static string TranslateFormat(string text, params object[] pars)
@@ -767,8 +767,8 @@ namespace WellaVio.Regional
         /// </summary>
         public static string GetTranslation(string text)
         {
-            Key k签 = _keys.GetKey(text);
-            return _trans.Translate(RegionalSettings.SelectedLanguage, k签);
+            Key key = _keys.GetKey(text);
+            return _trans.Translate(RegionalSettings.SelectedLanguage, key);
         }
 
         private static void k_OnNewKey(Key key)

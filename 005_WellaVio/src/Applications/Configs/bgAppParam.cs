@@ -18,9 +18,9 @@ namespace WellaVio.Applications.Configs
         IApplicationBase _application;
         string _value;
 
-        public bgAppParam(string number, IComputerBase computer,IApplicationBase application, IOperatorBase _operator, string value)
+        public bgAppParam(string key, IComputerBase computer,IApplicationBase application, IOperatorBase _operator, string value)
         {
-            _Key = number;
+            _Key = key;
             _computer = computer;
             this._operator = _operator;
             _application = application;
@@ -119,14 +119,14 @@ namespace WellaVio.Applications.Configs
         public bgAppParam Get(String Key, IComputerBase computer, IApplicationBase app, IOperatorBase oper)
         {
             bgAppParam retvalue = null;
-            int bestIndex = 0;
+            int bestScore = 0;
             int index = 0;
             foreach (bgAppParam bgAppPar in list)
             {
                 int r = Compare(bgAppPar, Key, computer, app, oper);
-                if (r > bestIndex)
+                if (r > bestScore)
                 {
-                    bestIndex = r;
+                    bestScore = r;
                     retvalue = bgAppPar;
                 }
                 index++;

@@ -21,9 +21,9 @@ namespace WellaVio.Applications.Configs
 
         public bgAppSecurity() { }
 
-        public bgAppSecurity(string number, IComputerBase computer, IOperatorBase _operator, string value)
+        public bgAppSecurity(string key, IComputerBase computer, IOperatorBase _operator, string value)
         {
-            _Key = number;
+            _Key = key;
             _computer = computer;
             this._operator = _operator;
             _value = value;
@@ -107,13 +107,13 @@ namespace WellaVio.Applications.Configs
                 return new bgAppSecurity(Key, computer, oper, "true");
 
             bgAppSecurity retvalue = null;
-            int bestIndex = 0;
+            int bestScore = 0;
             foreach (bgAppSecurity bgAppPar in list)
             {
                 int r = Compare(bgAppPar, Key, computer, oper);
-                if (r > bestIndex)
+                if (r > bestScore)
                 {
-                    bestIndex = r;
+                    bestScore = r;
                     retvalue = bgAppPar;
                 }
             }
