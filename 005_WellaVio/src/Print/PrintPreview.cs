@@ -27,7 +27,7 @@ namespace WellaVio.Print
             dialog.ShowIcon = true;
             dialog.Document = doc;
             // dialog.Document is doc, so doc keeps these printer settings after the dialog closes.
-            dialog.Document.PrinterSettings = settings.Settings1;
+            dialog.Document.PrinterSettings = settings.PrinterSettings;
             // 1.2 shows the page at 120%.
             dialog.PrintPreviewControl.Zoom = 1.2;
             // Blocks until the user closes the preview.
@@ -50,7 +50,7 @@ namespace WellaVio.Print
             dialog.TopLevel = true;
             dialog.ShowIcon = true;
             dialog.Document = doc;
-            dialog.Document.PrinterSettings = settings.Settings1;
+            dialog.Document.PrinterSettings = settings.PrinterSettings;
             dialog.PrintPreviewControl.Zoom = 1;
             dialog.Size = new System.Drawing.Size(width, height);
             dialog.ShowDialog();

@@ -5,7 +5,7 @@ using System.Drawing;
 namespace WellaVio.Print
 {
     /// <summary>
-    /// Settings1 is never null: a null PrinterSettings argument is replaced by new
+    /// PrinterSettings is never null: a null PrinterSettings argument is replaced by new
     /// PrinterSettings(), which targets the default printer.
     /// </summary>
     public class ReportSettings
@@ -71,7 +71,7 @@ namespace WellaVio.Print
 
         public Icon FormIcon { get { return _formIcon; } }
 
-        public PrinterSettings Settings1 { get{ return _settings; } }
+        public PrinterSettings PrinterSettings { get{ return _settings; } }
 
         public bool Preview { get { return _preview; } }
 
