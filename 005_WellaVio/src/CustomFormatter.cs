@@ -71,8 +71,7 @@ namespace WellaVio
         {
             try
             {
-                var res = Value.ToString(Format);
-                return res;
+                return Value.ToString(Format);
             }
             catch { return Value.ToString(); }
         }

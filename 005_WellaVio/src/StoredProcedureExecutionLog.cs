@@ -265,8 +265,7 @@ namespace WellaVio
                 else 
                 if (parameter.GetType().IsArray)
                     {
-                    var l = (object[])parameter;
-                        LogLine += GetLogLine(l);
+                        LogLine += GetLogLine((object[])parameter);
                     }
                 else
                     LogLine += parameter.ToString();

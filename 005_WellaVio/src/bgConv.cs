@@ -49,8 +49,7 @@ namespace WellaVio
         {
 
             CultureInfo ciCurr = CultureInfo.CurrentCulture;
-            int weekNum = ciCurr.Calendar.GetWeekOfYear(dtPassed, CalendarWeekRule.FirstFullWeek, DayOfWeek.Monday);
-            return weekNum;
+            return ciCurr.Calendar.GetWeekOfYear(dtPassed, CalendarWeekRule.FirstFullWeek, DayOfWeek.Monday);
         }
 
         /// <summary>
@@ -1235,8 +1234,7 @@ namespace WellaVio
         public static int GetWeek(DateTime date)
         {
             System.Globalization.CultureInfo ci = System.Globalization.CultureInfo.CreateSpecificCulture("no");
-            int weeknr = ci.Calendar.GetWeekOfYear(date, ci.DateTimeFormat.CalendarWeekRule, ci.DateTimeFormat.FirstDayOfWeek);
-            return weeknr;
+            return ci.Calendar.GetWeekOfYear(date, ci.DateTimeFormat.CalendarWeekRule, ci.DateTimeFormat.FirstDayOfWeek);
         }
 
         /// <summary>

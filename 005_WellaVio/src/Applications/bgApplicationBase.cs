@@ -745,7 +745,7 @@ namespace WellaVio.Applications
                 // Non-forms applications get an exception. Inside TestDatabaseWhileNotConnected
                 // this is caught, and the attempt is repeated after 100 ms.
                 if (!IsForms) throw new Exception("DATABASE OFF");
-                ((IbgAppForms)AsForms).ShowError("1|Error connecting the Database", true);
+                AsForms.ShowError("1|Error connecting the Database", true);
             }
             else Log("Database started");
         }
@@ -770,7 +770,7 @@ namespace WellaVio.Applications
                     if (!_database.TestDBConnection())
                     {
                         if (!IsForms) throw new Exception("DATABASE OFF");
-                        ((IbgAppForms)AsForms).ShowError("1|Error connecting the Database", true);
+                        AsForms.ShowError("1|Error connecting the Database", true);
                     }
                     else
                     {

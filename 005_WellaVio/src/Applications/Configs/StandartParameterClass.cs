@@ -174,7 +174,7 @@ namespace WellaVio.Applications.Configs
 					// Convert.ChangeType uses the current culture. Save writes values with
 					// ToString under the current culture, so decimals only round-trip if both run
 					// with the same culture.
-					PropValue = Convert.ChangeType((object)StringValue, pro.PropertyType);
+					PropValue = Convert.ChangeType(StringValue, pro.PropertyType);
 				}
 				else if (pro.PropertyType == typeof(string))
 					PropValue = StringValue;

@@ -52,8 +52,7 @@ namespace WellaVio.Norlezo.Reports
         public static bool ShouldPrintForcedPdf()
         {
             // An unset slot reads as null, so printing is forced only after this thread set true.
-            var printForce = Thread.GetData(ForcePrintPdfDataStoreSlot) is bool force && force;
-            return printForce;
+            return Thread.GetData(ForcePrintPdfDataStoreSlot) is bool force && force;
         }
         public static void PreparePdfStore()
         {
