@@ -674,7 +674,7 @@ namespace WellaVio.Applications
         }
         bool IsDataServer(int valor)
         {
-            return valor == 10;
+            return valor == (int)ApplicationTypes.DataServer;
         }
 
         public virtual bool MultiEntidade()
