@@ -96,16 +96,16 @@ namespace WellaVio.Forms.Data
             _actualSortableBindingList = new SortableBindingList<T>(actualList);
         }
 
-        static bool FindAllItems(T obj1)
+        static bool FindAllItems(T item)
         {
             if (findProperty == null)
                 return false;
 
             //dynamically get property
-            PropertyDescriptor props = TypeDescriptor.GetProperties(obj1).Find(findProperty, true);
+            PropertyDescriptor props = TypeDescriptor.GetProperties(item).Find(findProperty, true);
             if (props != null)
             {
-                object objValue = props.GetValue(obj1);
+                object objValue = props.GetValue(item);
                 // Property lookup ignores case; an item whose property is missing or null never
                 // matches.
                 if (objValue != null && WellaVio.Strings.bgString.InStr(findObject.ToString(), objValue.ToString()))
@@ -118,20 +118,20 @@ namespace WellaVio.Forms.Data
         public void Sort(PropertyDescriptor property, ListSortDirection direction)
         {
             // Sorts in the direction asked, as a refresh does with its stored one.
-            ds = direction;
+            sortDirection = direction;
             _sortRefresh = true;
             ApplySortCore(property, direction);
             _sortRefresh = false;
         }
 
-        ListSortDirection ds;
-        DynamicComparer<T> dc;
+        ListSortDirection sortDirection;
+        DynamicComparer<T> comparer;
 
         public void Sort()
         {
             if (_lastProperty == null) return;
             _sortRefresh = true;
-            ApplySortCore(_lastProperty, ds);
+            ApplySortCore(_lastProperty, sortDirection);
             _sortRefresh = false;
         }
 
@@ -155,24 +155,24 @@ namespace WellaVio.Forms.Data
                 // A different column always starts ascending, unless a direction was asked.
                 if (_lastProperty != property && !_sortRefresh)
                 {
-                    ds = ListSortDirection.Ascending;
+                    sortDirection = ListSortDirection.Ascending;
                     sortDir = "ASC";
                 }
                 else
                 {
                     if (!_sortRefresh)
-                        if (ds == ListSortDirection.Ascending)
+                        if (sortDirection == ListSortDirection.Ascending)
                         {
-                            ds = ListSortDirection.Descending;
+                            sortDirection = ListSortDirection.Descending;
                             sortDir = "DESC";
                         }
                         else
                         {
-                            ds = ListSortDirection.Ascending;
+                            sortDirection = ListSortDirection.Ascending;
                             sortDir = "ASC";
                         }
                     else
-                        sortDir = ds == ListSortDirection.Ascending ? "ASC" : "DESC";
+                        sortDir = sortDirection == ListSortDirection.Ascending ? "ASC" : "DESC";
                 }
                 _lastProperty = property;
 
@@ -181,8 +181,8 @@ namespace WellaVio.Forms.Data
                 if (property.PropertyType.IsValueType || property.PropertyType == typeof(string))
                 {
                     // The comparer takes a "Name ASC" or "Name DESC" string.
-                    dc = new DynamicComparer<T>(property.Name + " " + sortDir, actualItemType);
-                    items.Sort(dc);
+                    comparer = new DynamicComparer<T>(property.Name + " " + sortDir, actualItemType);
+                    items.Sort(comparer);
                 }
                 isSorted = true;
             }

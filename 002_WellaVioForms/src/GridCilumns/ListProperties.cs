@@ -14,19 +14,19 @@ namespace WellaVio.Forms.GridCilumns
         public static PropertyInfo[] GetPropertiesFromListItem(IList list)
         {
             PropertyInfo[] props = list.Count > 0 && list[0] != null ? list[0].GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public) : new PropertyInfo[0];
-            Type[] Gin = list.GetType().GetInterfaces();
-            foreach (Type grt in Gin)
+            Type[] interfaces = list.GetType().GetInterfaces();
+            foreach (Type listInterface in interfaces)
             {
-                if (grt.Name == "IList`1")
+                if (listInterface.Name == "IList`1")
                 {
                     // Parses the element type name out of the generic FullName between "[[" and
                     // "]]"; Type.GetType returns null when that type's assembly cannot be resolved
                     // by name.
-                    int idx0 = grt.FullName.IndexOf("[[") + 2;
-                    int idx1 = grt.FullName.IndexOf("]]");
-                    Type T = Type.GetType(grt.FullName.Substring(idx0, idx1 - idx0));
-                    if (T != null)
-                        props = T.GetProperties(BindingFlags.Instance | BindingFlags.Public);
+                    int idx0 = listInterface.FullName.IndexOf("[[") + 2;
+                    int idx1 = listInterface.FullName.IndexOf("]]");
+                    Type itemType = Type.GetType(listInterface.FullName.Substring(idx0, idx1 - idx0));
+                    if (itemType != null)
+                        props = itemType.GetProperties(BindingFlags.Instance | BindingFlags.Public);
                     // Falls back to the first item only when the list is not empty; an empty list
                     // keeps the declared type's result.
                     if (props.Length == 0 && list.Count > 0)

@@ -162,39 +162,39 @@ namespace WellaVio.Forms.Data.SearchGrid1
         /// </summary>
         private static SearchBlockList CreateSearchBlockList(SearchBlock._OnSearchItemNeeded dSearchItemNeeded, string searchCriteria, List<string> list, int itemCount, bool searchFromTop)
         {
-            SearchBlockList list2 = new SearchBlockList();
+            SearchBlockList searchBlocks = new SearchBlockList();
             int totalLines = itemCount;
-            int num = Convert.ToInt32(Math.Ceiling((double)(((double)totalLines) / 2.0)));
-            int num2 = Convert.ToInt32(Math.Floor((double)(((double)totalLines) / 2.0)));
-            List<int> list3 = new List<int>();
+            int firstHalf = Convert.ToInt32(Math.Ceiling((double)(((double)totalLines) / 2.0)));
+            int secondHalf = Convert.ToInt32(Math.Floor((double)(((double)totalLines) / 2.0)));
+            List<int> blockSizes = new List<int>();
             if (searchFromTop)
             {
-                list3.Add(totalLines);
+                blockSizes.Add(totalLines);
             }
             else
             {
-                list3.Add(Convert.ToInt32(Math.Ceiling((double)(((double)num) / 2.0))));
-                list3.Add(Convert.ToInt32(Math.Ceiling((double)(((double)num2) / 2.0))));
-                list3.Add(Convert.ToInt32(Math.Floor((double)(((double)num) / 2.0))));
-                list3.Add(Convert.ToInt32(Math.Floor((double)(((double)num2) / 2.0))));
+                blockSizes.Add(Convert.ToInt32(Math.Ceiling((double)(((double)firstHalf) / 2.0))));
+                blockSizes.Add(Convert.ToInt32(Math.Ceiling((double)(((double)secondHalf) / 2.0))));
+                blockSizes.Add(Convert.ToInt32(Math.Floor((double)(((double)firstHalf) / 2.0))));
+                blockSizes.Add(Convert.ToInt32(Math.Floor((double)(((double)secondHalf) / 2.0))));
             }
-            int num3 = 0;
-            int num4 = 0;
-            for (int i = 0; i < list3.Count; i++)
+            int lowerLimit = 0;
+            int upperLimit = 0;
+            for (int i = 0; i < blockSizes.Count; i++)
             {
-                num4 += list3[i];
+                upperLimit += blockSizes[i];
                 // The first block's end is reduced by one because the bounds are inclusive.
-                if (i > 0) num3 += list3[i - 1];
-                else num4--;
+                if (i > 0) lowerLimit += blockSizes[i - 1];
+                else upperLimit--;
                 // Empty ranges are skipped. For 1 item the sizes are 1,0,0,0, so only block 0-0 is
                 // made; for 0 items no block is made.
-                if (num4 >= num3)
+                if (upperLimit >= lowerLimit)
                 {
-                    list2.Add(new SearchBlock(dSearchItemNeeded, (i % 2) == 0 ? SearchBlock.SearchDirections.Down : SearchBlock.SearchDirections.Up, searchCriteria, num3, num4, list));
+                    searchBlocks.Add(new SearchBlock(dSearchItemNeeded, (i % 2) == 0 ? SearchBlock.SearchDirections.Down : SearchBlock.SearchDirections.Up, searchCriteria, lowerLimit, upperLimit, list));
                 }
             }
 
-            return list2;
+            return searchBlocks;
         }
 
         internal static List<string> LoadItemsToSearch(string propertyName, List<object> list) => LoadItemsToSearch(null, propertyName, 0, list);
