@@ -229,7 +229,7 @@ namespace WellaVio.Forms.Common
       {
         string e = DiaDaSemana[j];
         SizeF tam = Canvas.MeasureString(e, fontRegular);
-        float x_ = (float)((27 - tam.Width) / 2 + 27 * j + 2);
+        float x_ = (27 - tam.Width) / 2 + 27 * j + 2;
         float y_ = 36f;
         Canvas.DrawString(e, fontRegular, txtF, x_, y_);
       }
@@ -248,7 +248,7 @@ namespace WellaVio.Forms.Common
           string e = days[j, i].day;
           SizeF tam = Canvas.MeasureString(e, fontRegular);
           float y_ = 17 * i + 53;
-          float x_ = (float)((27 - tam.Width) / 2 + 27 * j + 2);
+          float x_ = (27 - tam.Width) / 2 + 27 * j + 2;
           SolidBrush txtc = !isSelected ? new SolidBrush(days[j, i].cor) : new SolidBrush(selectTextColor);
           Canvas.DrawString(e, fontRegular, txtc, x_, y_);
           if (DateComp(days[j, i].dt, Today) == 0)
@@ -266,7 +266,7 @@ namespace WellaVio.Forms.Common
       string txt = TodayTxt;
       Font fonteFooter = new Font(Font, FontStyle.Bold);
       tamtexto = Canvas.MeasureString(txt, fonteFooter);
-      float xf = (float)((Width - tamtexto.Width) / 2f);
+      float xf = (Width - tamtexto.Width) / 2f;
       float yf = 155f;
       SolidBrush txtf = new SolidBrush(textColor);
       Canvas.DrawString(txt, fonteFooter, txtf, xf, yf);

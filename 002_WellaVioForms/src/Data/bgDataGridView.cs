@@ -71,7 +71,7 @@ namespace WellaVio.Forms.Data
 
         private void GridFormatSetCheckBoxImage(DataGridViewCellFormattingEventArgs e)
         {
-            PropertyInfo pi = (PropertyInfo)this.Rows[e.RowIndex].DataBoundItem.GetType().GetProperty(this.Columns[e.ColumnIndex].DataPropertyName);
+            PropertyInfo pi = this.Rows[e.RowIndex].DataBoundItem.GetType().GetProperty(this.Columns[e.ColumnIndex].DataPropertyName);
             // Stops when the bound item has no property with this name or the property is not
             // bool.
             if (pi == null || pi.PropertyType != typeof(bool)) return;

@@ -46,7 +46,7 @@ namespace WellaVio.Forms.GridCilumns
         {
             List<PropertyInfo> ls = new List<PropertyInfo>();
             foreach (PropertyInfo p in pInfos)
-                if (!((object)p.PropertyType is IList) && TypeIsValueType(p.PropertyType))
+                if (!(p.PropertyType is IList) && TypeIsValueType(p.PropertyType))
                     ls.Add(p);
             return ls.ToArray();
         }

@@ -164,8 +164,8 @@ namespace WellaVio.Forms.Data.SearchGrid1
         {
             SearchBlockList searchBlocks = new SearchBlockList();
             int totalLines = itemCount;
-            int firstHalf = Convert.ToInt32(Math.Ceiling((double)(((double)totalLines) / 2.0)));
-            int secondHalf = Convert.ToInt32(Math.Floor((double)(((double)totalLines) / 2.0)));
+            int firstHalf = Convert.ToInt32(Math.Ceiling(totalLines / 2.0));
+            int secondHalf = Convert.ToInt32(Math.Floor(totalLines / 2.0));
             List<int> blockSizes = new List<int>();
             if (searchFromTop)
             {
@@ -173,10 +173,10 @@ namespace WellaVio.Forms.Data.SearchGrid1
             }
             else
             {
-                blockSizes.Add(Convert.ToInt32(Math.Ceiling((double)(((double)firstHalf) / 2.0))));
-                blockSizes.Add(Convert.ToInt32(Math.Ceiling((double)(((double)secondHalf) / 2.0))));
-                blockSizes.Add(Convert.ToInt32(Math.Floor((double)(((double)firstHalf) / 2.0))));
-                blockSizes.Add(Convert.ToInt32(Math.Floor((double)(((double)secondHalf) / 2.0))));
+                blockSizes.Add(Convert.ToInt32(Math.Ceiling(firstHalf / 2.0)));
+                blockSizes.Add(Convert.ToInt32(Math.Ceiling(secondHalf / 2.0)));
+                blockSizes.Add(Convert.ToInt32(Math.Floor(firstHalf / 2.0)));
+                blockSizes.Add(Convert.ToInt32(Math.Floor(secondHalf / 2.0)));
             }
             int lowerLimit = 0;
             int upperLimit = 0;
