@@ -143,9 +143,8 @@ namespace WellaVio.Forms.NewForms
             if (cCombBox.Tag != null) cCombBox.SelectedValueChanged -= cCombBox.Tag as EventHandler;
             cCombBox.Tag = (EventHandler)((p, j) =>
             {
-                var parent = Parent;
                 // The sender is cast to CComboBox; any other ComboBox arrives as null.
-                _passa = ValueChange(p as CComboBox, parent, PropertyName, _passa);
+                _passa = ValueChange(p as CComboBox, Parent, PropertyName, _passa);
             });
             cCombBox.SelectedValueChanged += cCombBox.Tag as EventHandler;
             // The combo starts on the property's current value (enum lists hold the int value).

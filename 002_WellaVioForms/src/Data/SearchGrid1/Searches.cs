@@ -86,7 +86,7 @@ namespace WellaVio.Forms.Data.SearchGrid1
             List<string> searchStrList = LoadItemsToSearch(grid, list, coluna);
             RecordsFoundDelegate asyncHandler = FindRecords;
             AsyncCallback callback = SearchCompleted;
-            IAsyncResult result = asyncHandler.BeginInvoke(dataPropertyName, searchCriteria, list, searchStrList, callback, null);
+            asyncHandler.BeginInvoke(dataPropertyName, searchCriteria, list, searchStrList, callback, null);
         }
 
         private static void CancelPendingSearch()
@@ -137,8 +137,7 @@ namespace WellaVio.Forms.Data.SearchGrid1
                         indexList.Add(foundItemIndex);
                         if (list != null)
                         {
-                            var itemFound = list[foundItemIndex];
-                            recordsFoundList.Add(itemFound);
+                            recordsFoundList.Add(list[foundItemIndex]);
                         }
                         RaiseSearchItemFound(indexList.Count - 1, indexList, recordsFoundList, false);
                     }

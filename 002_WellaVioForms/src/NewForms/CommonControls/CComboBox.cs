@@ -221,8 +221,7 @@ namespace WellaVio.Forms.NewForms.CommonControls
                 {
                     // Enum lists hold EnumData items, and their Value is converted to T. With no
                     // selection, default(T) is returned, which is the enum's zero value.
-                    T value = (SelectedItem as EnumData) != null ? (T)Enum.ToObject(typeof(T), (SelectedItem as EnumData).Value) : default(T);
-                    return value;
+                    return (SelectedItem as EnumData) != null ? (T)Enum.ToObject(typeof(T), (SelectedItem as EnumData).Value) : default(T);
                 }
             }
         }
