@@ -384,8 +384,8 @@ namespace WellaVio.Forms.NewForms.CommonControls
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            // KeyValue 46 is the Delete key, which drops the pending search.
-            if (e.KeyValue == 46)
+            // The Delete key drops the pending search.
+            if (e.KeyCode == Keys.Delete)
                 ShearchStr = "";
             if (e.KeyCode == Keys.F3)
             {
