@@ -13,6 +13,6 @@ namespace WellaVio.Forms.GLOBAL
         private static bool _noErrorsCatch = true;
         public static bool NoErrorsCatch { get => _noErrorsCatch; set => _noErrorsCatch = value; }
         private static bool _deleteLocked = true;
-        public static bool DeleteLocked1 { get => _deleteLocked; set => _deleteLocked = value; }
+        public static bool DeleteLocked { get => _deleteLocked; set => _deleteLocked = value; }
     }
 }
