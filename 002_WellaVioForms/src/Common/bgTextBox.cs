@@ -539,9 +539,9 @@ namespace WellaVio.Forms.Common
 
             if (times.Length == 3)
             {
-                int dt = 0;
-                int.TryParse(times[2], out dt);
-                times[2] = String.Format("{0:00}", dt);
+                int realSs = 0;
+                int.TryParse(times[2], out realSs);
+                times[2] = String.Format("{0:00}", realSs);
                 if (bgConv.ToInt(times[2]) > ssMax)
                 {
                     times[2] = "0" + times[2].Substring(times[2].Length - 1, 1);

@@ -19,19 +19,19 @@ namespace WellaVio.Forms.GLOBAL
         public static void CheckErrors(string title, string itemPropertyNameToShow, IList originalList, IList deletedList)
         {
             var Errors = new List<string>();
-            PropertyInfo pInfo1 = null;
-            var Method1 = default(MethodInfo);
+            PropertyInfo pInfo = null;
+            var ErrorMsgMethod = default(MethodInfo);
             var CurErrMsg = "";
             var CurItemTitle = "";
             foreach (var item in originalList)
             {
                 if (!deletedList.Contains(item) &&
-                    ((pInfo1 = item.GetType().GetProperty(itemPropertyNameToShow)) != null) &&
-                    ((Method1 = item.GetType().GetMethod("ErrorMsg", new Type[0])) != null)
+                    ((pInfo = item.GetType().GetProperty(itemPropertyNameToShow)) != null) &&
+                    ((ErrorMsgMethod = item.GetType().GetMethod("ErrorMsg", new Type[0])) != null)
                     )
                 {
-                    CurErrMsg = Translator.Translate(Method1.Invoke(item, null).ToString());
-                    CurItemTitle = pInfo1.GetValue(item, null).ToString();
+                    CurErrMsg = Translator.Translate(ErrorMsgMethod.Invoke(item, null).ToString());
+                    CurItemTitle = pInfo.GetValue(item, null).ToString();
                     Errors.Add($"{CurItemTitle} - {CurErrMsg}");
                 }
             }
