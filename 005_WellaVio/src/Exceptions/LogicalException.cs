@@ -7,12 +7,12 @@ namespace WellaVio.Exceptions
 		}
 
         /// <summary>
-        /// Throws when o is null, and p names the field in the message.
+        /// Throws when value is null, and fieldName names the field in the message.
         /// </summary>
-        public static void CheckNull(object o, string p)
+        public static void CheckNull(object value, string fieldName)
         {
-            if (o == null)
-                throw new LogicalException(string.Format("Field {0} cannot be null.",p));
+            if (value == null)
+                throw new LogicalException(string.Format("Field {0} cannot be null.",fieldName));
 
         }
 	}

@@ -16,15 +16,15 @@ namespace WellaVio.Net
             OnDataRecived += new Sub<byte[]>(TCPClient2_OnDataRecived);
         }
 
-        private void TCPClient2_OnDataRecived(byte[] t1)
+        private void TCPClient2_OnDataRecived(byte[] data)
         {
             // Encoding.ASCII turns every byte above 127 into '?'.
-            string retorno = System.Text.Encoding.ASCII.GetString(t1);
+            string retorno = System.Text.Encoding.ASCII.GetString(data);
             if (OnBufferReceived == null) return;
             OnBufferReceived(this, retorno);
         }
 
-        public TCPClient2(CTcpClient t) : this(t, true)
+        public TCPClient2(CTcpClient client) : this(client, true)
         {
         }
 
@@ -32,18 +32,18 @@ namespace WellaVio.Net
         /// Shares the given client's connection. With registaevento, data raised by either object
         /// reaches OnBufferReceived; without it, this instance never raises it.
         /// </summary>
-        public TCPClient2(CTcpClient t, bool registaevento) : base(t.Client)
+        public TCPClient2(CTcpClient client, bool registaevento) : base(client.Client)
         {
             if (!registaevento) return;
             OnDataRecived += new Sub<byte[]>(TCPClient2_OnDataRecived);
-            t.OnDataRecived += new Sub<byte[]>(TCPClient2_OnDataRecived);
+            client.OnDataRecived += new Sub<byte[]>(TCPClient2_OnDataRecived);
         }
 
         public bool Open() => Connect();
 
-        public void Write(string p) => Send(p);
+        public void Write(string message) => Send(message);
 
-        internal void Error(string p) => System.Diagnostics.Debug.WriteLine(p);
+        internal void Error(string message) => System.Diagnostics.Debug.WriteLine(message);
 
         /// <summary>
         /// Retries Connect every 500 ms with no limit, blocking the caller until a connect

@@ -13,9 +13,9 @@ namespace WellaVio.Types
             }
             return 0;
         }
-        public static string LongToHex(int porta, int p)
+        public static string LongToHex(int porta, int length)
         {
-            return porta.ToString("X").PadLeft(p, '0');
+            return porta.ToString("X").PadLeft(length, '0');
         }
     }
 }

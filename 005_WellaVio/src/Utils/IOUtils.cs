@@ -18,12 +18,12 @@ namespace WellaVio.Utils
         {
             byte[] buffer = new byte[0x10000];
             long curr = 0;
-            int finished = source.Read(buffer, 0, buffer.Length);
-            while (finished != 0)
+            int read = source.Read(buffer, 0, buffer.Length);
+            while (read != 0)
             {
-                dest.Write(buffer, 0, finished);
-                finished = source.Read(buffer, 0, buffer.Length);
-                curr += finished;
+                dest.Write(buffer, 0, read);
+                read = source.Read(buffer, 0, buffer.Length);
+                curr += read;
 
                 if (source.CanSeek) RaiseCopyProgress(source.Length, curr);
             }

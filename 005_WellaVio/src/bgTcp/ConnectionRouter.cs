@@ -48,13 +48,13 @@ namespace bgTcp
 
 
 
-        private void ConnectionRouterClient_OnDataRecived(byte[] t1)
+        private void ConnectionRouterClient_OnDataRecived(byte[] bytes)
         {
             // Serializes receive callbacks so the shared data buffer is not appended to and
             // drained at the same time.
             lock (this.Key)
             {
-                string m = Encoding.ASCII.GetString(t1);
+                string m = Encoding.ASCII.GetString(bytes);
                 // Ping markers are removed before buffering so they never end up inside a frame;
                 // any received data counts as proof of life.
                 if (m.Contains(ConnectionFrame.Ping))
@@ -121,10 +121,10 @@ namespace bgTcp
 
             // A failed send forces a blocking reconnect before returning false; the frame is not
             // resent.
-            bool x= this.Send(frame.ToStr());
-            if(!x)
+            bool sent= this.Send(frame.ToStr());
+            if(!sent)
             this.Reconnect();
-            return x;
+            return sent;
         }
         public bool SendNotification(object r)
         {
@@ -139,10 +139,10 @@ namespace bgTcp
         public void SendAck(ConnectionFrame requestFrame)=> this.SendNotification(requestFrame.GetAck());
         public override bool Connect()
         {
-            bool c =base.Connect();
-            if(c)
+            bool connected =base.Connect();
+            if(connected)
             ping.Start();
-            return c;
+            return connected;
         }
         private void RaiseFrameRecived(ConnectionFrame frame)
         {

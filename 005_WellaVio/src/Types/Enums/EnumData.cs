@@ -76,12 +76,12 @@ namespace WellaVio.Types.Enums
             return text;
         }
 
-        public static object GetEnumList<T>(IList<T> list2, Func<T, string> Formatter)
+        public static object GetEnumList<T>(IList<T> values, Func<T, string> Formatter)
         {
             List<IEnumItem> list = new List<IEnumItem>();
-            for (int i = 0; i < list2.Count; i++)
+            for (int i = 0; i < values.Count; i++)
             {
-                T value = list2[i];
+                T value = values[i];
                 EnumData item = new EnumData(Formatter(value), (int)(object)value);
 
                 if ((int)(object)value == (-1000))
