@@ -40,11 +40,10 @@ namespace Core.Utils
         /// </summary>
         public static Type GetElementType(IEnumerable ie)
         {
-            Type result = default(Type);
             foreach (var intf in ie.GetType().GetInterfaces())
             {
                 if (intf.IsGenericType && intf.GetGenericTypeDefinition().Equals(typeof(IEnumerable<>)))
-                    return result = intf.GetGenericArguments()[0];
+                    return intf.GetGenericArguments()[0];
             }
             return default(Type);
         }
