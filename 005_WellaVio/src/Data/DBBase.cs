@@ -205,9 +205,9 @@ namespace WellaVio.Data
                 if (Connection != null && Connection.State != ConnectionState.Closed) Connection.Close();
                 _LocalTransaction = null;
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                System.Diagnostics.Debug.WriteLine(ex2.ToString());
+                System.Diagnostics.Debug.WriteLine(ex.ToString());
                 // A failed commit also ends the transaction, and the caller is told.
                 if (Connection != null && Connection.State != ConnectionState.Closed) Connection.Close();
                 _LocalTransaction = null;

@@ -690,9 +690,9 @@ namespace WellaVio.Data
 
         public object Parse(string Value)
         {
-            if (!long.TryParse(Value, out var Value1))
+            if (!long.TryParse(Value, out var id))
                 return null;
-            return Select(Value1) ? this : null;
+            return Select(id) ? this : null;
         }
 
         public string GetString() => ID.ToString();

@@ -18,7 +18,7 @@ namespace WellaVio.Data
         {
             get
             {
-                lock (l)
+                lock (syncLock)
                 {
                     // True only when another thread currently holds the mutex.
                     return _CurrentThread != null && _Waiting && Thread.CurrentThread != _CurrentThread;
@@ -26,7 +26,7 @@ namespace WellaVio.Data
             }
         }
         bool _Waiting = false;
-        object l = new object();
+        object syncLock = new object();
         int Level = 0;
         #endregion
         #region Contrutor

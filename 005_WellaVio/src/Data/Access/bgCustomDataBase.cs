@@ -287,7 +287,7 @@ namespace WellaVio.Data.Access
             else return GetCommand(table.SelectAllStored());
         }
 
-        private DbCommand GetCommand(string p)
+        private DbCommand GetCommand(string query)
         {
             DbCommand cmd;
             if (IsOracle)
@@ -297,7 +297,7 @@ namespace WellaVio.Data.Access
                 oracleCommand.BindByName = true;
                 oracleCommand.CommandType = CommandType.Text;
 
-                oracleCommand.CommandText = p;
+                oracleCommand.CommandText = query;
                 oracleCommand.CommandTimeout = 60;
                 if (_connection == null)
                     _connection = DB.CreateConnection();
@@ -309,7 +309,7 @@ namespace WellaVio.Data.Access
             }
             else
             {
-                cmd = DB.GetSqlStringCommand(p);
+                cmd = DB.GetSqlStringCommand(query);
                 if (_connection == null)
                     _connection = DB.CreateConnection();
 

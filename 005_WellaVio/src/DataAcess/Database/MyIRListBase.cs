@@ -57,9 +57,9 @@ namespace WellaVio.DataAcess.Database
 
         public static T GetByID(object ID)
         {
-            T MyIRItemBase = new T();
+            T item = new T();
 
-            return CDBMysql.Instance.LoadByKey(ID, MyIRItemBase) ? MyIRItemBase : null;
+            return CDBMysql.Instance.LoadByKey(ID, item) ? item : null;
         }
 
     }

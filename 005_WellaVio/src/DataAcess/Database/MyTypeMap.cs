@@ -79,12 +79,12 @@ namespace WellaVio.DataAcess.Database
 
         private TypeAddReaderMethodName FindType(Type tp)
         {
-            var l = GetEnumerator();
-            while (l.MoveNext())
+            var entries = GetEnumerator();
+            while (entries.MoveNext())
             {
-                if (l.Current.Value.NativeType == tp)
+                if (entries.Current.Value.NativeType == tp)
                 {
-                    return l.Current.Value;
+                    return entries.Current.Value;
                 }
             }
             return null;

@@ -65,16 +65,16 @@ namespace WellaVio.DataAcess.Database
             if (InDesignMode) return null;
             try
             {
-                List<ReportField> l = new List<ReportField>();
+                List<ReportField> fields = new List<ReportField>();
                 DbCommand cmd = GetCommand(SelectQuery);
                 using (cmd.Connection)
                 {
                     DbDataReader dr = cmd.ExecuteReader(CommandBehavior.SingleRow);
 
                     for (int i = 0; i < dr.FieldCount; i++)
-                        l.Add(new ReportField(dr.GetName(i), i, dr.GetFieldType(i), null));
+                        fields.Add(new ReportField(dr.GetName(i), i, dr.GetFieldType(i), null));
                 }
-                return l;
+                return fields;
             }
             catch (Exception e) { throw e; }
         }
@@ -192,7 +192,7 @@ namespace WellaVio.DataAcess.Database
             return GetCommand(t.SelectAllQuery());
         }
 
-        private DbCommand GetCommand(string q)
+        private DbCommand GetCommand(string query)
         {
 
             if (_connection == null)
@@ -205,7 +205,7 @@ namespace WellaVio.DataAcess.Database
 
          c.Connection=_connection;
             
-            c.CommandText=q;
+            c.CommandText=query;
             c.CommandType=System.Data.CommandType.Text;
             if (_connection.State==System.Data.ConnectionState.Closed) c.Connection.Open();
 
@@ -605,7 +605,7 @@ namespace WellaVio.DataAcess.Database
 
             try
             {
-                List<ReportField> l = new List<ReportField>();
+                List<ReportField> fields = new List<ReportField>();
                 DbCommand cmd = GetCommand(SelectQuery);
                 using (cmd.Connection)
                 {
@@ -615,10 +615,10 @@ namespace WellaVio.DataAcess.Database
                     while (dr.Read())
                     {
                         for (int i = 0; i < dr.FieldCount; i++)
-                            l.Add(new ReportField(dr.GetName(i), i, dr.GetFieldType(i), dr.GetValue(i)));
+                            fields.Add(new ReportField(dr.GetName(i), i, dr.GetFieldType(i), dr.GetValue(i)));
                     }
                 }
-                return l;
+                return fields;
 
 
 

@@ -42,11 +42,11 @@ namespace WellaVio.Data.Access.Database
                 // With no connection string given, the named entry comes from the config file.
                 if (string.IsNullOrEmpty(_ConnectionString) && config != null)
                     return config.GetSection(sectionName);
-                var a = new ConnectionStringsSection();
+                var section = new ConnectionStringsSection();
 
-                var b = new ConnectionStringSettings("CDB", _ConnectionString, _ProviderName);
-                a.ConnectionStrings.Add(b);
-                return a;
+                var settings = new ConnectionStringSettings("CDB", _ConnectionString, _ProviderName);
+                section.ConnectionStrings.Add(settings);
+                return section;
             }
             return config == null ? null : config.GetSection(sectionName);
         }
