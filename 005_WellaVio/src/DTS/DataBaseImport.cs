@@ -131,8 +131,7 @@ namespace WellaVio.DTS
 			List<PropertyAccessor> ret = new List<PropertyAccessor>();
 			for (int i = 0; i < Fields.Length; i++)
 			{
-				PropertyAccessor pa = new PropertyAccessor(type, Fields[i].PropertyName);
-				ret.Add(pa);
+				ret.Add(new PropertyAccessor(type, Fields[i].PropertyName));
 			}
 			return ret;
 		}

@@ -66,7 +66,7 @@ namespace WellaVio.Data
         {
             // Dates outside years 1753 to 9999, SQL Server's datetime range, become null so they
             // are stored as NULL.
-            return (data.Year < 1753 || data.Year > 9999) ? (object)null : (object)data;
+            return (data.Year < 1753 || data.Year > 9999) ? null : (object)data;
         }
     }
 }

@@ -127,7 +127,7 @@ namespace WellaVio.Data
         public IDataReader GetData(int i) { return _Reader.GetData(i); }
         public string GetDataTypeName(int i) { return _Reader.GetDataTypeName(i); }
         public Type GetFieldType(int i) { return _Reader.GetFieldType(i); }
-        public Guid GetGuid(int i) { return (IsDBNull(i)) ? (Guid)new Guid() : _Reader.GetGuid(i); }
+        public Guid GetGuid(int i) { return (IsDBNull(i)) ? new Guid() : _Reader.GetGuid(i); }
         public Int16 GetInt16(int i) { return (IsDBNull(i)) ? (Int16)0 : _Reader.GetInt16(i); }
         public String GetName(int i) { return _Reader.GetName(i); }
         public int GetOrdinal(string name) { return _Reader.GetOrdinal(name); }

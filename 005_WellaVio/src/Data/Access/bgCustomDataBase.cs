@@ -271,8 +271,7 @@ namespace WellaVio.Data.Access
             _Tables.TryGetValue(typeof(T), out table);
             if (table != null)
             {
-                IDbCommand cmd = GetCommand(table.SelectStored(parameters));
-                return cmd;
+                return GetCommand(table.SelectStored(parameters));
             }
             else
                 return null;
@@ -437,8 +436,7 @@ namespace WellaVio.Data.Access
                 return (JJ)res;
             else
             {
-                JJ jj = default(JJ);
-                return jj;
+                return default(JJ);
             }
         }
 
@@ -484,8 +482,6 @@ namespace WellaVio.Data.Access
 
         public string TableInfo(String TableName)
         {
-            List<DBField> Fields = new List<DBField>();
-
             String Tosave = "";
             var read = GetCommand(string.Format("SELECT TOP 1 * FROM {0}", TableName)).ExecuteReader();
 
@@ -499,8 +495,6 @@ namespace WellaVio.Data.Access
 
         public string TableProps(String TableName)
         {
-            List<DBField> Fields = new List<DBField>();
-
             String Tosave = "";
             var read = GetCommand(string.Format("SELECT TOP 1 * FROM {0}", TableName)).ExecuteReader();
 

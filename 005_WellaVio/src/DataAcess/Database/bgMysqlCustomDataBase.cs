@@ -434,7 +434,6 @@ namespace WellaVio.DataAcess.Database
         public string TableInfo(string TableName)
         {
 
-            List<DBField> fs = new List<DBField>();
             string s = "";
             DbCommand c = GetCommand(string.Format("SELECT * FROM {0} LIMIT 1", TableName));
             DbDataReader dr = c.ExecuteReader();
@@ -447,7 +446,6 @@ namespace WellaVio.DataAcess.Database
 
         public string TableProps(string TableName)
         {
-            List<DBField> fs = new List<DBField>();
             string s = "";
             DbCommand c = GetCommand(string.Format("SELECT * FROM {0} LIMIT 1", TableName));
             DbDataReader dr = c.ExecuteReader();

@@ -16,7 +16,7 @@ namespace IR.Bases.Data
         {
             // Constructing T runs IRItemBase's constructor, which registers T's table through
             // CDB.AddTable before any query is built.
-            T Base = new T();
+            new T();
         }
 
         #region Public Helper
