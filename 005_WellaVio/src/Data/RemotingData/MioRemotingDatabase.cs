@@ -13,7 +13,7 @@ using System.Threading;
 using System.Runtime.ExceptionServices;
 using WellaVio.Applications;
 
-public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase {
+public class MioRemotingDatabase : MarshalByRefObject, IbgDatabase {
 	private string _ConfigFile;
 	private IDBBase _db;
 	private bgMutex mutex = new bgMutex("ReadMutex");
@@ -87,7 +87,7 @@ public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase
 	/// The rows are copied into a DataList while the mutex is held, so the returned reader is
 	/// already detached from the connection and can be serialised.
 	/// </summary>
-	public WellaVio.Data.IbgDataReader ExecuteReader(string storedProcedureName, object[] parameterValues) {
+	public IbgDataReader ExecuteReader(string storedProcedureName, object[] parameterValues) {
 		if (InDesignMode) return null;
 		string[] parameterTexts = new string[parameterValues.Length];
 		for (int i = 0; i < parameterValues.Length; i++) parameterTexts[i] = Convert.ToString(parameterValues[i]);
@@ -122,7 +122,7 @@ public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase
 		return result;
 	}
 
-	public WellaVio.Data.IbgDataReader ExecuteReader(DbTransaction transaction, string storedProcedureName, object[] parameterValues) {
+	public IbgDataReader ExecuteReader(DbTransaction transaction, string storedProcedureName, object[] parameterValues) {
 		if (InDesignMode) return null;
 		IbgDataReader result = null;
 		try {
@@ -243,7 +243,7 @@ public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase
 		return connection;
 	}
 
-	public WellaVio.Data.Reports.ReportList ExecuteSelect(string SelectQuery) {
+	public ReportList ExecuteSelect(string SelectQuery) {
 		if (InDesignMode) return null;
 		bgDataReader reader = null;
 		bool failed = false;
@@ -272,7 +272,7 @@ public class MioRemotingDatabase : MarshalByRefObject, WellaVio.Data.IbgDatabase
 		return reader != null ? new ReportList(reader) : null;
 	}
 
-	public System.Collections.Generic.List<WellaVio.Data.Reports.ReportField> GetSelectFields(string SelectQuery) {
+	public List<ReportField> GetSelectFields(string SelectQuery) {
 		List<ReportField> fields = null;
 		if (InDesignMode) return null;
 		try {

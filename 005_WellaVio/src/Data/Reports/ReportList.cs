@@ -17,7 +17,7 @@ public class ReportList : ReadOnlyCollection<ReportLine> {
 	/// This returns a new list that holds the same line objects, so changing a line also changes it
 	/// inside this collection.
 	/// </summary>
-	public System.Collections.Generic.List<ReportLine> GetAsLista() {
+	public List<ReportLine> GetAsLista() {
 		List<ReportLine> list = new List<ReportLine>();
 		list.AddRange(this);
 		return list;
